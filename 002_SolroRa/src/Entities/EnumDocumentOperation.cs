@@ -1,0 +1,8 @@
+namespace SolroRa.Entities
+{
+    public enum EnumDocumentOperation
+    {
+        OperationOpen = 0,
+        OperationClose = 1,
+    }
+}

@@ -1,0 +1,11 @@
+namespace SolroRa.Interface
+{
+    public class StructureInfo
+    {
+        public string StructureId
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SolroRa.Interfaces
+{
+    public enum EnumAliyunOperation
+    {
+        AliyunOperationUploadQuestion = 0,
+        AliyunOperationUploadResource = 1,
+    }
+}

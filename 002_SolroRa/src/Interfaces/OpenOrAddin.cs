@@ -1,0 +1,8 @@
+namespace SolroRa.Interfaces
+{
+    internal enum OpenOrAddin
+    {
+        addin = 0,
+        open = 1,
+    }
+}

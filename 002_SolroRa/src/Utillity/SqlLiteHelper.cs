@@ -1,0 +1,9 @@
+namespace SolroRa.Utillity
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class SqlLiteHelper
+    {
+    }
+}

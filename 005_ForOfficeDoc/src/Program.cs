@@ -1,0 +1,49 @@
+using System;
+using System.Windows.Forms;
+using System.Threading;
+using System.Net.Sockets;
+using System.Text;
+
+namespace ForOfficeDoc
+{
+    static class Program
+    {
+        public static string argparam;
+        public static bool IsStartApplication = false;
+
+        /// <summary>
+        /// 程序的主入口点。
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {            
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            if (args.Length <= 0)
+            {               
+                return;
+            }
+            argparam = args[0];
+            bool createnew;
+            // The first copy owns the mutex named after the product; later launches get createnew
+            // false.
+            Mutex mutex = new Mutex(true, Application.ProductName, out createnew);
+            if (createnew)
+            {
+                Application.Run(new Form1());
+                mutex.ReleaseMutex();
+            }
+            else
+            {
+                // A second copy sends its document path as UTF-8 to port 8888 on this host and
+                // exits without showing a window.
+                UdpClient client = new UdpClient();
+                argparam = args[0];
+                byte[] buffer = Encoding.UTF8.GetBytes(argparam);
+
+                client.Send(buffer, buffer.Length,System.Net.Dns.GetHostName(), 8888);
+            }
+        }
+    }
+}

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace AlvaVo.AlnoTro
+namespace SolroRa.AlnoTro
 {
     /// <summary>
     /// 版本按 学段 学科 版本 组织的 版本列表树 之 学段

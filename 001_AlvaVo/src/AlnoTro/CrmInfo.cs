@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace AlvaVo.AlnoTro
+namespace SolroRa.AlnoTro
 {
     [DataContract]
     public class CrmInfo

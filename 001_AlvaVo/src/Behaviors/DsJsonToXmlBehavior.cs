@@ -4,10 +4,10 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Xml;
-using AlvaVo.Utils;
+using SolroRa.Utils;
 using System.Web.Script.Serialization;
 
-namespace AlvaVo.Behaviors
+namespace SolroRa.Behaviors
 {
     /// <summary>
     /// Json到Xml转换器

@@ -7,10 +7,10 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using DSSOAP.Utillity;
-using AlvaVo.Resource;
-using AlvaVo.Utillity;
+using SolroRa.Resource;
+using SolroRa.Utillity;
 
-namespace AlvaVo.Controls
+namespace SolroRa.Controls
 {
     /// <summary>
     /// Static helpers that insert resources into the active PowerPoint slide or Word selection.

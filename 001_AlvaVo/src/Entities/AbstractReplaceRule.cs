@@ -1,6 +1,6 @@
 using System;
 
-namespace AlvaVo.Entities
+namespace SolroRa.Entities
 {
     /// <summary>
     /// 编号串替换规则抽象基类规则说明：A每次替换多个字符自动加1， 1每次替换多个数字自动加1

@@ -1,11 +1,11 @@
-using AlvaVo.Utils;
+using SolroRa.Utils;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Xml;
 
-namespace AlvaVo.Entities
+namespace SolroRa.Entities
 {
     public class EduOfficeInfo
     {

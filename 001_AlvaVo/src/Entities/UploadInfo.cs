@@ -1,6 +1,6 @@
-using AlvaVo.Interfaces;
+using SolroRa.Interfaces;
 
-namespace AlvaVo.Entities
+namespace SolroRa.Entities
 {
     /// <summary>
     /// Carries the source and target object names, signature data, client and UI progress state for

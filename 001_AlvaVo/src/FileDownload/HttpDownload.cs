@@ -5,12 +5,12 @@ using System.Net.Sockets;
 using System.Net.Security;
 using System.Text;
 using System.Collections.Generic;
-using AlvaVo.Utils;
-using AlvaVo.Interface;
-using AlvaVo.Utillity;
+using SolroRa.Utils;
+using SolroRa.Interface;
+using SolroRa.Utillity;
 
 
-namespace AlvaVo.FileDownload
+namespace SolroRa.FileDownload
 {
     /// <summary>
     /// Downloads documents over HTTP into local files; each overload reports failure through its

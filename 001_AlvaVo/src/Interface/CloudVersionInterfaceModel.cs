@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace AlvaVo.Interface
+namespace SolroRa.Interface
 {
     #region *** 文件上传的参数formvalue(未使用)
 

@@ -1,14 +1,14 @@
-namespace AlvaVo.Interface
+namespace SolroRa.Interface
 {
-    using AlvaVo;
-    using AlvaVo.AlnoTro;
-    using AlvaVo.Interfaces;
-    using AlvaVo.Model;
-    using AlvaVo.BraneTec.Entities;
-    using AlvaVo.ReWPS.Enums;
-    using AlvaVo.Utillity;
-    using AlvaVo.Utils;
-    using AlvaVo.Views;
+    using SolroRa;
+    using SolroRa.AlnoTro;
+    using SolroRa.Interfaces;
+    using SolroRa.Model;
+    using SolroRa.BraneTec.Entities;
+    using SolroRa.ReWPS.Enums;
+    using SolroRa.Utillity;
+    using SolroRa.Utils;
+    using SolroRa.Views;
     using Newtonsoft.Json;
     using System;
     using System.Drawing;
@@ -164,7 +164,7 @@ namespace AlvaVo.Interface
         {
             if ((Cookiemsg == null) && (Globals.ThisAddIn.info != null))
             {
-                AlvaVo.BraneTec.Entities.Cookie cookie = Globals.ThisAddIn.info.cookie;
+                SolroRa.BraneTec.Entities.Cookie cookie = Globals.ThisAddIn.info.cookie;
                 Cookiemsg = "person_id=" + cookie.person_id + ";identity_id=" + cookie.identity_id + ";token=" + cookie.token + ";person_name=" + cookie.person_name;
             }
             string s = "";

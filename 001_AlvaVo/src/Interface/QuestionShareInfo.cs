@@ -1,4 +1,4 @@
-namespace AlvaVo.Interface
+namespace SolroRa.Interface
 {
     //观摩备课题组 试题按子题组授权 使用的结构体 试题按子题组授权
     public class QuestionShareInfo

@@ -1,4 +1,4 @@
-namespace AlvaVo.Interface
+namespace SolroRa.Interface
 {
     //已登录的教材版本 
     public class Semester

@@ -1,4 +1,4 @@
-namespace AlvaVo.Interfaces
+namespace SolroRa.Interfaces
 {
     /// <summary>
     /// Signature data for one file; every field starts null.

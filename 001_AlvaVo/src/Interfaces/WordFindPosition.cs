@@ -1,4 +1,4 @@
-namespace AlvaVo.Interfaces
+namespace SolroRa.Interfaces
 {
     /// <summary>
     /// Range对象构造函数中包含的start值和end值

@@ -1,8 +1,8 @@
-using AlvaVo.Utillity;
+using SolroRa.Utillity;
 using Microsoft.Office.Interop.Word;
 using System;
 
-namespace AlvaVo.Utils
+namespace SolroRa.Utils
 {
     public class QuestionMarkInsertUtil
     {

@@ -1,9 +1,9 @@
 using Microsoft.Win32;
 using System;
 using System.Windows.Forms;
-using AlvaVo.Utils;
+using SolroRa.Utils;
 
-namespace AlvaVo.Utils
+namespace SolroRa.Utils
 {
     /// <summary>
     /// Static helpers for opening registry keys and writing string values.

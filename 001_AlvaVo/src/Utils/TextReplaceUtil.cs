@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using AlvaVo.Entities;
-using AlvaVo.Interfaces;
+using SolroRa.Entities;
+using SolroRa.Interfaces;
 using Word = Microsoft.Office.Interop.Word;
 
-namespace AlvaVo.Utils
+namespace SolroRa.Utils
 {
     /// <summary>
     /// Static helpers on Word ranges; every position here is a character offset into the document.

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public class ComboBoxWithBorder : ComboBox
     {

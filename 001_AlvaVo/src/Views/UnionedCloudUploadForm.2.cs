@@ -4,31 +4,31 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.Office.Tools.Ribbon;
-using AlvaVo;
+using SolroRa;
 using System.Threading;
-using AlvaVo.Interface;
-using AlvaVo.Natives;
-using AlvaVo.Utils;
-using AlvaVo.Utillity;
+using SolroRa.Interface;
+using SolroRa.Natives;
+using SolroRa.Utils;
+using SolroRa.Utillity;
 using Microsoft.Office.Interop.Word;
-using AlvaVo.BraneTec.Entities;
+using SolroRa.BraneTec.Entities;
 using Microsoft.Office.Core;
-using AlvaVo.BraneTec.entities;
-using AlvaVo.entities;
+using SolroRa.BraneTec.entities;
+using SolroRa.entities;
 using ICSharpCode.SharpZipLib.Zip;
-using AlvaVo.Interfaces;
+using SolroRa.Interfaces;
 using log4net;
 using log4net.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Ionic.Zip;
-using AlvaVo.Utils.DeleUtils;
+using SolroRa.Utils.DeleUtils;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Interop.PowerPoint;
-using AlvaVo.Interfaces;
+using SolroRa.Interfaces;
 using System.Security.Cryptography;
-using AlvaVo.QuestionExtraction;
+using SolroRa.QuestionExtraction;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public partial class UnionedCloudUploadForm : Form
     {
@@ -565,7 +565,7 @@ namespace AlvaVo.Views
                 }
                 Globals.ThisAddIn.config.LastLogin = GetWebMessage.LL(_ip);
 
-                AlvaVo.Interface.Semester semester = new AlvaVo.Interface.Semester();
+                SolroRa.Interface.Semester semester = new SolroRa.Interface.Semester();
                 // xdkm_list is read by position: 0 is the semester id, 1 the subject id, 2 the
                 // semester name and 3 the subject name. A shorter list throws; the error is logged
                 // and the method returns 4.
@@ -573,7 +573,7 @@ namespace AlvaVo.Views
                 semester.SemesterName = Globals.ThisAddIn.config.LastLogin.xdkm_list[2];
                 Globals.ThisAddIn.config._currentSemester = semester;
                 ThisAddIn._currentSemester = semester;
-                AlvaVo.Interface.Subject subject = new AlvaVo.Interface.Subject();
+                SolroRa.Interface.Subject subject = new SolroRa.Interface.Subject();
                 subject.SubjectId = Globals.ThisAddIn.config.LastLogin.xdkm_list[1];
                 subject.SubjectName = Globals.ThisAddIn.config.LastLogin.xdkm_list[3];
                 Globals.ThisAddIn.config._currentSubject = subject;

@@ -4,29 +4,29 @@ using System.IO.Compression;
 using System.Text;
 using System.Windows.Forms;
 
-using AlvaVo.BraneTec.entities;
-using AlvaVo.BraneTec.server;
-using AlvaVo.BraneTec.transfer;
-using AlvaVo.BraneTec.utils;
+using SolroRa.BraneTec.entities;
+using SolroRa.BraneTec.server;
+using SolroRa.BraneTec.transfer;
+using SolroRa.BraneTec.utils;
 
-using AlvaVo.Entities;
-using AlvaVo.Utils;
-using AlvaVo.Views;
+using SolroRa.Entities;
+using SolroRa.Utils;
+using SolroRa.Views;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Interop.Word;
 
-using AlvaVo.BraneTec.utils.uploadProcess;
-using AlvaVo.Utillity;
-using AlvaVo.Enums;
-using AlvaVo.BraneTec.Utils;
+using SolroRa.BraneTec.utils.uploadProcess;
+using SolroRa.Utillity;
+using SolroRa.Enums;
+using SolroRa.BraneTec.Utils;
 using Application = Microsoft.Office.Interop.PowerPoint.Application;
 using Document = Microsoft.Office.Interop.Word.Document;
 using WindowsListViewXpanelList;
-using AlvaVo.Comm;
-using AlvaVo.BraneTec.plugin;
+using SolroRa.Comm;
+using SolroRa.BraneTec.plugin;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public partial class UnionedCloudUploadForm : Form
     {
@@ -634,20 +634,20 @@ namespace AlvaVo.Views
             byte[] raw = Convert.FromBase64String(jsonStr);
             string jiemi = Encoding.GetEncoding("UTF-8").GetString(raw);
 
-            int result = (int)AlvaVo.ErrorsCenter.ERRORCODES.OPERATION_SUCCESSED;
+            int result = (int)SolroRa.ErrorsCenter.ERRORCODES.OPERATION_SUCCESSED;
             object deserializeObj = null;
 
             try
             {
-                if (SerializeUtils.Serialize(jiemi.Trim(), typeof(AlvaVo.BraneTec.Entities.ConfigInfo), ref deserializeObj, ref errMsg) != 0)
+                if (SerializeUtils.Serialize(jiemi.Trim(), typeof(SolroRa.BraneTec.Entities.ConfigInfo), ref deserializeObj, ref errMsg) != 0)
                 {
-                    result = (int)AlvaVo.ErrorsCenter.ERRORCODES.OTHER_ERROR;
+                    result = (int)SolroRa.ErrorsCenter.ERRORCODES.OTHER_ERROR;
                     throw new Exception("序列化ResourceList信息出错: " + errMsg);
                 }
 
                 if (deserializeObj != null)
                 {
-                    Globals.ThisAddIn.info = (AlvaVo.BraneTec.Entities.ConfigInfo)deserializeObj;
+                    Globals.ThisAddIn.info = (SolroRa.BraneTec.Entities.ConfigInfo)deserializeObj;
 
                     info.allowsum = Globals.ThisAddIn.info.logininfo.allowsum;
                     info.nowsum = Globals.ThisAddIn.info.logininfo.nowsum;
@@ -700,14 +700,14 @@ namespace AlvaVo.Views
                 }
                 else
                 {
-                    result = (int)AlvaVo.ErrorsCenter.ERRORCODES.SYSTEM_ERROR;
+                    result = (int)SolroRa.ErrorsCenter.ERRORCODES.SYSTEM_ERROR;
                 }
 
             }
             catch (Exception ex)
             {
                 Utillity.InfoLog.write("二次备课信息获取失败：" + ex.Message, true);
-                result = (int)AlvaVo.ErrorsCenter.ERRORCODES.OTHER_ERROR;
+                result = (int)SolroRa.ErrorsCenter.ERRORCODES.OTHER_ERROR;
             }
             return result;
         }
@@ -718,7 +718,7 @@ namespace AlvaVo.Views
         /// </summary>
         private void ProcUpdatePptCustomPart(string key, string empty, string mark, string markValue, EnumAddXmlPartNodeType nodeType, EnumAddXmlPartNodeWhenXpathNotExist nodeWhenXpathNotExist, EnumAddXmlPartNodeWhenKeyExist keyExist)
         {
-            AlvaVo.BraneTec.utils.CustomXMLPartOperation.AddXMLPart(Globals.ThisAddIn.PptApplication.ActivePresentation, key, empty, mark, markValue, nodeType, nodeWhenXpathNotExist, keyExist);
+            SolroRa.BraneTec.utils.CustomXMLPartOperation.AddXMLPart(Globals.ThisAddIn.PptApplication.ActivePresentation, key, empty, mark, markValue, nodeType, nodeWhenXpathNotExist, keyExist);
         }
 
         /// <summary>
@@ -727,7 +727,7 @@ namespace AlvaVo.Views
         private void ProcUpdateDocCustomPart(string key, string empty, string mark, string markValue, EnumAddXmlPartNodeType nodeType, EnumAddXmlPartNodeWhenXpathNotExist nodeWhenXpathNotExist, EnumAddXmlPartNodeWhenKeyExist keyExist)
         {
 
-            AlvaVo.BraneTec.utils.CustomXMLPartOperation.AddXMLPart(Globals.ThisAddIn.WordApplication.ActiveDocument, key, empty, mark, markValue, nodeType, nodeWhenXpathNotExist, keyExist);
+            SolroRa.BraneTec.utils.CustomXMLPartOperation.AddXMLPart(Globals.ThisAddIn.WordApplication.ActiveDocument, key, empty, mark, markValue, nodeType, nodeWhenXpathNotExist, keyExist);
         }
 
         /// <summary>
@@ -755,13 +755,13 @@ namespace AlvaVo.Views
             try
             {
                 if (SerializeUtils.Serialize(jiemi.Trim(),
-                   typeof(AlvaVo.BraneTec.Entities.ConfigInfo),
+                   typeof(SolroRa.BraneTec.Entities.ConfigInfo),
                    ref deserializeObj, ref errMsg) != 0)
                 {
                     throw new Exception("序列化ResourceList信息出错: " + errMsg);
                 }
 
-                Globals.ThisAddIn.info = (AlvaVo.BraneTec.Entities.ConfigInfo)deserializeObj;
+                Globals.ThisAddIn.info = (SolroRa.BraneTec.Entities.ConfigInfo)deserializeObj;
 
               
                 Globals.ThisAddIn._info.allowsum = Globals.ThisAddIn.info.logininfo.allowsum;

@@ -1,22 +1,22 @@
 using System;
 using System.Windows.Forms;
-using AlvaVo.Resources;
-using AlvaVo.Utillity;
-using AlvaVo.BraneTec;
-using AlvaVo.BraneTec.entities;
-using AlvaVo.BraneTec.utils;
-using AlvaVo.Utils;
-using AlvaVo.Interface;
-using AlvaVo.Interfaces;
-using AlvaVo.Entities;
-using AlvaVo.Behaviors;
+using SolroRa.Resources;
+using SolroRa.Utillity;
+using SolroRa.BraneTec;
+using SolroRa.BraneTec.entities;
+using SolroRa.BraneTec.utils;
+using SolroRa.Utils;
+using SolroRa.Interface;
+using SolroRa.Interfaces;
+using SolroRa.Entities;
+using SolroRa.Behaviors;
 using System.Linq;
 using System.IO;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using AlvaVo.Views;
+using SolroRa.Views;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public partial class UnionedCloudUploadForm : Form
     {
@@ -40,7 +40,7 @@ namespace AlvaVo.Views
                 }
                 else
                 {
-                    ProcUpdateTeacher = new AlvaVo.Utils.DeleUtils.DeleUpdateTeacher(UpdateTeacher);
+                    ProcUpdateTeacher = new SolroRa.Utils.DeleUtils.DeleUpdateTeacher(UpdateTeacher);
                     Globals.ThisAddIn.config.OssPath = Globals.ThisAddIn._info.OssPath;
                     // GlobalIp is stored without the protocol prefix because later URLs add
                     // RibbonMain.protocol themselves. For example, the protocol followed by

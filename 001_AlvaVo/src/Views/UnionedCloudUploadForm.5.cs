@@ -1,5 +1,5 @@
-using AlvaVo.Interfaces;
-using AlvaVo.Utils;
+using SolroRa.Interfaces;
+using SolroRa.Utils;
 using System;
 using System.Web;
 using System.Web.Script.Serialization;
@@ -7,18 +7,18 @@ using System.IO;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Threading;
-using AlvaVo.Utillity;
-using AlvaVo.Interface;
-using AlvaVo.Views.Control;
+using SolroRa.Utillity;
+using SolroRa.Interface;
+using SolroRa.Views.Control;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Core;
-using AlvaVo.Interfaces.utils;
-using AlvaVo.Interface.db;
-using AlvaVo.BraneTec.utils;
-using AlvaVo.Properties;
+using SolroRa.Interfaces.utils;
+using SolroRa.Interface.db;
+using SolroRa.BraneTec.utils;
+using SolroRa.Properties;
 using CheckBox = System.Windows.Forms.CheckBox;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     /// <summary>
     /// 统一云上传窗口【备课、试卷、试题、作业】

@@ -1,20 +1,20 @@
-using AlvaVo.Behaviors;
-using AlvaVo.Entities;
-using AlvaVo.BraneTec;
-using AlvaVo.BraneTec.entities;
-using AlvaVo.BraneTec.utils;
-using AlvaVo.BraneTec.uuentities;
-using AlvaVo.BraneTec.uuservices;
-using AlvaVo.Utils;
-using AlvaVo.Utillity;
+using SolroRa.Behaviors;
+using SolroRa.Entities;
+using SolroRa.BraneTec;
+using SolroRa.BraneTec.entities;
+using SolroRa.BraneTec.utils;
+using SolroRa.BraneTec.uuentities;
+using SolroRa.BraneTec.uuservices;
+using SolroRa.Utils;
+using SolroRa.Utillity;
 using DSOffice;
 using DSOfficeData;
 using System;
 using System.IO;
 using System.Windows.Forms;
-using AlvaVo.Interface;
+using SolroRa.Interface;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     /// <summary>
     /// 统一备课上传文件窗口
@@ -107,15 +107,15 @@ namespace AlvaVo.Views
                     if (Globals.ThisAddIn.config.ownerType == OwnerType.word)
                     {
                         //添加二级参数
-                        AlvaVo.BraneTec.utils.CustomXMLPartOperation.AddXMLPart(
+                        SolroRa.BraneTec.utils.CustomXMLPartOperation.AddXMLPart(
                             Globals.ThisAddIn.WordApplication.ActiveDocument,
                             "/MiveTix",
                             "",
                             "mark",
                             "upload",
-                            AlvaVo.BraneTec.utils.EnumAddXmlPartNodeType.Attribute,
-                            AlvaVo.BraneTec.utils.EnumAddXmlPartNodeWhenXpathNotExist.Return, 
-                            AlvaVo.BraneTec.utils.EnumAddXmlPartNodeWhenKeyExist.Return);
+                            SolroRa.BraneTec.utils.EnumAddXmlPartNodeType.Attribute,
+                            SolroRa.BraneTec.utils.EnumAddXmlPartNodeWhenXpathNotExist.Return, 
+                            SolroRa.BraneTec.utils.EnumAddXmlPartNodeWhenKeyExist.Return);
                     }
                     if (Globals.ThisAddIn.config.ownerType == OwnerType.ppt && deleAddPptCustomPart != null)
                     {
@@ -738,7 +738,7 @@ namespace AlvaVo.Views
                                     MessageBox.Show("错误代码SC018：服务器处理二次备课时失败，详细信息请参见日志！", "上传提示");
                                     throw new Exception("服务器处理二次备课时发生异常: " + cloudUploadStr);
                                 }
-                                uploadRetInfo = tmpObj as AlvaVo.BraneTec.SecondaryUpdateResInfo;
+                                uploadRetInfo = tmpObj as SolroRa.BraneTec.SecondaryUpdateResInfo;
                                 if (!uploadRetInfo.success)
                                 {
                                     throw new Exception("保存二次备课失败: " + cloudUploadStr);

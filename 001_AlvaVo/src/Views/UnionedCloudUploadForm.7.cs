@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
-using AlvaVo.Interface;
-using AlvaVo.Interfaces;
-using AlvaVo.Utillity;
+using SolroRa.Interface;
+using SolroRa.Interfaces;
+using SolroRa.Utillity;
 
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public partial class UnionedCloudUploadForm : Form
     {

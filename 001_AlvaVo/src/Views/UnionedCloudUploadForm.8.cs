@@ -2,22 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using AlvaVo.Interfaces;
+using SolroRa.Interfaces;
 using Microsoft.Office.Interop.Word;
-using AlvaVo;
+using SolroRa;
 using System.Text.RegularExpressions;
 using Ionic.Zip;
 using System.IO;
-using AlvaVo.Interface;
+using SolroRa.Interface;
 using System.Threading;
-using AlvaVo.Entities;
+using SolroRa.Entities;
 using Amib.Threading;
-using AlvaVo.Utillity;
+using SolroRa.Utillity;
 using CloudConfigInfoRepository.Entities;
-using AlvaVo.Utils;
+using SolroRa.Utils;
 using System.Drawing;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public partial class UnionedCloudUploadForm : Form
     {

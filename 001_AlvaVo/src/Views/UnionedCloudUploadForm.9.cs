@@ -3,20 +3,20 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.IO;
 
-using AlvaVo.Entities;
-using AlvaVo.Interface;
-using AlvaVo.BraneTec;
-using AlvaVo.BraneTec.entities;
-using AlvaVo.BraneTec.utils;
-using AlvaVo.Utillity;
-using AlvaVo.Utils;
-using AlvaVo.Interfaces;
-using AlvaVo.Interfaces.Enums;
+using SolroRa.Entities;
+using SolroRa.Interface;
+using SolroRa.BraneTec;
+using SolroRa.BraneTec.entities;
+using SolroRa.BraneTec.utils;
+using SolroRa.Utillity;
+using SolroRa.Utils;
+using SolroRa.Interfaces;
+using SolroRa.Interfaces.Enums;
 
-using AlvaVo.Behaviors;
+using SolroRa.Behaviors;
 
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     /// <summary>
     /// 增加对试卷的上传
@@ -788,7 +788,7 @@ namespace AlvaVo.Views
         /// <param name="personId">用户ID</param>
         /// <param name="identityId">用户身份ID</param>
         /// <param name="lstshareRange">结果集合</param>
-        public void AddShareRangeInfo(string serverIp, string subjectId, string personId, string identityId, ref List<AlvaVo.Interfaces.UpLoadMessage> lstshareRange, ref string errMsg, string shareRangeUrl= "evredor_yy/ypt/multiCheck/canShare")
+        public void AddShareRangeInfo(string serverIp, string subjectId, string personId, string identityId, ref List<SolroRa.Interfaces.UpLoadMessage> lstshareRange, ref string errMsg, string shareRangeUrl= "evredor_yy/ypt/multiCheck/canShare")
         {
             //共享人群分类请求地址
             string url = string.Empty;
@@ -853,7 +853,7 @@ namespace AlvaVo.Views
                         {
                             // Organisations are added with true and groups with false. Entries
                             // with an empty id or name are skipped.
-                            lstshareRange.Add(new AlvaVo.Interfaces.UpLoadMessage(item.org_id, item.org_name, true));
+                            lstshareRange.Add(new SolroRa.Interfaces.UpLoadMessage(item.org_id, item.org_name, true));
                             
                         }
                     }
@@ -861,7 +861,7 @@ namespace AlvaVo.Views
                     {
                         if (!string.IsNullOrEmpty(item.group_id) && !string.IsNullOrEmpty(item.group_name))
                         {
-                            lstshareRange.Add(new AlvaVo.Interfaces.UpLoadMessage(item.group_id, item.group_name, false));
+                            lstshareRange.Add(new SolroRa.Interfaces.UpLoadMessage(item.group_id, item.group_name, false));
                         }
                     }                   
                 }                

@@ -4,17 +4,17 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using AlvaVo.Entities;
-using AlvaVo.Interface;
-using AlvaVo.Interfaces;
-using AlvaVo.BraneTec.Entities;
-using AlvaVo.BraneTec.Utils;
-using AlvaVo.Zhumu;
-using AlvaVo.Utils;
-using AlvaVo.Utillity;
+using SolroRa.Entities;
+using SolroRa.Interface;
+using SolroRa.Interfaces;
+using SolroRa.BraneTec.Entities;
+using SolroRa.BraneTec.Utils;
+using SolroRa.Zhumu;
+using SolroRa.Utils;
+using SolroRa.Utillity;
 using System.Windows.Forms.DataVisualization.Charting;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public partial class UnionedCloudUploadForm
     {

@@ -1,13 +1,13 @@
-using AlvaVo.Entities;
-using AlvaVo.Interface;
-using AlvaVo.Properties;
-using AlvaVo.BraneTec.Entities;
-using AlvaVo.BraneTec.entities;
-using AlvaVo.BraneTec.Interfaces;
-using AlvaVo.Response;
-using AlvaVo.Utils;
-using AlvaVo.Utils.DeleUtils;
-using AlvaVo.Views.BraneTec;
+using SolroRa.Entities;
+using SolroRa.Interface;
+using SolroRa.Properties;
+using SolroRa.BraneTec.Entities;
+using SolroRa.BraneTec.entities;
+using SolroRa.BraneTec.Interfaces;
+using SolroRa.Response;
+using SolroRa.Utils;
+using SolroRa.Utils.DeleUtils;
+using SolroRa.Views.BraneTec;
 using log4net;
 using Microsoft.Office.Core;
 using Microsoft.Office.Tools.Common;
@@ -37,25 +37,25 @@ using Point = System.Drawing.Point;
 using Message = System.Windows.Forms.Message;
 using Word = Microsoft.Office.Interop.Word;
 using PPT = Microsoft.Office.Interop.PowerPoint;
-using AlvaVo.Db;
+using SolroRa.Db;
 using ICSharpCode.SharpZipLib.Zip;
-using AlvaVo.Forms;
-using AlvaVo.Views;
-using AlvaVo.Native;
-using AlvaVo.Entitys;
-using AlvaVo.Controller;
-using AlvaVo.Interfaces;
-using AlvaVo.Views.Upload;
-using AlvaVo.Entities.Bucket;
-using AlvaVo.Controller.Base;
-using AlvaVo.Biz;
-using AlvaVo.Db.Branch;
-using AlvaVo.Response.FXCloud;
+using SolroRa.Forms;
+using SolroRa.Views;
+using SolroRa.Native;
+using SolroRa.Entitys;
+using SolroRa.Controller;
+using SolroRa.Interfaces;
+using SolroRa.Views.Upload;
+using SolroRa.Entities.Bucket;
+using SolroRa.Controller.Base;
+using SolroRa.Biz;
+using SolroRa.Db.Branch;
+using SolroRa.Response.FXCloud;
 using WindowsLoadingControls;
-using AlvaVo.Entities.FX;
-using AlvaVo.Controller.DesignerController;
+using SolroRa.Entities.FX;
+using SolroRa.Controller.DesignerController;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public partial class UnionedCloudUploadForm : System.Windows.Forms.Form
     {
@@ -86,7 +86,7 @@ namespace AlvaVo.Views
         private System.Windows.Forms.Label labelQuestionUsage;
         private System.Windows.Forms.Label label9;
         private System.Windows.Forms.Label label5;
-        private AlvaVo.Interfaces.DSTreeView treeView1;
+        private SolroRa.Interfaces.DSTreeView treeView1;
         private ComboBoxWithBorder comboBox1;
         private Label label2;
         private GroupBox groupBox1;
@@ -168,7 +168,7 @@ namespace AlvaVo.Views
 
         private ConfigInfo info;
         private bool findSameInfo;
-        private AlvaVo.BraneTec.entities.EffectiveInfo effective;
+        private SolroRa.BraneTec.entities.EffectiveInfo effective;
 
         private Utils.DeleUtils.DeleUpdateTeacher ProcUpdateTeacher;
         private DeleUpdateTeacherEx ProcUpdateTeacherEx;

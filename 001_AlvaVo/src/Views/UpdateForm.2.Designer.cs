@@ -1,4 +1,4 @@
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     partial class UpdateForm
     {
@@ -52,10 +52,10 @@ namespace AlvaVo.Views
             this.panel1 = new System.Windows.Forms.Panel();
             this.label1 = new System.Windows.Forms.Label();
             this.skinPanel3 = new System.Windows.Forms.PictureBox();
-            this.richTextBox1 = new AlvaVo.Views.PoorBox();
-            this.dsButton2 = new AlvaVo.Views.DSButton();
-            this.axShockwaveFlash1 = new AlvaVo.Utillity.FlashRightKey();
-            this.dsButton1 = new AlvaVo.Views.DSButton();
+            this.richTextBox1 = new SolroRa.Views.PoorBox();
+            this.dsButton2 = new SolroRa.Views.DSButton();
+            this.axShockwaveFlash1 = new SolroRa.Utillity.FlashRightKey();
+            this.dsButton1 = new SolroRa.Views.DSButton();
             this.groupBox1.SuspendLayout();
             this.panel3.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -156,7 +156,7 @@ namespace AlvaVo.Views
             // 
             // skinPanel3
             // 
-            this.skinPanel3.Image = global::AlvaVo.Properties.Resources.btn_close_disable;
+            this.skinPanel3.Image = global::SolroRa.Properties.Resources.btn_close_disable;
             this.skinPanel3.Location = new System.Drawing.Point(423, 2);
             this.skinPanel3.Name = "skinPanel3";
             this.skinPanel3.Size = new System.Drawing.Size(39, 20);

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     public partial class UpdateForm : System.Windows.Forms.Form
     {
@@ -717,7 +717,7 @@ namespace AlvaVo.Views
         private void skinPanel3_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             var img = sender as PictureBox;
-            img.Image = global::AlvaVo.Properties.Resources.btn_close_disable;
+            img.Image = global::SolroRa.Properties.Resources.btn_close_disable;
         }
 
 

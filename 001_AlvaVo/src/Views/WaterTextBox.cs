@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Drawing.Drawing2D;
 using System.ComponentModel;
 
-namespace AlvaVo.Views
+namespace SolroRa.Views
 {
     /// <summary>
     /// 代码中实现了水印功能和边框功能。

@@ -1,12 +1,12 @@
 #region
 
 using System.Runtime.Serialization;
-using AlvaVo.BraneTec.entities;
-using AlvaVo.BraneTec;
+using SolroRa.BraneTec.entities;
+using SolroRa.BraneTec;
 
 #endregion
 
-namespace AlvaVo.BraneTec.Entities
+namespace SolroRa.BraneTec.Entities
 {
     #region
 

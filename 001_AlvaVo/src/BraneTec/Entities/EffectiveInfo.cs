@@ -3,7 +3,7 @@
 
 #endregion
 
-namespace AlvaVo.BraneTec.entities
+namespace SolroRa.BraneTec.entities
 {
     /// <summary>
     /// Pairs an info object with a text message.

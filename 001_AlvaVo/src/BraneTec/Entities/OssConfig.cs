@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace AlvaVo.BraneTec.Entities
+namespace SolroRa.BraneTec.Entities
 {
     /// <summary>
     /// Upload settings read from a data contract; field names are the serialized keys and must stay

@@ -9,7 +9,6 @@ using CloudConfigInforLibrary.Model;
 using Microsoft.Office.Core;
 using Core = Microsoft.Office.Core;
 using Tools = Microsoft.Office.Tools;
-using Excel = Microsoft.Office.Interop.Excel;
 using SolroRa.Utillity;
 using System.IO;
 using CloudConfigInforLibrary;

@@ -4,22 +4,14 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Tools.Ribbon;
 using System.Windows.Forms;
 using SolroRa.Interface;
-using Microsoft.Office.Interop.Excel;
 using SolroRa.Utillity;
 using SolroRa.Views;
-using SolroRa.Custom;
 using Microsoft.Office.Tools;
 using Microsoft.Office.Interop.Word;
 using SolroRa.Model;
 using SolroRa.Interfaces;
 using System.Management;
-using DS.CloudSchoolDB;
-using DS.CloudSchoolDB.Resource;
-using Excel = Microsoft.Office.Interop.Excel;
 using log4net;
-using DS.DataAccess;
-using Aspose.Words.Tables;
-using Aspose.Words;
 using SolroRa.Properties;
 
 namespace SolroRa

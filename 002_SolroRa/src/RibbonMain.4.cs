@@ -5,25 +5,16 @@ using System.Linq;
 using System.Windows.Forms;
 using SolroRa.Views;
 using SolroRa.Utillity;
-using ThoughtWorks.QRCode;
 using PdfToImage;
 using CloudConfigInforLibrary;
-using SolroRa.VirtualDrivers;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Office.Tools.Ribbon;
 using System.Security.Cryptography;
 using SolroRa.Interfaces;
-using CloudConfigInforLibrary.Common;
 using System.Web.Script.Serialization;
 using System.Xml.Serialization;
 using Microsoft.Office.Tools;
-using SolroRa.Office.SharePaper;
-using APlus;
-using SolroRa.DatumOperate;
 using System.Windows.Forms.DataVisualization.Charting;
-using SolroRa.WordDocument;
-using DSOfficeInstallLib;
-using SolroRa.PPTXLSAddin;
 
 namespace SolroRa
 {

@@ -459,26 +459,6 @@ namespace SolroRa
             }
         }
 
-        /// <summary>
-        /// 判断文件路径是否位于指定文件夹内
-        /// </summary>
-        private static bool IsInsideFolder(string baseFolder, string filePath)
-        {
-            // Appending the separator before GetFullPath, and again if it is missing, makes the
-            // prefix test match whole folder names only. For a base of C:\cache, a path under
-            // C:\cache2 is rejected because "C:\cache2\..." does not start with "C:\cache\".
-            string root = Path.GetFullPath((baseFolder ?? string.Empty) + "\\");
-            if (!root.EndsWith("\\"))
-            {
-                root += "\\";
-            }
-            // GetFullPath collapses ".." segments, so a title or file id holding "..\" is judged
-            // by where it actually lands, not by how the string starts.
-            string full = Path.GetFullPath(filePath);
-            // The comparison ignores case because Windows paths are case-insensitive.
-            return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
-        }
-
         public bool CheckShowToolResource(string respath, string file_id, Object objj, SubjectToolUserControl user, Loading load1)
         {
             bool flag = false;

@@ -5,7 +5,6 @@ using System.Net;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using System.Management;
-using ICSharpCode.SharpZipLib.Checksums;
 using SolroRa.Utillity;
 using SolroRa.Controls;
 using SolroRa.Interface;
@@ -68,8 +67,6 @@ namespace SolroRa
 	   public static  String _secondaryInfo = string.Empty;
 	   private static String mark = string.Empty;
 	   private static bool isRightProcess = false;
-       private delegate void ChangeToolStripStatusLabel(string Info);
-	   private delegate void CloseShowLoading(string Info,SubjectToolUserControl user1,Loading load1);
        private delegate void ShowTabFunction(object obj);
 
        public static bool isCacheFlag=false;//是否是缓存上课

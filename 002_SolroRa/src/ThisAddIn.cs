@@ -37,18 +37,10 @@ using DsOfficeInstallLib;
 using SolroRa.FileDownload;
 using SolroRa.BraneTec.entities;
 using SolroRa.BraneTec;
-using SolroRa.HashUtill;
 using SolroRa.Interface;
-using SolroRa.Test;
 using PdfToImage;
 using SolroRa.Views;
-using SolroRa.Entities.Consistant;
-using SolroRa.Track;
-using Aspose.Words;
-using Aspose.Words.Drawing;
 using Office=Microsoft.Office.Core;
-using SolroRa.Entities.Util;
-using SolroRa.Business.Util;
 
 namespace SolroRa
 {

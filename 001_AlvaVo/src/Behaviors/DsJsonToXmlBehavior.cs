@@ -12,7 +12,7 @@ namespace SolroRa.Behaviors
     /// <summary>
     /// Json到Xml转换器
     /// </summary>
-    public class DsJsonToXmlBehavior:DsAnyToXmlBehavior
+    public partial class DsJsonToXmlBehavior:DsAnyToXmlBehavior
     {
         /// <summary>
         /// Returns an EnumError code; on success the XML file is written to the xml path, creating

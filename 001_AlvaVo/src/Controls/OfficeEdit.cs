@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
-using DSSOAP.Utillity;
-using SolroRa.Resource;
 using SolroRa.Utillity;
 
 namespace SolroRa.Controls

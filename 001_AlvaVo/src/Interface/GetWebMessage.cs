@@ -5,7 +5,6 @@ namespace SolroRa.Interface
     using SolroRa.Interfaces;
     using SolroRa.Model;
     using SolroRa.BraneTec.Entities;
-    using SolroRa.ReWPS.Enums;
     using SolroRa.Utillity;
     using SolroRa.Utils;
     using SolroRa.Views;

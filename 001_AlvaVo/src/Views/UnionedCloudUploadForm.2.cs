@@ -7,26 +7,23 @@ using Microsoft.Office.Tools.Ribbon;
 using SolroRa;
 using System.Threading;
 using SolroRa.Interface;
-using SolroRa.Natives;
 using SolroRa.Utils;
 using SolroRa.Utillity;
 using Microsoft.Office.Interop.Word;
 using SolroRa.BraneTec.Entities;
 using Microsoft.Office.Core;
 using SolroRa.BraneTec.entities;
-using SolroRa.entities;
 using ICSharpCode.SharpZipLib.Zip;
 using SolroRa.Interfaces;
 using log4net;
 using log4net.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Ionic.Zip;
-using SolroRa.Utils.DeleUtils;
+using static SolroRa.Utils.DeleUtils;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Interop.PowerPoint;
 using SolroRa.Interfaces;
 using System.Security.Cryptography;
-using SolroRa.QuestionExtraction;
 
 namespace SolroRa.Views
 {

@@ -5,8 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using SolroRa.BraneTec.entities;
-using SolroRa.BraneTec.server;
-using SolroRa.BraneTec.transfer;
 using SolroRa.BraneTec.utils;
 
 using SolroRa.Entities;
@@ -16,15 +14,10 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Interop.Word;
 
-using SolroRa.BraneTec.utils.uploadProcess;
 using SolroRa.Utillity;
-using SolroRa.Enums;
-using SolroRa.BraneTec.Utils;
 using Application = Microsoft.Office.Interop.PowerPoint.Application;
 using Document = Microsoft.Office.Interop.Word.Document;
 using WindowsListViewXpanelList;
-using SolroRa.Comm;
-using SolroRa.BraneTec.plugin;
 
 namespace SolroRa.Views
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using SolroRa.Resources;
 using SolroRa.Utillity;
 using SolroRa.BraneTec;
 using SolroRa.BraneTec.entities;

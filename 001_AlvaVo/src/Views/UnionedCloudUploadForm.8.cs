@@ -13,7 +13,6 @@ using System.Threading;
 using SolroRa.Entities;
 using Amib.Threading;
 using SolroRa.Utillity;
-using CloudConfigInfoRepository.Entities;
 using SolroRa.Utils;
 using System.Drawing;
 

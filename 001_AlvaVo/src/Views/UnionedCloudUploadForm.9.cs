@@ -11,7 +11,6 @@ using SolroRa.BraneTec.utils;
 using SolroRa.Utillity;
 using SolroRa.Utils;
 using SolroRa.Interfaces;
-using SolroRa.Interfaces.Enums;
 
 using SolroRa.Behaviors;
 

@@ -8,8 +8,6 @@ using SolroRa.Entities;
 using SolroRa.Interface;
 using SolroRa.Interfaces;
 using SolroRa.BraneTec.Entities;
-using SolroRa.BraneTec.Utils;
-using SolroRa.Zhumu;
 using SolroRa.Utils;
 using SolroRa.Utillity;
 using System.Windows.Forms.DataVisualization.Charting;

@@ -3,11 +3,8 @@ using SolroRa.Interface;
 using SolroRa.Properties;
 using SolroRa.BraneTec.Entities;
 using SolroRa.BraneTec.entities;
-using SolroRa.BraneTec.Interfaces;
-using SolroRa.Response;
 using SolroRa.Utils;
-using SolroRa.Utils.DeleUtils;
-using SolroRa.Views.BraneTec;
+using static SolroRa.Utils.DeleUtils;
 using log4net;
 using Microsoft.Office.Core;
 using Microsoft.Office.Tools.Common;
@@ -15,7 +12,6 @@ using Microsoft.VisualStudio.Tools.Office;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PdfToImage;
-using StringHelper;
 using System;
 using System.Drawing;
 using System.Diagnostics;
@@ -37,23 +33,10 @@ using Point = System.Drawing.Point;
 using Message = System.Windows.Forms.Message;
 using Word = Microsoft.Office.Interop.Word;
 using PPT = Microsoft.Office.Interop.PowerPoint;
-using SolroRa.Db;
 using ICSharpCode.SharpZipLib.Zip;
-using SolroRa.Forms;
 using SolroRa.Views;
-using SolroRa.Native;
-using SolroRa.Entitys;
-using SolroRa.Controller;
 using SolroRa.Interfaces;
-using SolroRa.Views.Upload;
-using SolroRa.Entities.Bucket;
-using SolroRa.Controller.Base;
-using SolroRa.Biz;
-using SolroRa.Db.Branch;
-using SolroRa.Response.FXCloud;
 using WindowsLoadingControls;
-using SolroRa.Entities.FX;
-using SolroRa.Controller.DesignerController;
 
 namespace SolroRa.Views
 {
@@ -175,7 +158,6 @@ namespace SolroRa.Views
         #endregion
 
         #region 结构
-        private delegate void ChangeFormSize();
         private ChangeFormSize changeFormSize;
 
         private delegate void OpenButton();
@@ -199,10 +181,8 @@ namespace SolroRa.Views
         private delegate void UpPPT();
         private UpPPT upPPT;
 
-        private delegate void CloseWinForm();
         private CloseWinForm closeWinForm;
 
-        private delegate void ChangeButton();
         private ChangeButton changeButton;
 
         /// <summary>

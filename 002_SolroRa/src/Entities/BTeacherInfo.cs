@@ -1,5 +1,5 @@
 using System;
-using SolroRa.Utils.DeleUtils;
+using static SolroRa.Utils.DeleUtils;
 using System.Windows.Forms;
 using SolroRa.Interface;
 namespace SolroRa.Entities

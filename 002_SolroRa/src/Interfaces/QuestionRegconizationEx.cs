@@ -3,9 +3,6 @@ using SolroRa.Entities;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Word;
 using SolroRa.Interfaces;
-using SolroRa.Entities.Requests;
-using SolroRa.Entities.Responses;
-using SolroRa.Entities.Local;
 using System.Xml;
 using CloudConfigInforLibrary;
 

@@ -4,7 +4,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using DORRAVAN;
 using System.Collections.Generic;
 using SolroRa.Entities;
 using SolroRa.Utillity;
@@ -16,7 +15,6 @@ using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using SolroRa.Interface;
 using SolroRa.Utils;
-using SolroRa.Resources;
 
 namespace SolroRa.Interfaces
 {

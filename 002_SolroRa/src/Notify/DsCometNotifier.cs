@@ -1,7 +1,7 @@
 using SolroRa.Entities;
 using SolroRa.Utils;
 using SolroRa.Utillity;
-using SolroRa.Utils.DeleUtils;
+using static SolroRa.Utils.DeleUtils;
 
 namespace SolroRa.Notify
 {

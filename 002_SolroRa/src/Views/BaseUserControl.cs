@@ -6,17 +6,9 @@ using SolroRa.Utillity;
 using System.IO;
 using SolroRa.Interface;
 using System.Diagnostics;
-using Aspose.Words.Drawing;
 using SolroRa.Controls;
-using SolroRa.Config;
 using DsOfficeInstallLib.Interface;
-using SolroRa.Entities.Response;
-using ThoughtWorks.QRCode.Codec.Util;
-using SolroRa.Pannel;
 using SolroRa.Entities;
-using SolroRa.Download;
-using SolroRa.Controls.OperateFlashRecorder;
-using SolroRa.ChildWindowForm;
 
 namespace SolroRa.Views
 {

@@ -7,7 +7,6 @@ using SolroRa.Controls;
 using SolroRa.Interface;
 using SolroRa.Interfaces;
 using SolroRa.Model;
-using SolroRa.Service;
 using SolroRa.Utillity;
 
 namespace SolroRa.Views

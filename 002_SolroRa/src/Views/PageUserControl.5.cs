@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
-using SolroRa.Service;
 using System.Threading;
-using SolroRa.BusinessLogic;
 using SolroRa.Utillity;
 using SolroRa.Model;
 using SolroRa.Views;
@@ -14,7 +12,6 @@ using SolroRa.Interfaces;
 using ThreadPool = Amib.Threading.SmartThreadPool;
 using WorkItem = Amib.Threading.IWorkItemResult<SolroRa.Model.ThumbObjectList>;
 using WorkItems = System.Collections.Generic.List<Amib.Threading.IWorkItemResult<SolroRa.Model.ThumbObjectList>>;
-using SolroRa.BusinessLogic.DsNative;
 namespace SolroRa.Views
 {
     public partial class PageUserControl : UserControl

@@ -6,14 +6,9 @@ using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using System.Drawing;
 using SolroRa.Interface;
 using SolroRa.Interfaces;
-using SolroRa.View;
 using Amib.Threading;
-using SolroRa.Configuration;
 using SolroRa.Utillity;
 using System.Management;
-using SolroRa.Core.AddLocalize;
-using SolroRa.Core.AddSql;
-using SolroRa.Core.client.login;
 
 namespace SolroRa.Views
 {

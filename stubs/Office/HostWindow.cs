@@ -1,0 +1,209 @@
+// Stand-in host window: draws the add-in ribbons as WinForms controls that raise the ribbon events, shows the document text and docks the custom task panes (not the real library)
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using Microsoft.Office.Core;
+using Microsoft.Office.Tools.Ribbon;
+using WordApp = Microsoft.Office.Interop.Word.Application;
+using PptApp = Microsoft.Office.Interop.PowerPoint.Application;
+
+namespace Microsoft.Office.Tools
+{
+    public class HostWindow : Form
+    {
+        static readonly Dictionary<object, HostWindow> windows = new Dictionary<object, HostWindow>();
+        readonly object app;
+        readonly TabControl ribbon = new TabControl { Dock = DockStyle.Top, Height = 150 };
+        readonly TextBox body = new TextBox { Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = true };
+        readonly Timer timer = new Timer { Interval = 300 };
+        readonly List<Control> paneHolders = new List<Control>();
+        int seen = -1;
+
+        // The window of a host application (made on first use); the host example passes it to Application.Run.
+        public static HostWindow Of(object application)
+        {
+            HostWindow w;
+            if (!windows.TryGetValue(application, out w)) windows[application] = w = new HostWindow(application);
+            return w;
+        }
+
+        internal static void ShowFor(object application, bool show)
+        {
+            if (show) { HostWindow w = Of(application); w.Show(); w.Activate(); }
+            else { HostWindow w; if (windows.TryGetValue(application, out w)) w.Hide(); }
+        }
+
+        HostWindow(object application)
+        {
+            app = application;
+            Text = application is WordApp ? "Document host" : "Slides host";
+            Size = new Size(1100, 750);
+            body.Font = new Font(FontFamily.GenericSansSerif, 10f);
+            body.ReadOnly = application is PptApp;
+            body.Leave += (s, e) => PushText();
+            Controls.Add(body);
+            Controls.Add(ribbon);
+            timer.Tick += (s, e) => Sync();
+            Activated += (s, e) => { if (app is PptApp) ((PptApp)app).RaiseSelectionChange(); };
+            timer.Start();
+            Sync();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            windows.Remove(app);
+            HostRuntime.Unload();
+            if (app is WordApp) ((WordApp)app).Quit(); else ((PptApp)app).Quit();
+        }
+
+        void Sync()
+        {
+            if (!body.Focused) { string t = DocText(); if (t != body.Text) body.Text = t; }
+            if (seen == HostRuntime.Version) return;
+            seen = HostRuntime.Version;
+            SuspendLayout();
+            try { BuildRibbon(); BuildPanes(); }
+            catch (InvalidOperationException) { seen = -1; } // the add-in changed a list meanwhile: draw again on the next tick
+            ResumeLayout();
+        }
+
+        string DocText()
+        {
+            if (app is WordApp)
+            {
+                WordApp w = (WordApp)app;
+                return w.Documents.Count == 0 ? "" : w.ActiveDocument.text.ToString().TrimEnd('\r').Replace("\r", "\r\n").Replace("\v", "\r\n");
+            }
+            PptApp p = (PptApp)app;
+            if (p.Presentations.Count == 0) return "";
+            StringBuilder sb = new StringBuilder();
+            foreach (Interop.PowerPoint.Slide s in p.ActivePresentation.Slides.list)
+            {
+                sb.Append("[").Append(s.SlideIndex).Append("]\r\n");
+                foreach (Interop.PowerPoint.Shape sh in s.Shapes.list)
+                    sb.Append("  ").Append(sh.TextFrame.text.Length > 0 ? sh.TextFrame.text : "<" + sh.Name + ">").Append("\r\n");
+            }
+            return sb.ToString();
+        }
+
+        // Typing in the text box of a text document changes the part of the document that was edited.
+        void PushText()
+        {
+            WordApp w = app as WordApp;
+            if (w == null || w.Documents.Count == 0) return;
+            string t = body.Text.Replace("\r\n", "\r") + "\r", old = w.ActiveDocument.text.ToString();
+            int p = 0, q = 0;
+            while (p < old.Length && p < t.Length && old[p] == t[p]) p++;
+            while (q < old.Length - p && q < t.Length - p && old[old.Length - 1 - q] == t[t.Length - 1 - q]) q++;
+            if (p < old.Length - q || p < t.Length - q) w.ActiveDocument.Replace(p, old.Length - q, t.Substring(p, t.Length - q - p));
+        }
+
+        void BuildRibbon()
+        {
+            int sel = ribbon.SelectedIndex;
+            ribbon.TabPages.Clear();
+            foreach (RibbonBase rb in HostRuntime.Ribbons)
+                foreach (RibbonTab tab in rb.Tabs.Where(t => t.Visible))
+                {
+                    TabPage page = new TabPage(tab.Label ?? tab.Name ?? "Add-in");
+                    FlowLayoutPanel groups = new FlowLayoutPanel { Dock = DockStyle.Fill, WrapContents = false, AutoScroll = true };
+                    foreach (RibbonGroup g in tab.Groups.Where(x => x.Visible))
+                    {
+                        GroupBox box = new GroupBox { Text = g.Label, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, MinimumSize = new Size(60, 90) };
+                        FlowLayoutPanel items = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, FlowDirection = FlowDirection.TopDown, WrapContents = true, MaximumSize = new Size(0, 78) };
+                        foreach (RibbonControl c in g.Items.Where(x => x.Visible)) items.Controls.Add(Make(c));
+                        box.Controls.Add(items);
+                        groups.Controls.Add(box);
+                    }
+                    page.Controls.Add(groups);
+                    ribbon.TabPages.Add(page);
+                }
+            if (sel >= 0 && sel < ribbon.TabPages.Count) ribbon.SelectedIndex = sel;
+        }
+
+        static Control Make(RibbonControl c)
+        {
+            Control w;
+            if (c is RibbonSeparator) return new Label { Width = 2, Height = 70, BorderStyle = BorderStyle.Fixed3D };
+            if (c is RibbonToggleButton)
+            {
+                RibbonToggleButton t = (RibbonToggleButton)c;
+                CheckBox cb = new CheckBox { Checked = t.Checked, Appearance = c is RibbonCheckBox ? Appearance.Normal : Appearance.Button };
+                cb.Click += (s, e) => { t.Checked = cb.Checked; t.PerformClick(); };
+                w = cb;
+            }
+            else if (c is RibbonGallery || c is RibbonSplitButton)
+            {
+                Button b = new Button();
+                b.Click += (s, e) =>
+                {
+                    ContextMenuStrip menu = new ContextMenuStrip();
+                    if (c is RibbonGallery)
+                    {
+                        RibbonGallery g = (RibbonGallery)c;
+                        g.RaiseItemsLoading();
+                        foreach (RibbonDropDownItem it in g.Items)
+                        {
+                            RibbonDropDownItem item = it;
+                            menu.Items.Add(item.Label, item.Image, (s2, e2) => { g.SelectedItem = item; g.PerformClick(); });
+                        }
+                    }
+                    else
+                    {
+                        RibbonSplitButton sb = (RibbonSplitButton)c;
+                        menu.Items.Add(sb.Label, null, (s2, e2) => sb.PerformClick());
+                        foreach (RibbonControl it in sb.Items.Where(x => x.Visible))
+                        {
+                            RibbonControl item = it;
+                            menu.Items.Add(item.Label, item.Image, (s2, e2) => { if (item is RibbonToggleButton) ((RibbonToggleButton)item).Checked = !((RibbonToggleButton)item).Checked; item.PerformClick(); });
+                        }
+                    }
+                    menu.Show(b, new Point(0, b.Height));
+                };
+                w = b;
+            }
+            else
+            {
+                Button b = new Button();
+                b.Click += (s, e) => c.PerformClick();
+                w = b;
+            }
+            w.Text = (c.ShowLabel ? c.Label : "") + (c is RibbonGallery || c is RibbonSplitButton ? " ▾" : "");
+            w.Enabled = c.Enabled;
+            w.AutoSize = true;
+            w.Name = c.Name ?? "";
+            if (c.ShowImage && c.Image != null && w is ButtonBase)
+            {
+                int px = c.ControlSize == RibbonControlSize.RibbonControlSizeLarge ? 32 : 16;
+                ((ButtonBase)w).Image = new Bitmap(c.Image, px, px);
+                ((ButtonBase)w).TextImageRelation = px == 32 ? TextImageRelation.ImageAboveText : TextImageRelation.ImageBeforeText;
+            }
+            return w;
+        }
+
+        // Each visible task pane sits in a titled panel docked as it asks.
+        void BuildPanes()
+        {
+            foreach (Control h in paneHolders) { h.Controls.Clear(); Controls.Remove(h); h.Dispose(); }
+            paneHolders.Clear();
+            Controls.Remove(ribbon);
+            foreach (CustomTaskPane p in HostRuntime.TaskPanes.Where(x => x.Visible && x.Control != null))
+            {
+                DockStyle dock = p.DockPosition == MsoCTPDockPosition.msoCTPDockPositionLeft ? DockStyle.Left
+                    : p.DockPosition == MsoCTPDockPosition.msoCTPDockPositionTop ? DockStyle.Top
+                    : p.DockPosition == MsoCTPDockPosition.msoCTPDockPositionBottom ? DockStyle.Bottom : DockStyle.Right;
+                Panel holder = new Panel { Dock = dock, Width = p.Width, Height = p.Height, BorderStyle = BorderStyle.FixedSingle };
+                p.Control.Dock = DockStyle.Fill;
+                holder.Controls.Add(p.Control);
+                holder.Controls.Add(new Label { Text = p.Title, Dock = DockStyle.Top, Height = 20, BackColor = SystemColors.ControlDark });
+                Controls.Add(holder);
+                paneHolders.Add(holder);
+            }
+            Controls.Add(ribbon);
+        }
+    }
+}

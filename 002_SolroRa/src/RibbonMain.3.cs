@@ -530,7 +530,7 @@ namespace SolroRa
                         if (RuserControl != null)
                         {
                             RuserControl.Tag = tmpBtn;
-                            RuserControl.BeginInvoke(new Action<string>(RuserControl.InitPage), tag.TagLabel.Trim());
+                            RuserControl.BeginInvoke(RuserControl.InitPage, tag.TagLabel.Trim());
                             isDiver = false;
                         }
                         break;
@@ -588,7 +588,7 @@ namespace SolroRa
 
                                         //备课隐藏生成资源包技术部
                                         subjectControl.panel1.Visible = false;
-                                        subjectControl.BeginInvoke(new Action<string, string, string>(subjectControl.InitPage), tag1.Structure_id.Trim(), tag1.Structure_name.Trim(), tmpBtn.Description.Trim());
+                                        subjectControl.BeginInvoke(subjectControl.InitPage, tag1.Structure_id.Trim(), tag1.Structure_name.Trim(), tmpBtn.Description.Trim());
                                         break;
                                     }
                                     break;
@@ -608,7 +608,7 @@ namespace SolroRa
                                     if (subjectControlCache != null)
                                     {
                                         //传递方案ID
-                                        subjectControlCache.BeginInvoke(new Action<string, string, string, string>(subjectControlCache.InitPage), tag1.Structure_id.Trim(), tag1.Structure_name.Trim(), tmpBtn.Description.Trim(), tag1.Scheme_id.Trim());
+                                        subjectControlCache.BeginInvoke(subjectControlCache.InitPage, tag1.Structure_id.Trim(), tag1.Structure_name.Trim(), tmpBtn.Description.Trim(), tag1.Scheme_id.Trim());
                                         break;
                                     }
                                     break;
@@ -744,7 +744,7 @@ namespace SolroRa
                         if (RuserControl != null)
                         {
                             RuserControl.Tag = tmpBtn;
-                            RuserControl.BeginInvoke(new Action<string>(RuserControl.InitPage), tag.TagLabel.Trim());
+                            RuserControl.BeginInvoke(RuserControl.InitPage, tag.TagLabel.Trim());
                         }
                         break;
                     case "试题编辑":

@@ -39,7 +39,7 @@ namespace SolroRa
                 // Cleared first so that the check after the loops builds a new pane unless a
                 // matched pane returned early. Every path through either loop that does not return
                 // leaves this null.
-                this.myTaskPane = null;
+                myTaskPane = null;
                 // Owner 0 takes the Word path, which uses WordApplication. Any other value takes
                 // the PowerPoint path.
                 if (Globals.ThisAddIn.Owner == 0)
@@ -80,14 +80,14 @@ namespace SolroRa
                                 }
                                 else if (taskPane.Window == Globals.ThisAddIn.WordApplication.ActiveWindow)
                                 {
-                                    this.myTaskPane = taskPane;
+                                    myTaskPane = taskPane;
                                     if (taskPane.Control is BaseUserControl && typestr.Equals("gongju"))
                                     {
                                         buc = (BaseUserControl)taskPane.Control;
 
                                         // threadflag is set only for the "gongju" and
                                         // "gongjucache" areas. The other areas leave it unchanged.
-                                        this.threadflag = true;
+                                        threadflag = true;
 
                                         if (buc.Controls.Count > 0)
                                         {
@@ -120,7 +120,7 @@ namespace SolroRa
 
                                         // A reused pane is set to 360 for every area except
                                         // "shitiku", which gets 400.
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -128,7 +128,7 @@ namespace SolroRa
                                     {
                                         buc = (BaseUserControl)taskPane.Control;
 
-                                        this.threadflag = true;
+                                        threadflag = true;
 
                                         if (buc.Controls.Count > 0)
                                         {
@@ -155,7 +155,7 @@ namespace SolroRa
 
                                         subjectControlCache.Dock = DockStyle.Fill;
 
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -183,7 +183,7 @@ namespace SolroRa
                                         this.RuserControl = new PageUserControl(1);
                                         buc.Controls.Add(this.RuserControl);
                                         this.RuserControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -207,7 +207,7 @@ namespace SolroRa
                                         this.MyWorkControl = new MyWorkSpace(1);
                                         buc.Controls.Add(this.MyWorkControl);
                                         this.MyWorkControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -221,7 +221,7 @@ namespace SolroRa
                                                 item.Dispose();
                                             }
 
-                                            this.MainControl = null;
+                                            MainControl = null;
                                             buc.Controls.Clear();
                                         }
 
@@ -229,10 +229,10 @@ namespace SolroRa
                                         {
                                             GetXmlMessage.ChangeXmlTreeMsg(ThisAddIn.xmlTree, false);
                                         }
-                                        this.MainControl = new MainUserControl();
-                                        buc.Controls.Add(this.MainControl);
-                                        this.MainControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        MainControl = new MainUserControl();
+                                        buc.Controls.Add(MainControl);
+                                        MainControl.Dock = DockStyle.Fill;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -259,7 +259,7 @@ namespace SolroRa
                                         this.QuesControl.Dock = DockStyle.Fill;
                                         // The question bank is given 400 here. This matches the
                                         // width a new Word pane gets for "shitiku".
-                                        this.myTaskPane.Width = 400;
+                                        myTaskPane.Width = 400;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -283,7 +283,7 @@ namespace SolroRa
                                         this.CloudPaperControl = new CloudPaperUserControl(1);
                                         buc.Controls.Add(this.CloudPaperControl);
                                         this.CloudPaperControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -308,7 +308,7 @@ namespace SolroRa
                                         this.PrepareControl = new PrepareUserControl(1);
                                         buc.Controls.Add(this.PrepareControl);
                                         this.PrepareControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -320,7 +320,7 @@ namespace SolroRa
                                         // here, and the switch below adds nothing for an unknown
                                         // typestr, so that new pane is empty.
                                         Globals.ThisAddIn.CustomTaskPanes.Remove(taskPane);
-                                        this.myTaskPane = null;
+                                        myTaskPane = null;
                                         buc.Enabled = true;
                                     }
                                     // Remove without adjusting i is only acceptable because the
@@ -376,14 +376,14 @@ namespace SolroRa
                                 }
                                 else if (taskPane.Control.Tag == Globals.ThisAddIn.PptApplication.ActiveWindow)
                                 {
-                                    this.myTaskPane = taskPane;
+                                    myTaskPane = taskPane;
                                     if (taskPane.Control is BaseUserControl && typestr.Equals("gongju"))
                                     {
                                         // The PowerPoint branches dispose and clear the old
                                         // content but do not null the area field first. The field
                                         // is overwritten by the new control a few lines below.
                                         buc = (BaseUserControl)taskPane.Control;
-                                        this.threadflag = true;
+                                        threadflag = true;
                                         if (buc.Controls.Count > 0)
                                         {
                                             foreach (Control item in buc.Controls)
@@ -403,14 +403,14 @@ namespace SolroRa
 
                                         subjectControl.Dock = DockStyle.Fill;
 
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
                                     else if (taskPane.Control is BaseUserControl && typestr.Equals("gongjucache"))
                                     {
                                         buc = (BaseUserControl)taskPane.Control;
-                                        this.threadflag = true;
+                                        threadflag = true;
                                         if (buc.Controls.Count > 0)
                                         {
                                             foreach (Control item in buc.Controls)
@@ -430,7 +430,7 @@ namespace SolroRa
 
                                         subjectControlCache.Dock = DockStyle.Fill;
 
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -454,7 +454,7 @@ namespace SolroRa
                                         this.RuserControl = new PageUserControl(1);
                                         buc.Controls.Add(this.RuserControl);
                                         this.RuserControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -478,7 +478,7 @@ namespace SolroRa
                                         this.MyWorkControl = new MyWorkSpace(1);
                                         buc.Controls.Add(this.MyWorkControl);
                                         this.MyWorkControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -500,10 +500,10 @@ namespace SolroRa
                                         {
                                             GetXmlMessage.ChangeXmlTreeMsg(ThisAddIn.xmlTree, false);
                                         }
-                                        this.MainControl = new MainUserControl();
-                                        buc.Controls.Add(this.MainControl);
-                                        this.MainControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        MainControl = new MainUserControl();
+                                        buc.Controls.Add(MainControl);
+                                        MainControl.Dock = DockStyle.Fill;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -527,7 +527,7 @@ namespace SolroRa
                                         this.QuesControl = new QuestionUserControl(1);
                                         buc.Controls.Add(this.QuesControl);
                                         this.QuesControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 400;
+                                        myTaskPane.Width = 400;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -551,7 +551,7 @@ namespace SolroRa
                                         this.CloudPaperControl = new CloudPaperUserControl(1);
                                         buc.Controls.Add(this.CloudPaperControl);
                                         this.CloudPaperControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
@@ -575,14 +575,14 @@ namespace SolroRa
                                         this.PrepareControl = new PrepareUserControl(1);
                                         buc.Controls.Add(this.PrepareControl);
                                         this.PrepareControl.Dock = DockStyle.Fill;
-                                        this.myTaskPane.Width = 360;
+                                        myTaskPane.Width = 360;
                                         taskPane.Visible = true;
                                         return;
                                     }
                                     else
                                     {
                                         Globals.ThisAddIn.CustomTaskPanes.Remove(taskPane);
-                                        this.myTaskPane = null;
+                                        myTaskPane = null;
                                         buc.Enabled = true;
                                     }
                                     break;
@@ -639,9 +639,9 @@ namespace SolroRa
                             break;
                         case "shiti":
 
-                            this.MainControl = new MainUserControl();
-                            buc.Controls.Add(this.MainControl);
-                            this.MainControl.Dock = DockStyle.Fill;
+                            MainControl = new MainUserControl();
+                            buc.Controls.Add(MainControl);
+                            MainControl.Dock = DockStyle.Fill;
                             break;
                         case "shitiku":
 
@@ -670,18 +670,18 @@ namespace SolroRa
                         // New Word pane widths: "shiti" 360, "shitiku" 400, and every other area
                         // is decided by the host version below.
                         if (typestr.Equals("shiti")) {
-                            this.myTaskPane.Width = 360;
+                            myTaskPane.Width = 360;
                         }
                         else if(typestr.Equals("shitiku")){
-                            this.myTaskPane.Width = 400;
+                            myTaskPane.Width = 400;
                        }
                         else if (Globals.ThisAddIn.WordApplication.Version.Contains("15")|| Globals.ThisAddIn.WordApplication.Version.Contains("16"))
                         {
-                            this.myTaskPane.Width = 360;
+                            myTaskPane.Width = 360;
                         }
                         else
                         {
-                            this.myTaskPane.Width = 340;
+                            myTaskPane.Width = 340;
                         }
                     }
                     else
@@ -693,11 +693,11 @@ namespace SolroRa
                         // existing pane is reused.
                         if (Globals.ThisAddIn.PptApplication.Version.Contains("15") || Globals.ThisAddIn.PptApplication.Version.Contains("16"))
                         {
-                            this.myTaskPane.Width = 360;
+                            myTaskPane.Width = 360;
                         }
                         else
                         {
-                            this.myTaskPane.Width = 340;
+                            myTaskPane.Width = 340;
                         }
                     }
 

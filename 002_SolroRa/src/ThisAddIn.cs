@@ -41,6 +41,7 @@ using SolroRa.Interface;
 using PdfToImage;
 using SolroRa.Views;
 using Office=Microsoft.Office.Core;
+using FileHelper = SolroRa.Utils.FileHelper;
 
 namespace SolroRa
 {
@@ -1055,7 +1056,7 @@ namespace SolroRa
         #region 远程大块业务处理
         public List<SolroRa.Interface.ResourceType> ResourceTypes_EntityToList(SolroRa.Interface.ResourceTypes_List LstTypes)
         {
-            if (LstTypes.list == null || LstTypes.list.Count == 0)
+            if (LstTypes.type_list == null || LstTypes.type_list.Count == 0)
             {
                 return null;
             }
@@ -1067,15 +1068,15 @@ namespace SolroRa
 
             // 先生成根
             ResourceType objRoot = new ResourceType();
-            objRoot.resourceType = functionUtil.getGuidID();
-            objRoot.resourceTypeName = "根节点";
+            objRoot.ID = functionUtil.getGuidID();
+            objRoot.TypeName = "根节点";
             lst.Add(objRoot);
 
-            foreach (ResourceTypes objInfo in LstTypes.list)
+            foreach (ResourceTypes objInfo in LstTypes.type_list)
             {
                 ResourceType obj = new ResourceType();
-                obj.resourceType = objInfo.resourceType;
-                obj.resourceTypeName = objInfo.resourceTypeName;
+                obj.ID = objInfo.type_id;
+                obj.TypeName = objInfo.type_name;
                 lst.Add(obj);
             }
 

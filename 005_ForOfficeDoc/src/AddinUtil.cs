@@ -4,6 +4,7 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Win32;
+using SolroRa.Utils;
 
 namespace ForOfficeDoc
 {

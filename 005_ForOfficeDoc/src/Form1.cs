@@ -10,6 +10,7 @@ using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Interop.PowerPoint;
 using System.Threading;
 using Amib.Threading;
+using SolroRa.Utils;
 
 
 namespace ForOfficeDoc
@@ -416,7 +417,7 @@ namespace ForOfficeDoc
                 {
                     foreach (var item in EduOfficeAddInNames)
                     {
-                        if (StopWordEduOffice.ContainsKey(item))
+                        if (StopPptEduOffice.ContainsKey(item))
                         {
                             AddinUtil.IsAddinEnabled(_appPPT, item, ref enabled, ref errmsg, false);
                         }

@@ -229,6 +229,10 @@ namespace Microsoft.Office.Interop.PowerPoint
         public MsoShapeType Type { get { return list[0].Type; } }
         public OLEFormat OLEFormat { get { return list[0].OLEFormat; } }
         public string AlternativeText { get { return list[0].AlternativeText; } set { foreach (Shape s in list) s.AlternativeText = value; } }
+        public float Width { get { return list[0].Width; } }
+        public float Height { get { return list[0].Height; } }
+        public float Top { get { return list[0].Top; } }
+        public float Left { get { return list[0].Left; } }
     }
 
     public class Shapes

@@ -14,7 +14,7 @@ namespace SolroRa.Controls
     /// Static helpers that insert resources into the active PowerPoint slide or Word selection.
     /// Globals.ThisAddIn.Owner == 1 selects the PowerPoint branch throughout.
     /// </summary>
-    class OfficeEdit
+    partial class OfficeEdit
     {
 
         /*-----------------------ocx--guid---------------------*/

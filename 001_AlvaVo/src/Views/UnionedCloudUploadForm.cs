@@ -7,8 +7,6 @@ using SolroRa.Utils;
 using static SolroRa.Utils.DeleUtils;
 using log4net;
 using Microsoft.Office.Core;
-using Microsoft.Office.Tools.Common;
-using Microsoft.VisualStudio.Tools.Office;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PdfToImage;

@@ -9,6 +9,8 @@ namespace SolroRa.Behaviors
     /// </summary>
     public abstract class DsAnyToXmlBehavior
     {
+        public enum EnumError { E_NO_ERROR = 0, E_UNKOWN_ERROR = 1, E_FILE_NOT_FIND = 2, E_PARAMETER_INVALID = 3 }
+
         public abstract int FileToXmlFile(string filePath, string xml, ref string errMsg);
 
         public abstract int FileToXmlString(string filePath, ref string xml, ref string errMsg);

@@ -13,6 +13,14 @@ namespace SolroRa.Interfaces
         public static DownLoadFileMessage msg;
 
         /// <summary>
+        /// 生成一个新的GUID字符串
+        /// </summary>
+        public string getGuidID()
+        {
+            return System.Guid.NewGuid().ToString();
+        }
+
+        /// <summary>
         /// name must start with a two-character semester followed by a two-character subject, e.g.
         /// "高中数学" gives "高中" and "数学". Shorter names throw, which is caught and returns false.
         /// </summary>

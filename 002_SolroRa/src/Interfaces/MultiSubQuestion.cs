@@ -210,12 +210,12 @@ namespace SolroRa.Interfaces
                 }
             }
 
-            // zsd holds the knowledge ids only when UseKnowledgeIds is on and UseForSolroTro is
+            // zsd holds the knowledge ids only when UseKnowledgeIds is on and UseForFuZhong is
             // off; otherwise it holds the knowledge text.
             answerJsonString = string.Format("\"question_id_char\":\"{0}\",\"t_title\":\"{1}\",\"qt_id\":\"{2}\",\"qt_name\":\"{3}\",\"qt_type\":\"{4}\",\"nd_id\":\"{5}\",\"nd_star\":\"{6}\",\"option_count\":\"{7}\",\"height\":\"{8}\",\"use_count\":\"0\",\"t_id\":\"{9}\",\"create_time\":\"{10}\"," +
                                               "\"zsd\":\"{11}\",\"file_size\":\"{12}\"," +
                                               "\"t_range\":\"1\",\"t_child\":[{13}]"
-                                                , QuestionId, questionFrom, questionTypeId, questionTypeSimpleString, questionType, ndID, ndStar, optionCount, height, tid, createTime,(!Globals.ThisAddIn.UseForSolroTro && Globals.ThisAddIn.UseKnowledgeIds)? QuestionKnowledgeIds: QuestionKnowledge, QuestionSize, childCurriculum);
+                                                , QuestionId, questionFrom, questionTypeId, questionTypeSimpleString, questionType, ndID, ndStar, optionCount, height, tid, createTime,(!Globals.ThisAddIn.UseForFuZhong && Globals.ThisAddIn.UseKnowledgeIds)? QuestionKnowledgeIds: QuestionKnowledge, QuestionSize, childCurriculum);
 
             answerJsonString = "{" + answerJsonString + "}";
             FileHelper.WriteToFile(questionJsonString, answerJsonString);

@@ -6,6 +6,7 @@ using System.Text;
 using System.Xml;
 using SolroRa.Views;
 using SolroRa.Utillity;
+using SolroRa.Utils;
 using System.Net;
 using SolroRa.Interface;
 

@@ -701,10 +701,10 @@ namespace SolroRa.Interfaces
                                 }
                             }
 
-                            // This runs after the duplicate branch above. Outside UseForSolroTro
+                            // This runs after the duplicate branch above. Outside UseForFuZhong
                             // it replaces the empty knowledge IDs set there with KnowledgeIds at
                             // the same top-level position.
-                            if (Globals.ThisAddIn.UseForSolroTro)
+                            if (Globals.ThisAddIn.UseForFuZhong)
                             {
 
                             }
@@ -1235,7 +1235,7 @@ namespace SolroRa.Interfaces
                                 currQuestionFather.QuestionKnowledge = currQuestionFather.QuestionKnowledge.Replace("\r", "").Replace("\v", "").Replace("\t", "").Trim();
                                 #endregion
 
-                                if (Globals.ThisAddIn.UseForSolroTro)
+                                if (Globals.ThisAddIn.UseForFuZhong)
                                 {
                                     //获取知识点信息显示为待选择
                                 }
@@ -1252,7 +1252,7 @@ namespace SolroRa.Interfaces
                             currQuestion.QuestionKnowledge = currQuestion.QuestionKnowledge.Replace("\r", "").Replace("\u000B", "").Replace("\t", "").Trim();
                             #endregion
 
-                            if (Globals.ThisAddIn.UseForSolroTro)
+                            if (Globals.ThisAddIn.UseForFuZhong)
                             {
                                 //获取知识点信息显示为待选择
                             }

@@ -102,7 +102,7 @@ namespace SolroRa.Interfaces
                         imageSnapInfo.ImageBlankBottomHeight = 0;
                         imageSnapInfo.ImageBlankTopHeight = 0;
                         // 取得图片上下的空白像素信息
-                        if (ImageSnapUtil.GetImageBlankInfo(ref imageSnapInfo, ref errMsg, i, imageSnapTempCount) != EnumErrorCode.EC_Success)
+                        if (ImageSnapUtil.GetImageBlankInfo(ref imageSnapInfo, ref errMsg, i, imageSnapTempCount) != (int)EnumErrorCode.ErrorSucc)
                         {
                             // Stops at the first piece whose blank info fails. The pieces gathered
                             // before it are still combined, and errMsg carries the reason.
@@ -112,7 +112,7 @@ namespace SolroRa.Interfaces
                     }
 
                     // 根据空白取图片的上下空白大概2行像素范围进行组装
-                    if (ImageSnapUtil.CombineImageSnapInfo(imageSnapInfoList, ref bmpResult, ref errMsg, 18) != EnumErrorCode.EC_Success)
+                    if (ImageSnapUtil.CombineImageSnapInfo(imageSnapInfoList, ref bmpResult, ref errMsg, 18) != (int)EnumErrorCode.ErrorSucc)
                     {
                         throw new Exception(errMsg);
                     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using SolroRa.Utillity;
+using SolroRa.Utils;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;

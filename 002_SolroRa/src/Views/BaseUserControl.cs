@@ -7,7 +7,6 @@ using System.IO;
 using SolroRa.Interface;
 using System.Diagnostics;
 using SolroRa.Controls;
-using DsOfficeInstallLib.Interface;
 using SolroRa.Entities;
 
 namespace SolroRa.Views

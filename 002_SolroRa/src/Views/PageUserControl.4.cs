@@ -326,7 +326,7 @@ namespace SolroRa.Views
                     }
 
                     thumbList.ImageList.Images.Add(imagea);
-                    foreach (var item in thumbList.ObjList)
+                    foreach (ThumbObject item in thumbList.ObjList)
                     {
                         ListViewItem cc = (ListViewItem)item.Item;
                         cc.ImageIndex = thumbList.ImageList.Images.Count - 1;

@@ -1,5 +1,5 @@
 #pragma warning disable 1591
-namespace MiveTix.Entities
+namespace SolroRa.Entities
 {
     using System.Runtime.Serialization;
 

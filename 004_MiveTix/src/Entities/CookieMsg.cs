@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace MiveTix.entities
+namespace SolroRa.Interface
 {
     using System.Runtime.Serialization;
 
@@ -9,7 +9,7 @@ namespace MiveTix.entities
     /// renamed.
     /// </summary>
     [System.Runtime.Serialization.DataContractAttribute()]
-    public class CookieMsg
+    public partial class CookieMsg
     {
         [System.Runtime.Serialization.DataMemberAttribute()]
         private string person_id;

@@ -1,5 +1,5 @@
 #pragma warning disable 1591
-namespace MiveTix.entities
+namespace SolroRa.Interface
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;

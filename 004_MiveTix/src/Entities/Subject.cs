@@ -1,26 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization; 
 
-namespace MiveTix.entities 
+namespace SolroRa.Interface 
 {
-    public class Subject
-    {
-        public string SubjectId
-        {
-            get;
-            set;
-        }
-        public string SubjectName
-        {
-            get;
-            set;
-        }
-        public List<Scheme> lstSchemes
-        {
-            get;
-            set;
-        }
-    }
     [DataContract] 
     public class XDKM_list 
     { 

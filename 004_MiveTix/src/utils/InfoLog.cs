@@ -1,4 +1,4 @@
-namespace MiveTix.utils
+namespace SolroRa.Utillity
 {
     /// <summary>
     /// 日志,输出日志使用log4net
@@ -6,14 +6,14 @@ namespace MiveTix.utils
     internal class InfoLog
 
     {
-        public static string Debugflag = "1";
+        public static string debugflag = "1";
         /// <summary>
         /// 日志输出
         /// </summary>
         /// <param name="flag"></param>
-        public static void WriteLog(string info,bool flag=false)
+        public static void write(string info,bool flag=false)
         {
-            if(Debugflag.Equals("1") || flag)
+            if(debugflag.Equals("1") || flag)
             {
                 Log.Info(info);
             }

@@ -1,0 +1,15 @@
+// Fixed names of the update service and return codes of EduOfficeInfo.
+namespace SolroRa.Entities
+{
+    public class EduOfficeIds
+    {
+        // Program that holds add-in files open and is ended before an update is copied.
+        public const string UpdateToolName = "ForOfficeDoc.exe";
+        // Manual update: {UpdateOssPath}renbeto/update/data/{AddinId}/{ManualUpdateId}/{version file | content file}
+        public const string ManualUpdateId = "manual";
+        public const string ManualUpdateVersionName = "version.txt";
+        public const string ManualUpdateVersionContent = "content.txt";
+    }
+
+    public enum EduOfficeAppErrCode { SUCCESS = 0, NULL_PARAMETER = 1, NOT_GET_DATA = 2 }
+}

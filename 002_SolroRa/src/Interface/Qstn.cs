@@ -1,0 +1,66 @@
+// Question list replies of the cloud service and the basic/complex question type names.
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace SolroRa.Interface
+{
+    /// <summary>
+    /// One page of the question library; only the page count is read.
+    /// </summary>
+    [DataContract]
+    public class Qstn_List
+    {
+        [DataMember]
+        private string success;
+        [DataMember]
+        private string totalPage;
+
+        public string Success
+        {
+            get { return success; }
+            set { success = value; }
+        }
+
+        public string TotalPage
+        {
+            get { return totalPage; }
+            set { totalPage = value; }
+        }
+    }
+
+    /// <summary>
+    /// One page of the user's own questions; only the page count is read.
+    /// </summary>
+    [DataContract]
+    public class MyQstn_List
+    {
+        [DataMember]
+        public string success { get; set; }
+        [DataMember]
+        public string totalPage { get; set; }
+    }
+
+    /// <summary>
+    /// Reply of getBasicAndComplexType: the names of the basic and of the complex (compound) question types.
+    /// </summary>
+    [DataContract]
+    public class QuestionTypeInfos
+    {
+        [DataMember]
+        private List<string> basic_question_types;
+        [DataMember]
+        private List<string> complex_question_types;
+
+        public List<string> BasicQuestionTypes
+        {
+            get { return basic_question_types; }
+            set { basic_question_types = value; }
+        }
+
+        public List<string> ComplexQuestionTypes
+        {
+            get { return complex_question_types; }
+            set { complex_question_types = value; }
+        }
+    }
+}

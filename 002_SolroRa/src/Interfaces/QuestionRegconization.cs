@@ -1,0 +1,11 @@
+// Result of the last question recognition run (ThisAddIn.qr).
+using System.Collections.Generic;
+
+namespace SolroRa.Interfaces
+{
+    public class QuestionRegconization
+    {
+        public List<string> QuestionIds = new List<string>();
+        public RegconizeResult regconizeResult;
+    }
+}

@@ -1,0 +1,13 @@
+// What a pooled upload work item reports to the UI when its file is done: the progress bar, the value, the type and the update delegate.
+using System.Windows.Forms;
+
+namespace SolroRa.Interfaces
+{
+    public class UploadUiAsyncInfo
+    {
+        public ProgressBar Pb { get; set; }
+        public int Value { get; set; }
+        public int Type { get; set; }
+        public DelegateUtil.DeleUpdateProgressEx UpdateProgress { get; set; }
+    }
+}

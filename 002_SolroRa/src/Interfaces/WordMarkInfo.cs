@@ -1,0 +1,23 @@
+// One mark such as 【题型】 found in a Word document, with the character positions of the mark and of the text it heads.
+namespace SolroRa.Interfaces
+{
+    public class WordMarkInfo
+    {
+        /// <summary>
+        /// The mark text, e.g. "【题型】".
+        /// </summary>
+        public string Mark { get; set; }
+
+        /// <summary>
+        /// Start and (exclusive) end of the mark itself.
+        /// </summary>
+        public long MarkPositionStart { get; set; }
+        public long MarkPositionEnd { get; set; }
+
+        /// <summary>
+        /// Start and end of the content that belongs to the mark, up to the next mark.
+        /// </summary>
+        public long PositionStart { get; set; }
+        public long PositionEnd { get; set; }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SolroRa.BraneTec.entities;
+using SolroRa.Entities;
+using SolroRa.Interface;
+using SolroRa.Interfaces;
+using SolroRa.Utils;
+using SolroRa.Utillity;
+
+namespace SolroRa
+{
+    public partial class ThisAddIn
+    {
+        private System.Timers.Timer updateTimer;
+        private System.Timers.Timer dataUpdateTimer;
+
+        /// <summary>
+        /// 加载项启动：宿主、全局对象、更新定时器和 Word/PowerPoint 事件
+        /// </summary>
+        private void ThisAddIn_Startup(object sender, EventArgs e)
+        {
+            Owner = WordApplication != null ? (int)OwnerType.word : (int)OwnerType.ppt;
+            config = new SecondaryConfig { ownerType = (OwnerType)Owner, GlobalIp = GlobalIP, OssPath = ossPath };
+            dataInterface = new ResourceData();
+            config.dataInterface = dataInterface;
+            httpUploadClient = config.HttpUploadClient;
+            ossClient = new PelleRiaSDK(ossPath, GlobalIP);
+            config.OssClient = ossClient;
+            TeacherInfo = config.TeacherInfo;
+            UseAliyunOss = config.UseAliyunOss;
+            lstEffectiveMarks = new List<string>();
+            InitEffectiveMarks(ref lstEffectiveMarks);
+            QuestionTypeMap = new List<QuestionType>();
+            hook = new KeyboardHook();
+
+            string errorMessage = string.Empty;
+            AddinInfo = new EduOfficeInfo();
+            if (AddinInfo.GetInfo(ref errorMessage) != 0)
+            {
+                InfoLog.write("获取Office信息失败：" + errorMessage, true);
+            }
+            _fileDownload = new FileDownload.FileDownload();
+            VersionTxtPath = Path.Combine(Path.GetTempPath(), "EduOffice_" + Guid.NewGuid().ToString("N") + ".txt");
+            FirstTimeOfficeUpdate = true;
+
+            if (WordApplication != null)
+            {
+                WordApplication.DocumentBeforeClose += WordApplication_DocumentBeforeClose;
+            }
+            if (PptApplication != null)
+            {
+                PptApplication.WindowSelectionChange += PptApplication_WindowSelectionChange;
+                PptApplication.SlideShowBegin += PptApplication_SlideShowBegin;
+                PptApplication.PresentationBeforeClose += PptApplication_PresentationBeforeClose;
+            }
+
+            updateTimer = new System.Timers.Timer(30 * 1000);
+            updateTimer.Elapsed += Elapsed;
+            updateTimer.Start();
+            dataUpdateTimer = new System.Timers.Timer(60 * 1000);
+            dataUpdateTimer.Elapsed += DataUpdateElapsed;
+            dataUpdateTimer.Start();
+        }
+
+        /// <summary>
+        /// 加载项关闭：停止定时器，解除事件和键盘钩子
+        /// </summary>
+        private void ThisAddIn_Shutdown(object sender, EventArgs e)
+        {
+            updateTimer.Dispose();
+            dataUpdateTimer.Dispose();
+            if (WordApplication != null)
+            {
+                WordApplication.DocumentBeforeClose -= WordApplication_DocumentBeforeClose;
+            }
+            if (PptApplication != null)
+            {
+                PptApplication.WindowSelectionChange -= PptApplication_WindowSelectionChange;
+                PptApplication.SlideShowBegin -= PptApplication_SlideShowBegin;
+                PptApplication.PresentationBeforeClose -= PptApplication_PresentationBeforeClose;
+            }
+            if (hook != null)
+            {
+                hook.UnHook();
+            }
+        }
+    }
+}

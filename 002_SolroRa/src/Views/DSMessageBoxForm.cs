@@ -1,0 +1,19 @@
+// Plain message dialog of the resource pane; the caller sets label1.Text.
+using System;
+using System.Windows.Forms;
+
+namespace SolroRa.Views
+{
+    public partial class DSMessageBoxForm : Form
+    {
+        public DSMessageBoxForm()
+        {
+            InitializeComponent();
+        }
+
+        private void btnOk_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// Double-buffered flow and table layout panels of the upload form (like DoubleBufferListView).
+using System.Windows.Forms;
+
+namespace SolroRa.Views
+{
+    public class DoubleBufferFlowLayoutPanel : FlowLayoutPanel
+    {
+        public DoubleBufferFlowLayoutPanel()
+        {
+            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer | ControlStyles.OptimizedDoubleBuffer, true);
+            UpdateStyles();
+        }
+    }
+
+    public class DoubleBufferTableLayoutPanel : TableLayoutPanel
+    {
+        public DoubleBufferTableLayoutPanel()
+        {
+            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer | ControlStyles.OptimizedDoubleBuffer, true);
+            UpdateStyles();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Notice shown when the user's CRM modules grant no upload right.
+using System;
+using System.Windows.Forms;
+
+namespace SolroRa.Views
+{
+    public partial class DsAlertNoCrmForm : Form
+    {
+        public DsAlertNoCrmForm()
+        {
+            InitializeComponent();
+        }
+
+        private void btnOk_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+    }
+}

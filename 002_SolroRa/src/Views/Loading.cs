@@ -1,0 +1,19 @@
+// Small borderless "loading" window with a turning circle, shown while a subject tool is fetched.
+using System.Windows.Forms;
+
+namespace SolroRa.Views
+{
+    public partial class Loading : Form
+    {
+        public Loading()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            loadingCircle1.Active = false;
+            base.OnFormClosed(e);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+// Log-out confirmation dialog: flag is true when the user confirms.
+using System;
+using System.Windows.Forms;
+
+namespace SolroRa.Views
+{
+    public partial class LoginMessageBoxButtons : Form
+    {
+        public bool flag;
+
+        public LoginMessageBoxButtons()
+        {
+            InitializeComponent();
+        }
+
+        private void btnOk_Click(object sender, EventArgs e)
+        {
+            flag = true;
+            Close();
+        }
+
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            flag = false;
+            Close();
+        }
+    }
+}

@@ -2,6 +2,7 @@ public enum OwnerType
 {
     word = 0,
     ppt = 1,
+    branetec = 2,   // a Word document opened from the web for a secondary edit (cloud save)
 }
 
 internal enum TreeNodeType

@@ -33,7 +33,7 @@ namespace SolroRa.Interfaces
         {
             QuestionIds = new List<string>();
             KnowledgeIds = new List<string>();
-            _smartThreadPool = new SmartThreadPool(new STPStartInfo { MinWorkerThreads = 1, MaxWorkerThreads = 8 });
+            _smartThreadPool = new SmartThreadPool(new STPStartInfo { MinWorkerThreads = 0, MaxWorkerThreads = 8 });
             _smartThreadPool.Start();
             _groupItemsWork = _smartThreadPool.CreateWorkItemsGroup(1, new WIGStartInfo());
             _groupItemsOpDocument = _smartThreadPool.CreateWorkItemsGroup(1, new WIGStartInfo());   // Word calls one at a time

@@ -36,29 +36,24 @@ namespace SolroRa.Utillity
             catch (Exception ex) { InfoLog.write("HandleProcess: " + ex.Message, true); }
         }
 
-        // Cuts one corner of the image round (radius a quarter of the shorter side).
+        // Cuts one corner of the image round (radius a quarter of the shorter side): the part of the
+        // corner square outside the quarter circle becomes transparent.
         public static Image CreateRoundedCorner(Image image, RoundRectanglePosition pos)
         {
             Bitmap bmp = new Bitmap(image.Width, image.Height);
-            int r = Math.Min(image.Width, image.Height) / 4;
+            int w = image.Width, h = image.Height, r = Math.Min(w, h) / 4;
+            int x = pos == RoundRectanglePosition.TopLeft || pos == RoundRectanglePosition.BottomLeft ? 0 : w - r;
+            int y = pos == RoundRectanglePosition.TopLeft || pos == RoundRectanglePosition.TopRight ? 0 : h - r;
             using (Graphics g = Graphics.FromImage(bmp))
-            using (GraphicsPath path = new GraphicsPath())
+            using (GraphicsPath circle = new GraphicsPath())
+            using (Region corner = new Region(new Rectangle(x, y, r, r)))
             {
-                g.SmoothingMode = SmoothingMode.AntiAlias;
-                int w = image.Width, h = image.Height;
-                path.AddRectangle(new Rectangle(0, 0, w, h));
-                Rectangle corner;
-                switch (pos)
-                {
-                    case RoundRectanglePosition.TopLeft: corner = new Rectangle(0, 0, r, r); path.AddRectangle(corner); path.AddPie(0, 0, 2 * r, 2 * r, 180, 90); break;
-                    case RoundRectanglePosition.TopRight: corner = new Rectangle(w - r, 0, r, r); path.AddRectangle(corner); path.AddPie(w - 2 * r, 0, 2 * r, 2 * r, 270, 90); break;
-                    case RoundRectanglePosition.BottomLeft: corner = new Rectangle(0, h - r, r, r); path.AddRectangle(corner); path.AddPie(0, h - 2 * r, 2 * r, 2 * r, 90, 90); break;
-                    default: corner = new Rectangle(w - r, h - r, r, r); path.AddRectangle(corner); path.AddPie(w - 2 * r, h - 2 * r, 2 * r, 2 * r, 0, 90); break;
-                }
-                // Alternate fill: the corner square minus its quarter circle stays empty.
-                path.FillMode = FillMode.Alternate;
-                g.SetClip(path);
                 g.DrawImage(image, 0, 0, w, h);
+                // The circle has its centre at the inner corner of the square.
+                circle.AddEllipse(x == 0 ? 0 : w - 2 * r, y == 0 ? 0 : h - 2 * r, 2 * r, 2 * r);
+                corner.Exclude(circle);
+                g.CompositingMode = CompositingMode.SourceCopy;
+                g.FillRegion(Brushes.Transparent, corner);
             }
             return bmp;
         }
@@ -135,8 +130,10 @@ namespace SolroRa.Utillity
             File.WriteAllBytes(path, Utils.ZipUtils.GZipCompressString2(str));
         }
 
+        // DES-CBC, key and IV the first 8 bytes of the key text, PKCS7; Base64 of the UTF-8 text.
         public static string DESEnCode(string str, string key)
         {
+            if (string.IsNullOrEmpty(str)) return "";
             using (var des = NewDes(key))
             {
                 byte[] data = Encoding.UTF8.GetBytes(str);
@@ -146,6 +143,7 @@ namespace SolroRa.Utillity
 
         public static string DESDeCode(string str, string key)
         {
+            if (string.IsNullOrEmpty(str)) return "";
             using (var des = NewDes(key))
             {
                 byte[] data = Convert.FromBase64String(str);
@@ -153,7 +151,7 @@ namespace SolroRa.Utillity
             }
         }
 
-        // Key and IV are the first 8 bytes of the key text, padded with '0'.
+        // Key text shorter than 8 characters is padded with '0'.
         private static DESCryptoServiceProvider NewDes(string key)
         {
             byte[] k = Encoding.ASCII.GetBytes(key.PadRight(8, '0').Substring(0, 8));

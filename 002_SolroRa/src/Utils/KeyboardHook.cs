@@ -1,7 +1,6 @@
 // Keyboard hook of the question editor: F1..F7 insert the tag marks, Ctrl+1..4 the options A..D
 // (AddinWordHelper.AddWordFromKey). Installed with the question-editing pane, removed otherwise.
 using System;
-using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using SolroRa.Interfaces;
@@ -18,8 +17,8 @@ namespace SolroRa.Utils
         [DllImport("user32.dll")]
         private static extern IntPtr CallNextHookEx(IntPtr hhk, int nCode, IntPtr wParam, IntPtr lParam);
         [DllImport("kernel32.dll")]
-        private static extern IntPtr GetModuleHandle(string name);
-        private const int WH_KEYBOARD_LL = 13, WM_KEYDOWN = 0x100;
+        private static extern uint GetCurrentThreadId();
+        private const int WH_KEYBOARD = 2;
 
         private IntPtr hookId = IntPtr.Zero;
         private HookProc proc;   // kept alive while the hook is installed
@@ -29,7 +28,8 @@ namespace SolroRa.Utils
         {
             if (hookId != IntPtr.Zero) return;
             proc = HookCallback;
-            hookId = SetWindowsHookEx(WH_KEYBOARD_LL, proc, GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
+            // A hook of this (the host's UI) thread only: keys typed in other programs are not seen.
+            hookId = SetWindowsHookEx(WH_KEYBOARD, proc, IntPtr.Zero, GetCurrentThreadId());
             if (hookId == IntPtr.Zero) throw new InvalidOperationException("SetWindowsHookEx failed: " + Marshal.GetLastWin32Error());
         }
 
@@ -42,9 +42,10 @@ namespace SolroRa.Utils
 
         private IntPtr HookCallback(int nCode, IntPtr wParam, IntPtr lParam)
         {
-            if (nCode >= 0 && wParam == (IntPtr)WM_KEYDOWN)
+            // wParam is the key code; bit 31 of lParam is clear when the key goes down.
+            if (nCode >= 0 && ((long)lParam & 0x80000000) == 0)
             {
-                int vk = Marshal.ReadInt32(lParam);
+                int vk = (int)wParam;
                 string code = null;
                 if (vk >= (int)Keys.F1 && vk <= (int)Keys.F7) code = vk.ToString();
                 else if (vk >= (int)Keys.D1 && vk <= (int)Keys.D4 && (Control.ModifierKeys & Keys.Control) != 0) code = (vk - (int)Keys.D0).ToString();

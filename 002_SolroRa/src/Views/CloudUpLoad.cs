@@ -142,6 +142,13 @@ namespace SolroRa.Views
             string tmp = Path.Combine(Path.GetTempPath(), fileId + "." + ext);
             try
             {
+                if (string.IsNullOrEmpty(Globals.ThisAddIn.ResourcePath) && GetWebMessageEx.GetOssInfo(Globals.ThisAddIn.ossClient.OssInfoURL, GetWebMessage.Cookiemsg,
+                    ref Globals.ThisAddIn.Policy, ref Globals.ThisAddIn.BucketName, ref Globals.ThisAddIn.OssAccessId, ref Globals.ThisAddIn.QuesParsedPath,
+                    ref Globals.ThisAddIn.QuestPngPath, ref Globals.ThisAddIn.QuesPrimitivePath, ref Globals.ThisAddIn.ResourcePath, ref err) != 0)
+                {
+                    err = "错误代码DL003：获取服务器上传配置信息出错。" + err;
+                    return false;
+                }
                 if (word)
                 {
                     object path = tmp, format = Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatDocumentDefault, missing = System.Reflection.Missing.Value;

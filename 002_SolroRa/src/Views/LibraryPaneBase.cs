@@ -19,9 +19,13 @@ namespace SolroRa.Views
         private List<Scheme> _schemes = new List<Scheme>();
         private CalteDex _node;
 
+        /// <summary>Fills the pane for a subject (RibbonMain calls it through BeginInvoke).</summary>
+        public Action<string> InitPage;
+
         protected LibraryPaneBase(int type)
         {
             InitializeComponent();
+            InitPage = ProcInitPage;
         }
 
         /// <summary>Scheme type of GetSchemes ("4" lessons, "3" papers, "2" questions).</summary>
@@ -34,7 +38,7 @@ namespace SolroRa.Views
         protected bool Mine { get { return tabControl1.SelectedIndex == 1; } }
 
         /// <summary>Fills the edition list of the current subject and shows the first page.</summary>
-        public void InitPage(string subjectName)
+        private void ProcInitPage(string subjectName)
         {
             labelSubject.Text = subjectName + "：";
             comboBoxScheme.SelectedIndexChanged -= comboBoxScheme_SelectedIndexChanged;

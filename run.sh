@@ -1,8 +1,40 @@
 #!/bin/bash
 # Builds and runs the project's programs and tests (see README.md).
+#   bash run.sh test                      build everything, run the tests under Xvfb
+#   bash run.sh server [port]             the cloud service stand-in (default port 18080)
+#   bash run.sh word|ppt [file]           the add-in in the Word or PowerPoint stand-in (starts the server if needed)
+#   bash run.sh forofficedoc dsoffice://...   open a cloud document for editing
 set -eo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$HOME/.mono/registry}"
+OUT=bin/Debug/net48
+APPDATA_DIR="$HOME/.config/RenbeToProduct1.0"
+
+# What the add-in's installer does: the settings files and the registry keys the add-in reads.
+install() {
+  mkdir -p "$APPDATA_DIR" "$APPDATA_DIR/Material"
+  for f in 002_SolroRa/settings/*.xml; do
+    [ -f "$APPDATA_DIR/$(basename "$f")" ] || cp "$f" "$APPDATA_DIR/"
+  done
+  reg "software/renbeto" AppData "$APPDATA_DIR" materialpath "$APPDATA_DIR/Material"
+  reg "software/renbeto/addin" path "$PWD/002_SolroRa/$OUT"
+}
+
+# reg KEY NAME VALUE [NAME VALUE ...]: string values of HKEY_LOCAL_MACHINE\KEY in Mono's registry files
+reg() {
+  local dir="$MONO_REGISTRY_PATH/LocalMachine/$1"; shift
+  mkdir -p "$dir"
+  { echo "<values>"; while [ $# -gt 1 ]; do echo "<value name=\"$1\" type=\"string\">$2</value>"; shift 2; done; echo "</values>"; } > "$dir/values.xml"
+}
+
+server_up() {
+  if ! (exec 3<>/dev/tcp/127.0.0.1/18080) 2>/dev/null; then
+    mono stubs/CloudServer/$OUT/CloudServer.exe --port 18080 > /tmp/eduoffice-server.log 2>&1 &
+    sleep 2
+  fi
+}
+
 case "$1" in
   test)
     dotnet build EduOffice.sln
@@ -11,6 +43,23 @@ case "$1" in
     grep -h "^\(Passed\|Failed\)!" /tmp/eduoffice-test.log | sed -E 's/.*Failed: *([0-9]+), Passed: *([0-9]+).*/\2 \1/' \
       | awk '{p+=$1; f+=$2} END {print p " passed, " f " failed"}'
     ;;
+  server)
+    dotnet build stubs/CloudServer/CloudServer.csproj
+    exec mono stubs/CloudServer/$OUT/CloudServer.exe --port "${2:-18080}"
+    ;;
+  word|ppt)
+    dotnet build example/OfficeHost/OfficeHost.csproj
+    dotnet build stubs/CloudServer/CloudServer.csproj
+    install
+    server_up
+    exec mono example/OfficeHost/$OUT/OfficeHost.exe "$1" ${2:+"$2"}
+    ;;
+  forofficedoc)
+    dotnet build 005_ForOfficeDoc/ForOfficeDoc.csproj
+    dotnet build stubs/CloudServer/CloudServer.csproj
+    server_up
+    exec mono 005_ForOfficeDoc/$OUT/ForOfficeDoc.exe "$2"
+    ;;
   *)
-    echo "usage: bash run.sh test" >&2; exit 2 ;;
+    echo "usage: bash run.sh test | server [port] | word [file] | ppt [file] | forofficedoc dsoffice://..." >&2; exit 2 ;;
 esac

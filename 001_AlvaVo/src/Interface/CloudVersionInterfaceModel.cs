@@ -1012,7 +1012,7 @@ namespace SolroRa.Interface
     }
 
     [DataContract]
-    public class PaperTypes
+    public partial class PaperTypes
     {
         [DataMember]
         public string type_id { get; set; }

@@ -338,7 +338,7 @@ namespace SolroRa.Views
                                     // SecondaryUpdateBeikeEx and differ only in their messages.
                                     if (Globals.ThisAddIn._info.ResourceType == "paper")
                                     {
-                                        if (GetWebMessage.SecondaryUpdatePaper(Globals.ThisAddIn.config.GlobalIp, Globals.ThisAddIn.config.SecondaryUpdatePaperPath, Globals.ThisAddIn._info.ResourceId, file_id, Globals.ThisAddIn._info.paper_id_char, format, captionName, out errorMessage, icometMsg) != 0)
+                                        if (GetWebMessage.SecondaryUpdatePaper(Globals.ThisAddIn.config.GlobalIp, Globals.ThisAddIn.config.SecondaryUpdatePaperPath, Globals.ThisAddIn._info.ResourceId, file_id, Globals.ThisAddIn._info.paper_id_char, format, captionName, ref errorMessage, icometMsg) != 0)
                                         {
                                             MessageBox.Show("错误代码SC008：试卷文档保存失败: " + errorMessage + "！", "上传提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                                             InfoLog.write("试卷保存失败: " + errorMessage, true);
@@ -351,7 +351,7 @@ namespace SolroRa.Views
                                     }
                                     else
                                     {
-                                        if (GetWebMessage.SecondaryUpdateBeikeEx(Globals.ThisAddIn.config.GlobalIp, Globals.ThisAddIn.config.SecondaryUpdatePath, Globals.ThisAddIn._info.ResourceId, file_id, format, captionName, out errorMessage, icometMsg) != 0)
+                                        if (GetWebMessage.SecondaryUpdateBeikeEx(Globals.ThisAddIn.config.GlobalIp, Globals.ThisAddIn.config.SecondaryUpdatePath, Globals.ThisAddIn._info.ResourceId, file_id, format, captionName, ref errorMessage, icometMsg) != 0)
                                         {
                                             if (Globals.ThisAddIn._info.ResourceType == "resource")
                                             {

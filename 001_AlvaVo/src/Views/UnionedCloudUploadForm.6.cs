@@ -125,7 +125,7 @@ namespace SolroRa.Views
                 //获取临时目录路径 
                 string tmpPath = Path.GetTempPath();
                 string tmpPathFile = "";
-                if (Globals.ThisAddIn.Owner == OwnerType.word)
+                if (Globals.ThisAddIn.Owner == (int)OwnerType.word)
                 {
                     // A document that was never saved has an empty Path, so it is first saved to
                     // the desktop; the local path after that comes from the document's new
@@ -186,7 +186,7 @@ namespace SolroRa.Views
                 {
                     //网盘路径
                     string cloudPathName = string.Empty;
-                    if (Globals.ThisAddIn.Owner == OwnerType.word)
+                    if (Globals.ThisAddIn.Owner == (int)OwnerType.word)
                     {
                         if (!Globals.ThisAddIn.is_Login)
                         {
@@ -337,7 +337,7 @@ namespace SolroRa.Views
                                 // Papers are registered only for Word; PowerPoint with a paper
                                 // type skips registration, so cloudUploadStr stays empty and the
                                 // failure path runs.
-                                if (Globals.ThisAddIn.Owner == OwnerType.word)
+                                if (Globals.ThisAddIn.Owner == (int)OwnerType.word)
                                 {
                                     nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument,
                                     uploadurl, ref errorMessage, ref cloudUploadStr, nStrFileId, false, fileNameItem, true, GetWebMessage.Cookiemsg, false);
@@ -372,7 +372,7 @@ namespace SolroRa.Views
 
                                 uploadUtil.SetUploadBehavior(new HttpUpload());
                                 //尝试上传
-                                if (Globals.ThisAddIn.Owner == OwnerType.word)
+                                if (Globals.ThisAddIn.Owner == (int)OwnerType.word)
                                 {
                                     string fileNameItem = string.Format("file_name={0}.{1}", textBox2.Text, folder_extension);
                                     if (!string.IsNullOrEmpty(Globals.ThisAddIn._info.IcometUrl) && !string.IsNullOrEmpty(Globals.ThisAddIn._info.AddResCode))
@@ -459,7 +459,7 @@ namespace SolroRa.Views
 
                                 uploadUtil.SetUploadBehavior(new HttpUpload());
                                 //尝试上传
-                                if (Globals.ThisAddIn.Owner == OwnerType.word)
+                                if (Globals.ThisAddIn.Owner == (int)OwnerType.word)
                                 {
                                     string fileNameItem = string.Format("file_name={0}.{1}", textBox2.Text, folder_extension);
                                     if (!string.IsNullOrEmpty(Globals.ThisAddIn._info.IcometUrl) && !string.IsNullOrEmpty(Globals.ThisAddIn._info.AddResCode))
@@ -536,7 +536,7 @@ namespace SolroRa.Views
                                 string fileNameItem = string.Format("file_name={0}.{1}", textBox2.Text, folder_extension);
                                 uploadUtil.SetUploadBehavior(new HttpUpload());
                                 //尝试上传
-                                if (Globals.ThisAddIn.Owner == OwnerType.word)
+                                if (Globals.ThisAddIn.Owner == (int)OwnerType.word)
                                 {
                                     nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument,
                                     uploadurl, ref errorMessage, ref cloudUploadStr, nStrFileId, false, fileNameItem, true, GetWebMessage.Cookiemsg, false);
@@ -571,7 +571,7 @@ namespace SolroRa.Views
 
                                 uploadUtil.SetUploadBehavior(new HttpUpload());
                                 //尝试上传
-                                if (Globals.ThisAddIn.Owner == OwnerType.word)
+                                if (Globals.ThisAddIn.Owner == (int)OwnerType.word)
                                 {
                                     string fileNameItem = string.Format("file_name={0}.{1}", textBox2.Text, folder_extension);
                                     nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument,
@@ -642,7 +642,7 @@ namespace SolroRa.Views
 
                                 uploadUtil.SetUploadBehavior(new HttpUpload());
                                 //尝试上传
-                                if (Globals.ThisAddIn.Owner == OwnerType.word)
+                                if (Globals.ThisAddIn.Owner == (int)OwnerType.word)
                                 {
                                     string fileNameItem = string.Format("file_name={0}.{1}", textBox2.Text, folder_extension);
                                     if (!string.IsNullOrEmpty(Globals.ThisAddIn._info.IcometUrl) && !string.IsNullOrEmpty(Globals.ThisAddIn._info.AddResCode))

@@ -282,7 +282,7 @@ namespace SolroRa.Views
                             {
                                 // 上传试卷
                                 if (GetWebMessage.SecondaryUpdatePaper(Globals.ThisAddIn.config.GlobalIp, Globals.ThisAddIn.config.SecondaryUpdatePaperPath, Globals.ThisAddIn._info.ResourceId,
-                                    retFileID, Globals.ThisAddIn._info.paper_id_char, file_type_char, file_name, out errorMessage, str_param) != 0)
+                                    retFileID, Globals.ThisAddIn._info.paper_id_char, file_type_char, file_name, ref errorMessage, str_param) != 0)
                                 {
                                     MessageBox.Show("错误代码SC029：试卷文档保存失败: " + errorMessage + "！", "上传提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                     InfoLog.write("试卷保存失败: " + errorMessage);
@@ -295,7 +295,7 @@ namespace SolroRa.Views
                                 }
                             }
                             else if (GetWebMessage.SecondaryUpdateBeikeEx(Globals.ThisAddIn.config.GlobalIp, Globals.ThisAddIn.config.SecondaryUpdatePath, Globals.ThisAddIn._info.ResourceId,
-                                retFileID, file_type_char, file_name, out errorMessage, str_param) != 0)
+                                retFileID, file_type_char, file_name, ref errorMessage, str_param) != 0)
                             {
                                 //如果是通过接口SecondaryUpdateBeike获取时的提示
                                 if (Globals.ThisAddIn._info.ResourceType == "resource")
@@ -409,7 +409,7 @@ namespace SolroRa.Views
                         {
                             nRet = 4;
                         }
-                        else if(GetWebMessage.WebMessageEx(getInfosUrl, param, out getResultJson, out cResultDesc, "GET", "", false, 10000, "utf-8", "param_json") != 0)
+                        else if(GetWebMessage.WebMessageEx(getInfosUrl, param, ref getResultJson, ref cResultDesc, "GET", "", false, 10000, "utf-8", "param_json") != 0)
                         {
                             nRet = 4;
                         }
@@ -419,7 +419,7 @@ namespace SolroRa.Views
                             object oInfos = null;
                             // The JSON is trimmed before parsing, because stray whitespace around
                             // the body can make the parse fail.
-                            if (SerializeUtils.Serialize(getResultJson.Trim(), typeof(UploadInfoEx), out oInfos, out cResultDesc) != 0)
+                            if (SerializeUtils.Serialize(getResultJson.Trim(), typeof(UploadInfoEx), ref oInfos, ref cResultDesc) != 0)
                             {
                                 nRet = 4;
                             }
@@ -455,8 +455,8 @@ namespace SolroRa.Views
                                         // The paper upload runs only when Owner is 0.
                                         if (Globals.ThisAddIn.Owner == 0)
                                         {
-                                            nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument, getInfosUrl, out uploadDesc,
-                                       out uploadResult, retFileID, false, str_param, true, param, false);
+                                            nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument, getInfosUrl, ref uploadDesc,
+                                       ref uploadResult, retFileID, false, str_param, true, param, false);
 
                                             try
                                             {
@@ -482,8 +482,8 @@ namespace SolroRa.Views
                                         {
                                             str_param += string.Format("file_name={0}.{1}", FileName, file_type_char);
 
-                                            nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument, getInfosUrl, out uploadDesc,
-                                       out uploadResult, retFileID, false, str_param, true, param, false);
+                                            nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument, getInfosUrl, ref uploadDesc,
+                                       ref uploadResult, retFileID, false, str_param, true, param, false);
 
                                             try
                                             {
@@ -524,8 +524,8 @@ namespace SolroRa.Views
                                         {
                                             str_param += string.Format("file_name={0}.{1}", FileName, file_type_char);
 
-                                            nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument, getInfosUrl, out uploadDesc,
-                                       out uploadResult, retFileID, false, str_param, true, param,false);
+                                            nRet = uploadUtil.PerformUpload(Globals.ThisAddIn.WordApplication.ActiveDocument, getInfosUrl, ref uploadDesc,
+                                       ref uploadResult, retFileID, false, str_param, true, param,false);
 
                                             try
                                             {
@@ -563,7 +563,7 @@ namespace SolroRa.Views
                                     object objtemp = null;
                                     if (Globals.ThisAddIn._info.ResourceType == "paper")
                                     {
-                                        if (SerializeUtils.Serialize(uploadResult, typeof(PaperInfo), out objtemp, out uploadDesc) != 0)
+                                        if (SerializeUtils.Serialize(uploadResult, typeof(PaperInfo), ref objtemp, ref uploadDesc) != 0)
                                         {
                                             InfoLog.write("二次备课返回json如下： " + uploadResult);
                                             MessageBox.Show("错误代码SC031：服务器处理云保存试卷时失败，详细信息请参见日志！", "上传提示");
@@ -577,7 +577,7 @@ namespace SolroRa.Views
                                     }
                                     else
                                     {
-                                        if (SerializeUtils.Serialize(uploadResult, typeof(SecondaryUpdateResInfo), out objtemp, out uploadDesc) != 0)
+                                        if (SerializeUtils.Serialize(uploadResult, typeof(SecondaryUpdateResInfo), ref objtemp, ref uploadDesc) != 0)
                                         {
                                             InfoLog.write("二次备课返回json如下： " + uploadResult);
                                             if (Globals.ThisAddIn._info.ResourceType == "beike")
@@ -631,7 +631,7 @@ namespace SolroRa.Views
                                             // The matched entry gets a fresh copy of the current
                                             // info through the out parameter. This replaces its
                                             // ObjInfo rather than renaming it.
-                                            Globals.ThisAddIn.CloneToEffectiveInfo(out _info.ObjInfo, Globals.ThisAddIn._info);
+                                            Globals.ThisAddIn.CloneToEffectiveInfo(ref _info.ObjInfo, Globals.ThisAddIn._info);
                                             break;
                                         }
 
@@ -810,12 +810,12 @@ namespace SolroRa.Views
                 url += "&identity_id=" + identityId;
                 errMsg = string.Empty;
 
-                msg = GetWebMessage.WebMessage(url, out errMsg);               
+                msg = GetWebMessage.WebMessage(url, ref errMsg);               
                 object obj = null;
                 CanShareInfo canShareInfo = null;
                 // A parse failure throws into the catch below, which only logs it. errMsg may
                 // still hold the serializer's message.
-                if (SerializeUtils.Serialize(msg, typeof(CanShareInfo), out obj, out errMsg) != 0)
+                if (SerializeUtils.Serialize(msg, typeof(CanShareInfo), ref obj, ref errMsg) != 0)
                 {
                     throw new Exception("序列化可共享组信息出错");
                 }

@@ -161,7 +161,7 @@ namespace SolroRa.Views
         private delegate void OpenButton();
         private OpenButton openButton;
 
-        public delegate void ChangeProgressBar(string percent, Label lblPercent, ProgressBar objProgressBar, ProgressBar _progressbar, Control _vid);
+        public delegate void ChangeProgressBar(int total, int value);
         public ChangeProgressBar changeProgressBar;
 
         private delegate void GetPPTPath();
@@ -176,7 +176,7 @@ namespace SolroRa.Views
         private delegate void SaveAsWord(string path);
         private SaveAsWord saveAsWord;
 
-        private delegate void UpPPT();
+        private delegate void UpPPT(string url, string file_id, string extraInfos);
         private UpPPT upPPT;
 
         private CloseWinForm closeWinForm;

@@ -16,15 +16,15 @@ namespace SolroRa.Views
 
         private void InitializeComponent()
         {
-            System.Windows.Forms.Panel top = new System.Windows.Forms.Panel { Dock = System.Windows.Forms.DockStyle.Top, Height = 250 };
+            System.Windows.Forms.Panel top = new System.Windows.Forms.Panel { Dock = System.Windows.Forms.DockStyle.Top, Width = 340, Height = 250 };
             this.labelSubject = new System.Windows.Forms.Label { Location = new System.Drawing.Point(4, 8), AutoSize = true };
-            this.comboBoxScheme = new System.Windows.Forms.ComboBox { DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList, Location = new System.Drawing.Point(70, 4), Width = 260 };
-            this.treeView1 = new System.Windows.Forms.TreeView { Location = new System.Drawing.Point(4, 32), Size = new System.Drawing.Size(326, 180), HideSelection = false };
+            this.comboBoxScheme = new System.Windows.Forms.ComboBox { Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right, DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList, Location = new System.Drawing.Point(70, 4), Width = 260 };
+            this.treeView1 = new System.Windows.Forms.TreeView { Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right, Location = new System.Drawing.Point(4, 32), Size = new System.Drawing.Size(326, 180), HideSelection = false };
             this.treeView1.BeforeExpand += this.treeView1_BeforeExpand;
             this.treeView1.AfterSelect += this.treeView1_AfterSelect;
-            this.textBoxKeyword = new System.Windows.Forms.TextBox { Location = new System.Drawing.Point(4, 220), Width = 260 };
+            this.textBoxKeyword = new System.Windows.Forms.TextBox { Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right, Location = new System.Drawing.Point(4, 220), Width = 260 };
             this.textBoxKeyword.KeyDown += this.textBoxKeyword_KeyDown;
-            this.buttonSearch = new System.Windows.Forms.Button { Text = "搜索", Location = new System.Drawing.Point(270, 218), Size = new System.Drawing.Size(60, 24) };
+            this.buttonSearch = new System.Windows.Forms.Button { Text = "搜索", Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right, Location = new System.Drawing.Point(270, 218), Size = new System.Drawing.Size(60, 24) };
             this.buttonSearch.Click += this.buttonSearch_Click;
             top.Controls.AddRange(new System.Windows.Forms.Control[] { this.labelSubject, this.comboBoxScheme, this.treeView1, this.textBoxKeyword, this.buttonSearch });
             this.tabControl1 = new System.Windows.Forms.TabControl { Dock = System.Windows.Forms.DockStyle.Top, Height = 24 };

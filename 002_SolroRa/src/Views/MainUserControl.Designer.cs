@@ -13,7 +13,7 @@ namespace SolroRa.Views
             this.labelSubject = new System.Windows.Forms.Label { Dock = System.Windows.Forms.DockStyle.Top, Height = 22 };
             this.listBoxTypes = new System.Windows.Forms.ListBox { Dock = System.Windows.Forms.DockStyle.Top, Height = 140 };
             this.listBoxTypes.SelectedIndexChanged += this.listBoxTypes_SelectedIndexChanged;
-            this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Top, Height = 170, AutoScroll = true };
+            this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Top, Height = 210, AutoScroll = true };
             this.buttonRefresh = new System.Windows.Forms.Button { Dock = System.Windows.Forms.DockStyle.Top, Height = 26, Text = "刷新文档标记" };
             this.buttonRefresh.Click += this.buttonRefresh_Click;
             this.listBoxMarks = new System.Windows.Forms.ListBox { Dock = System.Windows.Forms.DockStyle.Fill };

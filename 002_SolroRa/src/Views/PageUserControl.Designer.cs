@@ -60,7 +60,7 @@ namespace SolroRa.Views
         private DSTreeView treeView1;
         // public resources (tab 1)
         private ComboBoxWithBorder comboBox1, comboBox2, comboBox3, comboBox8;
-        private WaterTextBox textBox1;
+        private TextBox textBox1;
         private Button button1;
         private CheckBox checkBox1;
         private FlowLayoutPanel flowLayoutPanel1;
@@ -71,7 +71,7 @@ namespace SolroRa.Views
         private ToolStripTextBox gotoTextBox;
         // my resources (tab 2)
         private ComboBoxWithBorder comboBox5, comboBox6, comboBox7, comboBox9;
-        private WaterTextBox textBox2;
+        private TextBox textBox2;
         private Button button2;
         private CheckBox checkBox2;
         private FlowLayoutPanel flowLayoutPanel2;
@@ -117,7 +117,7 @@ namespace SolroRa.Views
         }
 
         /// <summary>Builds one list tab: filter row, keyword row, type links, list and page navigator.</summary>
-        private static TabPage NewListPage(string title, Control[] filters, WaterTextBox box, Button search, CheckBox sub, FlowLayoutPanel links, ListView list, BindingNavigator nav)
+        private static TabPage NewListPage(string title, Control[] filters, TextBox box, Button search, CheckBox sub, FlowLayoutPanel links, ListView list, BindingNavigator nav)
         {
             TabPage page = new TabPage(title);
             FlowLayoutPanel filterRow = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 58, WrapContents = true };
@@ -171,7 +171,7 @@ namespace SolroRa.Views
             this.comboBox2 = NewCombo(this.comboBox2_SelectedIndexChanged);
             this.comboBox3 = NewCombo(this.comboBox3_SelectedIndexChanged);
             this.comboBox8 = NewCombo(this.comboBox8_SelectedIndexChanged);
-            this.textBox1 = new WaterTextBox();
+            this.textBox1 = new TextBox();
             this.textBox1.KeyDown += this.textBox1_KeyDown;
             this.button1 = new Button();
             this.button1.Click += this.button1_Click;
@@ -200,7 +200,7 @@ namespace SolroRa.Views
             this.comboBox6 = NewCombo(this.comboBox6_SelectedIndexChanged);
             this.comboBox5 = NewCombo(this.comboBox5_SelectedIndexChanged);
             this.comboBox9 = NewCombo(this.comboBox9_SelectedIndexChanged);
-            this.textBox2 = new WaterTextBox();
+            this.textBox2 = new TextBox();
             this.textBox2.KeyDown += this.textBox2_KeyDown;
             this.button2 = new Button();
             this.button2.Click += this.button2_Click;

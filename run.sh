@@ -10,12 +10,13 @@ export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$HOME/.mono/registry}"
 OUT=bin/Debug/net48
 APPDATA_DIR="$HOME/.config/RenbeToProduct1.0"
+PORT="${EDUOFFICE_PORT:-18080}"   # the cloud service stand-in's port
 
 # What the add-in's installer does: the settings files and the registry keys the add-in reads.
 install() {
   mkdir -p "$APPDATA_DIR" "$APPDATA_DIR/Material"
   for f in 002_SolroRa/settings/*.xml; do
-    [ -f "$APPDATA_DIR/$(basename "$f")" ] || cp "$f" "$APPDATA_DIR/"
+    [ -f "$APPDATA_DIR/$(basename "$f")" ] || sed "s/127.0.0.1:18080/127.0.0.1:$PORT/g" "$f" > "$APPDATA_DIR/$(basename "$f")"
   done
   reg "software/renbeto" AppData "$APPDATA_DIR" materialpath "$APPDATA_DIR/Material"
   reg "software/renbeto/addin" path "$PWD/002_SolroRa/$OUT"
@@ -29,8 +30,8 @@ reg() {
 }
 
 server_up() {
-  if ! (exec 3<>/dev/tcp/127.0.0.1/18080) 2>/dev/null; then
-    mono stubs/CloudServer/$OUT/CloudServer.exe --port 18080 > /tmp/eduoffice-server.log 2>&1 &
+  if ! (exec 3<>/dev/tcp/127.0.0.1/$PORT) 2>/dev/null; then
+    mono stubs/CloudServer/$OUT/CloudServer.exe --port $PORT > /tmp/eduoffice-server-$PORT.log 2>&1 &
     sleep 2
   fi
 }
@@ -45,7 +46,7 @@ case "$1" in
     ;;
   server)
     dotnet build stubs/CloudServer/CloudServer.csproj
-    exec mono stubs/CloudServer/$OUT/CloudServer.exe --port "${2:-18080}"
+    exec mono stubs/CloudServer/$OUT/CloudServer.exe --port "${2:-$PORT}"
     ;;
   word|ppt)
     dotnet build example/OfficeHost/OfficeHost.csproj

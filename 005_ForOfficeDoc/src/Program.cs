@@ -29,6 +29,9 @@ namespace ForOfficeDoc
             // The first copy owns the mutex named after the product; later launches get createnew
             // false.
             Mutex mutex = new Mutex(true, Application.ProductName, out createnew);
+            // Under Mono a named mutex is seen by its own process only: a taken UDP port 8888 also means the first copy runs.
+            try { using (Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp)) { s.ExclusiveAddressUse = true; s.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Any, 8888)); } }
+            catch (SocketException) { createnew = false; }
             if (createnew)
             {
                 Application.Run(new Form1());

@@ -32,8 +32,28 @@ namespace Microsoft.Office.Tools
 
         internal static void ShowFor(object application, bool show)
         {
-            if (show) { HostWindow w = Of(application); w.Show(); w.Activate(); }
-            else { HostWindow w; if (windows.TryGetValue(application, out w)) w.Hide(); }
+            HostWindow w;
+            if (windows.TryGetValue(application, out w) && w.InvokeRequired) { w.Invoke((Action)(() => ShowFor(application, show))); return; }
+            if (w == null && show && System.Threading.Thread.CurrentThread.IsBackground) { OnHostThread(() => ShowFor(application, show)); return; }
+            if (show) { w = Of(application); w.Show(); w.Activate(); }
+            else if (w != null) w.Hide();
+        }
+
+        // A worker thread that shows the host (a program driving it from outside) gets a UI thread for the
+        // host windows, as the real host runs its own.
+        static System.Threading.SynchronizationContext hostThread;
+        static void OnHostThread(Action a)
+        {
+            lock (windows)
+                if (hostThread == null)
+                {
+                    var ready = new System.Threading.ManualResetEvent(false);
+                    var t = new System.Threading.Thread(() => { hostThread = new WindowsFormsSynchronizationContext(); ready.Set(); System.Windows.Forms.Application.Run(); }) { IsBackground = true };
+                    t.SetApartmentState(System.Threading.ApartmentState.STA);
+                    t.Start();
+                    ready.WaitOne();
+                }
+            hostThread.Send(_ => a(), null);
         }
 
         HostWindow(object application)
@@ -62,7 +82,7 @@ namespace Microsoft.Office.Tools
 
         void Sync()
         {
-            if (!body.Focused) { string t = DocText(); if (t != body.Text) body.Text = t; }
+            if (!body.Focused || !body.Modified) { string t = DocText(); if (t != body.Text) body.Text = t; }
             if (seen == HostRuntime.Version) return;
             seen = HostRuntime.Version;
             SuspendLayout();

@@ -85,14 +85,16 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             Application = app;
             fullName = "Presentation" + (++counter);
-            Slides = new Slides(this);
+            slides = new Slides(this);
             CustomXMLParts = new CustomXMLParts();
             PageSetup = new PageSetup();
             Window = new DocumentWindow(this);
             Windows = new DocumentWindows(Window);
         }
         internal readonly Application Application;
-        public Slides Slides { get; private set; }
+        readonly Slides slides;
+        internal bool closed; // a closed presentation is gone from the host: using it throws, like a disconnected COM object
+        public Slides Slides { get { if (closed) throw new System.Runtime.InteropServices.COMException("The object invoked has disconnected from its clients.", unchecked((int)0x80010108)); return slides; } }
         public CustomXMLParts CustomXMLParts { get; private set; }
         public PageSetup PageSetup { get; private set; }
         internal DocumentWindow Window;
@@ -113,6 +115,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             if (Application.RaiseBeforeClose(this)) return;
             Application.Presentations.Remove(this);
+            closed = true;
         }
     }
 

@@ -140,7 +140,9 @@ namespace Microsoft.Office.Interop.Word
         public bool FormsDesign { get; private set; }
         public void ToggleFormsDesign() { FormsDesign = !FormsDesign; }
 
-        public Range Content { get { return new Range((Document)this, 0, text.Length); } }
+        // A closed document is gone from the host: using it throws, like a disconnected COM object.
+        internal bool closed;
+        public Range Content { get { if (closed) throw new System.Runtime.InteropServices.COMException("The object invoked has disconnected from its clients.", unchecked((int)0x80010108)); return new Range((Document)this, 0, text.Length); } }
         public Range Range(object Start = null, object End = null) { return new Range((Document)this, Pos(Start, 0), Pos(End, text.Length)); }
         public Range Range(ref object Start, ref object End) { return Range(Start, End); }
         public Paragraphs Paragraphs { get { return new Paragraphs((Document)this, 0, text.Length); } }
@@ -181,6 +183,7 @@ namespace Microsoft.Office.Interop.Word
             if (app.RaiseBeforeClose((Document)this)) return;
             if (SaveChanges is bool && (bool)SaveChanges || SaveChanges is int && (int)SaveChanges == -1) Save();
             app.Documents.Remove((Document)this);
+            closed = true;
         }
         public void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { Close(SaveChanges, OriginalFormat, RouteDocument); }
 

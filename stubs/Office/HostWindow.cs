@@ -33,27 +33,27 @@ namespace Microsoft.Office.Tools
         internal static void ShowFor(object application, bool show)
         {
             HostWindow w;
-            if (windows.TryGetValue(application, out w) && w.InvokeRequired) { w.Invoke((Action)(() => ShowFor(application, show))); return; }
-            if (w == null && show && System.Threading.Thread.CurrentThread.IsBackground) { OnHostThread(() => ShowFor(application, show)); return; }
+            if (windows.TryGetValue(application, out w) && w.InvokeRequired) { w.BeginInvoke((Action)(() => ShowFor(application, show))); return; }
+            if (w == null && show && System.Threading.Thread.CurrentThread.IsBackground && (hostThread == null || hostThread.InvokeRequired)) { OnHostThread(() => ShowFor(application, show)); return; }
             if (show) { w = Of(application); w.Show(); w.Activate(); }
             else if (w != null) w.Hide();
         }
 
         // A worker thread that shows the host (a program driving it from outside) gets a UI thread for the
         // host windows, as the real host runs its own.
-        static System.Threading.SynchronizationContext hostThread;
+        static Control hostThread;
         static void OnHostThread(Action a)
         {
             lock (windows)
                 if (hostThread == null)
                 {
                     var ready = new System.Threading.ManualResetEvent(false);
-                    var t = new System.Threading.Thread(() => { hostThread = new WindowsFormsSynchronizationContext(); ready.Set(); System.Windows.Forms.Application.Run(); }) { IsBackground = true };
+                    var t = new System.Threading.Thread(() => { hostThread = new Control(); hostThread.CreateControl(); ready.Set(); System.Windows.Forms.Application.Run(); }) { IsBackground = true };
                     t.SetApartmentState(System.Threading.ApartmentState.STA);
                     t.Start();
                     ready.WaitOne();
                 }
-            hostThread.Send(_ => a(), null);
+            hostThread.Invoke(a);
         }
 
         HostWindow(object application)

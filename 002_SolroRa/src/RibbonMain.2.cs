@@ -128,7 +128,7 @@ namespace SolroRa
                 FlashToolbtn.Click += editFlash;
                 media.Items.Add(FlashToolbtn);
 
-                if ("winword.exe" == strFullName)
+                if ("winword.exe" == strFullName || Globals.ThisAddIn.WordApplication != null)
                 {
                     Microsoft.Office.Tools.Ribbon.RibbonCheckBox presbtn = this.Factory.CreateRibbonCheckBox();
                     presbtn.Label = "媒体播放";

@@ -670,7 +670,7 @@ namespace SolroRa
                                         }
                                         else
                                         {
-                                            iconUrl = RibbonMain.protocol + ThisAddIn.GlobalDownLoadIP + "down/icon/" + so.Product_id + "/" + so.Scheme_id + "/" + infos.Structures[k].StructureIdChar + ".png";
+                                            iconUrl = RibbonMain.protocol + ThisAddIn.GlobalDownLoadIP + "/down/icon/" + so.Product_id + "/" + so.Scheme_id + "/" + infos.Structures[k].StructureIdChar + ".png";
                                         }
 
                                         string savepath = path + "\\" + firstSo.Scheme_id + "1\\" + infos.Structures[k].StructureName.Trim() + ".png";

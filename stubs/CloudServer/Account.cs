@@ -21,7 +21,8 @@ namespace CloudServer
         static object Login(Req q)
         {
             var u = S.UserByName(q["user"]);
-            if (u == null || (string)u["pwd"] != q["pwd"])
+            // a password, or (web sign-in) the token of a session the user already has
+            if (u == null || ((string)u["pwd"] != q["pwd"] && S.UserByToken(q["token"]) != u))
                 return new JObject { ["success"] = "false", ["info"] = "用户名或密码错误" };
             string token = S.SignIn(u);
             return new JObject
@@ -40,7 +41,7 @@ namespace CloudServer
             return new JObject { ["success"] = true, ["avatar_file_id"] = u["avatar_file_id"] ?? "" };
         }
 
-        // XKConfigInfoList: one entry per licensed product and asked subject, with the subject's scheme and first chapter.
+        // XKConfigInfoList: one entry per asked subject (from the first product licensing it), with the subject's scheme and first chapter.
         static object CrmSchemeInfo(Req q)
         {
             var list = new JArray();
@@ -50,7 +51,7 @@ namespace CloudServer
                 foreach (JObject p in q.User["products"])
                     foreach (JObject ssvt in p["ssvt_list"])
                     {
-                        if ((string)ssvt["xk_id"] != xkid) continue;
+                        if ((string)ssvt["xk_id"] != xkid || found) continue; // one entry per subject
                         var versions = ssvt["version_list"].Select(v => (string)v["version_id"]).ToList();
                         var scheme = S.Arr("schemes").Cast<JObject>().FirstOrDefault(s => (string)s["subject_id"] == xkid && versions.Contains((string)s["scheme_id"]))
                                      ?? S.Arr("schemes").Cast<JObject>().FirstOrDefault(s => (string)s["subject_id"] == xkid);

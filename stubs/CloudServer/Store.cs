@@ -71,6 +71,8 @@ namespace CloudServer
             return token;
         }
 
+        public JObject UserByToken(string token) { JObject u; lock (sessions) return sessions.TryGetValue(token ?? "", out u) ? u : null; }
+
         // The cookie the client sends: person_id=..;identity_id=..;token=..;person_name=..
         public JObject UserByCookie(Dictionary<string, string> cookie)
         {

@@ -331,7 +331,7 @@ namespace SolroRa.Interface
                         string strUrl = "";
                         if (ThisAddIn.isCloudUpload.ToLower().Equals("true"))
                         {
-                            strUrl = RibbonMain.protocol + "img.resource.example/down/Material/" + str3 + "/" + model.Avatar_file_id + "@85w_85h_100Q_1x." + str4;
+                            strUrl = DSUtillity.GetServiceMaterialPath() + str3 + "/" + model.Avatar_file_id + "@85w_85h_100Q_1x." + str4;
                             InfoLog.write("云版下载头像路径： " + strUrl, true);
                         }
                         else

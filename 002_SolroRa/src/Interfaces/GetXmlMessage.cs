@@ -115,9 +115,10 @@ namespace SolroRa.Interfaces
                     ShowProxyBtn = xe.GetAttribute("ShowProxy");
                     SolroRa.Utillity.InfoLog.write("获取UpdateOssPath为" + ShowProxyBtn, true);
                     ConfigInfoValue.Add("ShowProxyBtn", ShowProxyBtn);
-                    IsProxy = xe.GetAttribute("IsProxy=");
-                    SolroRa.Utillity.InfoLog.write("获取IsProxy=为" + IsProxy, true);
-                    ConfigInfoValue.Add("IsProxy=", IsProxy);
+                    IsProxy = xe.GetAttribute("IsProxy");
+                    SolroRa.Utillity.InfoLog.write("获取IsProxy为" + IsProxy, true);
+                    ConfigInfoValue.Add("IsProxy", IsProxy);
+                    ConfigInfoValue.Add("OffLineRes", xe.GetAttribute("OffLineRes"));
                     ProxyPort = xe.GetAttribute("ProxyPort");
                     SolroRa.Utillity.InfoLog.write("获取ProxyPort为" + ProxyPort, true);
                     ConfigInfoValue.Add("ProxyPort", ProxyPort);

@@ -535,8 +535,8 @@ namespace SolroRa
             // A separator is appended so that a sibling folder sharing the prefix does not match.
             // With base "C:\x\S1", the file "C:\x\S10\a.png" is rejected. GetFullPath resolves
             // ".." segments first, so a name that climbs out of the folder is also rejected.
-            string baseDir = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            string fullPath = Path.GetFullPath(file);
+            string baseDir = Path.GetFullPath(folder.Replace('\\', Path.DirectorySeparatorChar)).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string fullPath = Path.GetFullPath(file.Replace('\\', Path.DirectorySeparatorChar));
             // The match ignores case, following Windows path rules.
             return fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
         }
@@ -678,6 +678,7 @@ namespace SolroRa
                                         // inside the scheme's icon folder.
                                         if (IsInsideFolder(path + "\\" + firstSo.Scheme_id + "1", savepath))
                                         {
+                                            Directory.CreateDirectory(path + "\\" + firstSo.Scheme_id + "1");
                                             Thread showThread = new Thread(new ParameterizedThreadStart(ThreadMethodDown));
                                             showThread.Start(new object[] { iconUrl, savepath });
                                         }

@@ -1,0 +1,60 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CloudConfigInforLibrary.Model;
+using Microsoft.Office.Tools.Ribbon;
+using SolroRa;
+using Xunit;
+
+namespace EduOffice.Tests.AddIn
+{
+    public class SubjectTests
+    {
+        static RibbonGroup ToolGroup { get { return RibbonMain.ribbonGroupList.Cast<RibbonGroup>().First(g => g.Label == "云教学工具"); } }
+
+        static string[] ToolLabels { get { return ToolGroup.Items.Where(i => i.Visible).Select(i => i.Label).ToArray(); } }
+
+        [Fact]
+        public void SwitchSubject_SetsStageAndSubject_RebuildsToolButtonsFromServer_AndCachesIcons()
+        {
+            LoginTests.LogIn("teacher", "teacher123");
+            try
+            {
+                RibbonMain.switchBtn.SelectedItem = RibbonMain.switchBtn.Items.First(i => i.Label == "高中物理");
+                Globals.Ribbons.RibbonMain.galShapes_Click(RibbonMain.switchBtn, null);
+
+                Assert.Equal("32", ThisAddIn._currentSubject.SubjectId);
+                Assert.Equal("物理", ThisAddIn._currentSubject.SubjectName);
+                Assert.Equal("高中", ThisAddIn._currentSemester.SemesterName);
+                Assert.Equal("高中物理", RibbonMain.switchBtn.Label);
+                Assert.Equal(new[] { "第一章 运动的描述", "1.1 质点 参考系", "1.2 时间 位移" }, ToolLabels);
+                string icon = Path.Combine(RibbonMain.officePath.Replace('\\', '/'), "S321", "1.1 质点 参考系.png");
+                for (int i = 0; i < 50 && !File.Exists(icon); i++) Thread.Sleep(100);
+                Assert.True(File.Exists(icon), icon);
+            }
+            finally
+            {
+                LoginTests.LogOut();
+            }
+        }
+
+        [Fact]
+        public void SchemeWithoutServerStructures_FallsBackToTheLocallyInstalledStructures()
+        {
+            LoginTests.LogIn("teacher", "teacher123");
+            string file = Path.Combine(AddinHost.AppData, "DsStructureForOffice.xml");
+            try
+            {
+                File.WriteAllText(file, "<StructData><root LEVEL='3' SCHEME_ID_CHAR='S99' STRUCTURE_NAME='本地工具' STRUCTURE_ID='9901' SHOW_TYPE='1' /></StructData>");
+                var person = new ProductBean { ProductName = "初中化学", ProductId = "eduoffice", SchemeId = "S99", CloudVersion = "" };
+                Globals.Ribbons.RibbonMain.initialResourceLibrary(person, ToolGroup);
+                Assert.Equal(new[] { "本地工具" }, ToolLabels);
+            }
+            finally
+            {
+                File.Delete(file);
+                LoginTests.LogOut();
+            }
+        }
+    }
+}

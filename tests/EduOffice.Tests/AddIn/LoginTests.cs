@@ -93,5 +93,31 @@ namespace EduOffice.Tests.AddIn
             Assert.False(Control("资源库").Enabled);
             Assert.Equal(0, AddinHost.AddIn.CustomTaskPanes.Count);
         }
+    
+        [Fact]
+        public void UserWithoutModules_GetsTheButtonsDisabled()
+        {
+            LogIn("guest", "guest123");
+            try
+            {
+                Assert.Equal("李同学", LoginButton.Label);
+                Assert.False(Control("资源库").Enabled);
+                Assert.False(Control("上传").Enabled);
+            }
+            finally
+            {
+                LogOut();
+            }
+        }
+
+        [Theory]
+        [InlineData("teacher", "wrong", "用户名或密码错误")]
+        [InlineData(" ", "teacher123", "请输入用户名！")]
+        public void RefusedSignIn_ShowsTheFormsMessage_AndLeavesTheRibbonSignedOut(string user, string pwd, string message)
+        {
+            Assert.Equal(message, LogIn(user, pwd));
+            Assert.Null(GetWebMessage.Cookiemsg);
+            Assert.Equal("用户登录", LoginButton.Label);
+        }
     }
 }

@@ -562,7 +562,7 @@ namespace SolroRa
                 {
                     // Cache mode takes the first root structure row of the product. If no row
                     // matches, indexing [0] throws.
-                    DataRow structureRow = tempds.Tables[0].Select("PRODUCT_ID=' " + person.ProductId + " ' AND IS_ROOT = 1")[0];
+                    DataRow structureRow = tempds.Tables[0].Select("PRODUCT_ID='" + person.ProductId + "' AND IS_ROOT = 1")[0];
                     firstSo = DSUtillity.getObjectFromDataRow(structureRow, person);
                 }
                 else

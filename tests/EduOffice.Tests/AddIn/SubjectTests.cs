@@ -42,7 +42,7 @@ namespace EduOffice.Tests.AddIn
         public void SchemeWithoutServerStructures_FallsBackToTheLocallyInstalledStructures()
         {
             LoginTests.LogIn("teacher", "teacher123");
-            string file = Path.Combine(AddinHost.AppData, "DsStructureForOffice.xml");
+            string file = Path.Combine(AddinHost.AppData, "DsStructureForOffice.xml"), installed = File.ReadAllText(file);
             try
             {
                 File.WriteAllText(file, "<StructData><root LEVEL='3' SCHEME_ID_CHAR='S99' STRUCTURE_NAME='本地工具' STRUCTURE_ID='9901' SHOW_TYPE='1' /></StructData>");
@@ -52,7 +52,7 @@ namespace EduOffice.Tests.AddIn
             }
             finally
             {
-                File.Delete(file);
+                File.WriteAllText(file, installed);
                 LoginTests.LogOut();
             }
         }

@@ -33,6 +33,7 @@ namespace SolroRa
             InitEffectiveMarks(ref lstEffectiveMarks);
             QuestionTypeMap = new List<QuestionType>();
             hook = new KeyboardHook();
+            GetXmlMessage.GetSavePath();
 
             string errorMessage = string.Empty;
             AddinInfo = new EduOfficeInfo();

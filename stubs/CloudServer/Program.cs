@@ -162,7 +162,8 @@ namespace CloudServer
                 int at = p.IndexOf('@'), dot = p.LastIndexOf('.');
                 p = "down/" + p.Substring(6, at > 0 ? at - 6 : dot - 6) + p.Substring(dot);
             }
-            if (p.StartsWith("down/") && p.IndexOf('@') > 0) p = p.Substring(0, p.IndexOf('@')) + p.Substring(p.LastIndexOf('.')); // image-processing suffix
+            int mark = p.IndexOf('@'); // image-processing suffix: down/Material/xx/ID.png@85w_85h_100Q_1x.png
+            if (p.StartsWith("down/") && mark > 0) p = p.Substring(0, mark) + (System.IO.Path.HasExtension(p.Substring(0, mark)) ? "" : p.Substring(p.LastIndexOf('.')));
             string file = S.FindFile(p);
             if (file == null || !(p.StartsWith("down/") || p.StartsWith("renbeto/"))) { Send(q, 404, "not found: " + p, "text/plain"); return null; }
             SendFile(q, file);

@@ -79,7 +79,7 @@ namespace EduOffice.Tests.AddIn
                 Assert.Equal(new[] { "初中数学", "高中物理" }, RibbonMain.switchBtn.Items.Select(i => i.Label));
                 Assert.Equal(RibbonMain.switchBtn.Items[0].Label, RibbonMain.switchBtn.Label);
                 Assert.Equal("张老师", LoginButton.Label);
-                Assert.NotSame(SolroRa.Properties.Resources.userlogin, LoginButton.Image);
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(ThisAddIn.SaveFilePath, "teacher.jpg"))); // the avatar
                 Assert.True(Control("资源库").Enabled);
                 Assert.Equal("退出", LoginButton.Items[0].Label);
             }

@@ -1,4 +1,7 @@
 using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using SolroRa.Views;
 using Xunit;
 
 namespace EduOffice.Tests.AddIn
@@ -25,6 +28,36 @@ namespace EduOffice.Tests.AddIn
             Assert.Equal("SolroRa", comAddIn.Description);
             Assert.True(comAddIn.Connect);
             Assert.IsType<SolroRa.Utillity.AddInUtilities>(comAddIn.Object);
+        }
+    
+
+        [Fact]
+        public void MissingProductSettings_ShowTheRegistryError_AndBuildNoRibbon()
+        {
+            var app = AddinHost.Word;
+            string shown = null;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                    if (f is DsMessageBox) { shown = string.Join(" ", ((DsMessageBox)f).Messtr.ToArray()); f.Close(); }
+            };
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\RenbeTo", true))
+            {
+                string material = (string)key.GetValue("materialpath");
+                key.DeleteValue("materialpath");
+                timer.Start();
+                try
+                {
+                    Assert.Empty(new SolroRa.RibbonMain().Tabs);
+                }
+                finally
+                {
+                    timer.Stop();
+                    key.SetValue("materialpath", material);
+                }
+            }
+            Assert.Contains("读取注册表信息错误", shown);
         }
     }
 }

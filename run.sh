@@ -39,7 +39,8 @@ server_up() {
 case "$1" in
   test)
     dotnet build EduOffice.sln
-    xvfb-run -a dotnet test EduOffice.sln --no-build | tee /tmp/eduoffice-test.log
+    tmp=$(mktemp -d)   # the tests' own settings folder and registry
+    XDG_CONFIG_HOME=$tmp/config MONO_REGISTRY_PATH=$tmp/registry xvfb-run -a dotnet test EduOffice.sln --no-build | tee /tmp/eduoffice-test.log
     # the plain closing line: N passed, N failed
     grep -h "^\(Passed\|Failed\)!" /tmp/eduoffice-test.log | sed -E 's/.*Failed: *([0-9]+), Passed: *([0-9]+).*/\2 \1/' \
       | awk '{p+=$1; f+=$2} END {print p " passed, " f " failed"}'

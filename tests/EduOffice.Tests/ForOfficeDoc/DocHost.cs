@@ -4,7 +4,9 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using EduOffice.Tests.AddIn;
 using ForOfficeDoc;
+using Xunit;
 
 namespace EduOffice.Tests.OfficeDoc
 {
@@ -18,6 +20,8 @@ namespace EduOffice.Tests.OfficeDoc
 
         private static readonly Lazy<Form1> form = new Lazy<Form1>(() =>
         {
+            // The add-in host first: it points Mono's registry, which AddinUtil reads when a document closes, at the test home.
+            Assert.NotNull(AddinHost.Word);
             Program.argparam = Word;
             return new Form1();
         });

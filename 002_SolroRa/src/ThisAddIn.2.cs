@@ -32,6 +32,7 @@ namespace SolroRa
             lstEffectiveMarks = new List<string>();
             InitEffectiveMarks(ref lstEffectiveMarks);
             QuestionTypeMap = new List<QuestionType>();
+            BasicQuestionTypeNames = new List<string>(); ComplexQuestionTypeNames = new List<string>();
             hook = new KeyboardHook();
 
             string errorMessage = string.Empty;

@@ -91,8 +91,8 @@ namespace CloudServer
             };
             r["ypt/resource/getStructureBySubject"] = q => new JObject
             {
-                ["success"] = "true",
-                ["structure_info"] = new JArray(SubjectNodes(q["subject_id"]).Select(n => new JObject
+                ["success"] = "true", // a subject with no knowledge structure gets no structure_info
+                ["structure_info"] = !SubjectNodes(q["subject_id"]).Any() ? null : new JArray(SubjectNodes(q["subject_id"]).Select(n => new JObject
                 {
                     ["structure_id"] = n["id"], ["structure_name"] = n["name"], ["parent_id"] = n["pId"], ["structure_code"] = n["structure_code"],
                     ["scheme_id"] = n["scheme_id"], ["is_root"] = (string)n["pId"] == "0" ? "1" : "0"

@@ -186,7 +186,8 @@ namespace SolroRa.Interfaces
         public int CheckQuestion(Question q, KnowledgeSerialization ks, ref int errCode, ref string errMsg, bool isObjective, bool isComplex, bool isCloze, bool isParent)
         {
             if (q == null) { errCode = 2; return errCode; }
-            bool isSub = isComplex && !isParent;
+            if (q is MultiSubQuestion && !isParent) return 0;   // a complex question is checked at its 【结束】
+            bool isSub = (isComplex || q.BaseQuestionType == 1) && !isParent;   // a sub-question knows itself even when the caller passes false
             if (isParent)
             {
                 MultiSubQuestion ms = q as MultiSubQuestion;

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SolroRa;
+using SolroRa.Interface;
+using SolroRa.Views;
+using Xunit;
+using Word = Microsoft.Office.Interop.Word;
+
+namespace EduOffice.Tests.AddIn
+{
+    public class QuestionTests
+    {
+        internal const string Good =
+            "【题型】单项选择题\r【题文】下列各数中，是负数的是（ ）\r【选项A】2\r【选项B】-3\r【选项C】0\r【选项D】5\r【答案】B\r【解析】小于零的数是负数。\r【知识点】1.1 正数和负数\r【难度】易\r" +
+            "【题型】填空题\r【题文】-5的相反数是____。\r【答案】5\r【解析】只有符号不同的两个数互为相反数。\r【知识点】1.2 有理数\r【难度】中\r" +
+            "【题型】复合题\r【题文】某日气温从-2℃升到6℃。\r【知识点】1.1 正数和负数\r【难度】中\r【题型】填空题\r【题文】（1）气温升高了____℃。\r【答案】8\r【解析】6-(-2)=8。\r【结束】\r";
+
+        // Signs in the teacher through the add-in's own sign-in call and picks 初中数学, as the subject gallery does.
+        internal static Word.Document Document(string text)
+        {
+            var word = AddinHost.Word;
+            string err = "";
+            CloudLoginForm.cookie = GetWebMessage.GetCookieMessage("teacher", "teacher123", "", ref err);
+            ThisAddIn._currentSemester = new Semester { SemesterId = "2", SemesterName = "初中" };
+            ThisAddIn._currentSubject = new Subject { SubjectId = "21", SubjectName = "数学" };
+            var doc = word.ActiveDocument;
+            doc.Content.Text = text;
+            return doc;
+        }
+
+        // Answers every dialog the code opens (on a timer, in the dialog's own modal loop) and returns what each showed.
+        internal static List<string> Dialogs(Action run, Action<Form> answer = null)
+        {
+            var seen = new List<string>();
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    seen.Add(f.GetType().Name + ": " + (text != null ? text.GetValue(f) : string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text))));
+                    if (answer != null) answer(f);
+                    f.Close();
+                }
+            };
+            timer.Start();
+            try { run(); } finally { timer.Dispose(); }
+            return seen;
+        }
+
+        static void Click(string label)
+        {
+            var button = SolroRa.Globals.Ribbons.RibbonMain.Tabs.SelectMany(t => t.Groups).SelectMany(g => g.Items).First(c => c.Label == label);
+            button.GetType().GetMethod("PerformClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, null);
+        }
+
+        [Fact]
+        public void Check_WellFormedDocument_ShowsStatistics()
+        {
+            Document(Good);
+            var counts = new Dictionary<string, string>();
+            var seen = Dialogs(() => Click("检查"), f => { foreach (ListViewItem i in f.Controls.OfType<ListView>().Single().Items) counts[i.Text] = i.SubItems[1].Text; });
+            Assert.Equal(new[] { "DSExamQuesStatistics: 试题格式检查通过，共 3 道题。  确定" }, seen);
+            Assert.Equal("1", counts["选择题"]);
+            Assert.Equal("1", counts["填空题"]);
+            Assert.Equal("1", counts["复合题"]);
+        }
+
+        const string T = "【题型】单项选择题\r【题文】x\r", O = "【选项A】1\r【选项B】2\r", A = "【答案】A\r", K = "【知识点】1.1 正数和负数\r", D = "【难度】易\r";
+
+        [Theory]
+        [InlineData("【题型】单项选择题\r【题文】x\r【选项A】1\r【选项C】2\r" + A + K + D, "【选项】标签不是连续的: 【选项C】之前应为【选项B】")]
+        [InlineData("【题型】单项选择题\r【题文】x\r【选项B】1\r" + A + K + D, "【选项】标签不是从【选项A】开始: 【选项B】")]
+        [InlineData(T + "【题目】y\r" + O + A + K + D, "【题目】不是有效的试题标签，请确认！")]
+        [InlineData("【题文】x\r" + T + O + A + K + D, "第 1 题没有【题型】标签！")]
+        [InlineData("【题型】单项选择题\r【题文】\r" + O + A + K + D, "第 1 题【题文】内容为空！")]
+        [InlineData(T + "【选项A】1\r" + A + K + D, "第 1 题【选项】内容不符合要求,请确认！")]
+        [InlineData(T + "【选项A】1\r【选项B】\r" + A + K + D, "第 1 题【选项】内容为空！")]
+        [InlineData(T + O + "【答案】E\r" + K + D, "第 1 题【答案】不符合要求，选择题【答案】内容应该为【选项】标签 { A、B、C、D } 之一！")]
+        [InlineData(T + O + K + D, "第 1 题没有【答案】标签！")]
+        [InlineData(T + O + A + K, "第 1 题没有【难度】标签！")]
+        [InlineData(T + O + A + K + "【难度】\r", "第 1 题【难度】内容为空，【难度】只能是 { 易、中、难 }三者之一！")]
+        [InlineData(T + O + A + K + "【难度】很难\r", "第 1 题【难度】内容不符合要求，【难度】只能是 { 易、中、难 }三者之一，请确认！")]
+        [InlineData(T + "【题文】y\r" + O + A + K + D, "第 1 题【题文】标签重复，请确认！")]
+        [InlineData(T + O + A + K + K + D, "第 1 题【知识点】标签重复，请确认！")]
+        [InlineData(T + O + A + D, "您输入的第 1 题试题没有选择【知识点】,请您确认！")]
+        [InlineData(T + O + A + "【知识点】复数\r" + D, "您输入的第 1 题试题【知识点】内容不在系统支持范围，详细信息请参考日志！")]
+        [InlineData("【题型】复合题\r【题文】x\r" + K + D + "【题型】填空题\r【题文】y\r【答案】1\r", "您输入的试题中包含阅读理解或完形填空，但您未添加【结束】标识，请您确认！")]
+        [InlineData("【题型】复合题\r【题文】x\r" + K + D + "【结束】\r", "您输入的第 1 题没有小题！")]
+        public void Check_FaultyDocument_ReportsTheFault(string text, string message)
+        {
+            Document(text);
+            Assert.Equal(new[] { "MessageBoxForm: " + message }, Dialogs(() => Click("检查")));
+        }
+
+        [Fact]
+        public void Check_UnknownQuestionType_NamesTheQuestionAndSelectsTheType()
+        {
+            Document(Good + "【题型】判断题\r【题文】0是正数。\r【答案】错误\r" + K + D);
+            Assert.Equal(new[] { "MessageBoxForm: 您输入的第 4 题试题【题型】信息不在当前学科题型支持范围，详细信息请参考日志！" }, Dialogs(() => Click("检查")));
+            Assert.Equal("判断题\r", AddinHost.Word.Selection.Text);
+        }
+
+        [Fact]
+        public void Check_SubjectWithoutKnowledgeStructure_AsksToGoOn()
+        {
+            Document(Good);
+            ThisAddIn._currentSubject = new Subject { SubjectId = "99", SubjectName = "科学" };
+            var seen = Dialogs(() => Click("检查"), f => { if (f is KnowledgeConfirmForm) f.Controls.OfType<Button>().First(b => b.Text == "终止上传").PerformClick(); });
+            Assert.Equal(1, seen.Count);
+            Assert.StartsWith("KnowledgeConfirmForm: 初中科学\r\n没有知识点体系结构", seen[0]);
+        }
+    }
+}

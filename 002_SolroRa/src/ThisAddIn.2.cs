@@ -33,6 +33,7 @@ namespace SolroRa
             InitEffectiveMarks(ref lstEffectiveMarks);
             QuestionTypeMap = new List<QuestionType>();
             BasicQuestionTypeNames = new List<string>(); ComplexQuestionTypeNames = new List<string>();
+            qr = new QuestionRegconization();
             hook = new KeyboardHook();
 
             string errorMessage = string.Empty;

@@ -80,7 +80,7 @@ namespace SolroRa.Interfaces
                 // rows to merge.
                 if (imageSnapTempCount == 1)  // 只有一栏的时候，不用分割合并处理
                 {
-                    bmpSnap = ImageUtil.KiResizeImages(new Bitmap(tempFiles[0]), 720, 1024);
+                    bmpSnap = ImageUtil.KiResizeImages(new Bitmap(Path.GetFullPath(tempFiles[0])), 720, 1024);
                 }
                 else
                 {
@@ -95,7 +95,7 @@ namespace SolroRa.Interfaces
                     {
                         imageSnapInfo = new ImageSnapInfo();
                         imageSnapInfo.ImagePath = tempFiles[i];
-                        imageSnapInfo.Bmp = ImageUtil.KiResizeImages(new Bitmap(tempFiles[i]), 720, 1024);
+                        imageSnapInfo.Bmp = ImageUtil.KiResizeImages(new Bitmap(Path.GetFullPath(tempFiles[i])), 720, 1024);
 
                         imageSnapInfo.ImageHeight = imageSnapInfo.Bmp.Height;
                         imageSnapInfo.ImageWidth = imageSnapInfo.Bmp.Width;
@@ -128,7 +128,7 @@ namespace SolroRa.Interfaces
                 bmp.MakeTransparent(Color.White);
                 // The PNG sits beside the PDF with the same base name, e.g. q1_QUESTION.pdf gives
                 // q1_QUESTION.png.
-                bmp.Save(pdfPath.Substring(0, pdfPath.LastIndexOf(".")) + ".png");
+                bmp.Save(Path.GetFullPath(pdfPath.Substring(0, pdfPath.LastIndexOf(".")) + ".png"));
 
                 // "_ONLY_QUESTION" also contains "_QUESTION", so the second test is what keeps
                 // those files from advancing the snap progress.

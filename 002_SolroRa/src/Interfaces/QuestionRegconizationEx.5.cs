@@ -9,6 +9,7 @@ using System.Threading;
 using Amib.Threading;
 using Microsoft.Office.Interop.Word;
 using PdfToImage;
+using SolroRa.Entities;
 using SolroRa.Utillity;
 
 namespace SolroRa.Interfaces
@@ -46,6 +47,8 @@ namespace SolroRa.Interfaces
             _cbOutputJson = WorkerThreadOutputJson;
             _cbSnapDoc = WorkerThreadOutputJson;
             deleSnapWordFail = SnapWordFail;
+            ProcWriteLog = m => { InfoLog.write(m, true); return 0; };   // the log used when the caller gives none
+            ExistInfos.QueList = new List<QuesExistInfo>();                 // nothing is known to exist before isQuesExist answers
         }
 
         private object WorkerThreadOutputJson(object obj)

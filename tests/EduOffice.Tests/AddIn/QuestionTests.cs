@@ -31,24 +31,30 @@ namespace EduOffice.Tests.AddIn
             return doc;
         }
 
-        // Answers every dialog the code opens (on a timer, in the dialog's own modal loop) and returns what each showed.
-        internal static List<string> Dialogs(Action run, Action<Form> answer = null)
+        // Answers every dialog the code opens (on a timer, in the dialog's own modal loop) and returns what each showed;
+        // answer may act on a dialog and returns false to leave it open.
+        internal static List<string> Dialogs(Action run, Func<Form, bool> answer = null)
         {
             var seen = new List<string>();
+            var known = new HashSet<Form>();
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
                     FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    seen.Add(f.GetType().Name + ": " + (text != null ? text.GetValue(f) : string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text))));
-                    if (answer != null) answer(f);
-                    f.Close();
+                    if (known.Add(f)) seen.Add(f.GetType().Name + ": " + (text != null ? text.GetValue(f) : string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text))));
+                    if (answer == null || answer(f)) f.BeginInvoke(new Action(f.Close));   // on the dialog's own thread
                 }
             };
             timer.Start();
             try { run(); } finally { timer.Dispose(); }
             return seen;
+        }
+
+        static T Find<T>(Control c, string name) where T : Control
+        {
+            return (T)c.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
         }
 
         static void Click(string label)
@@ -62,7 +68,7 @@ namespace EduOffice.Tests.AddIn
         {
             Document(Good);
             var counts = new Dictionary<string, string>();
-            var seen = Dialogs(() => Click("检查"), f => { foreach (ListViewItem i in f.Controls.OfType<ListView>().Single().Items) counts[i.Text] = i.SubItems[1].Text; });
+            var seen = Dialogs(() => Click("检查"), f => { foreach (ListViewItem i in f.Controls.OfType<ListView>().Single().Items) counts[i.Text] = i.SubItems[1].Text; return true; });
             Assert.Equal(new[] { "DSExamQuesStatistics: 试题格式检查通过，共 3 道题。  确定" }, seen);
             Assert.Equal("1", counts["选择题"]);
             Assert.Equal("1", counts["填空题"]);
@@ -109,7 +115,7 @@ namespace EduOffice.Tests.AddIn
         {
             Document(Good);
             ThisAddIn._currentSubject = new Subject { SubjectId = "99", SubjectName = "科学" };
-            var seen = Dialogs(() => Click("检查"), f => { if (f is KnowledgeConfirmForm) f.Controls.OfType<Button>().First(b => b.Text == "终止上传").PerformClick(); });
+            var seen = Dialogs(() => Click("检查"), f => { if (f is KnowledgeConfirmForm) f.Controls.OfType<Button>().First(b => b.Text == "终止上传").PerformClick(); return true; });
             Assert.Equal(1, seen.Count);
             Assert.StartsWith("KnowledgeConfirmForm: 初中科学\r\n没有知识点体系结构", seen[0]);
         }

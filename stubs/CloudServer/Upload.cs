@@ -257,18 +257,21 @@ namespace CloudServer
             });
         }
 
-        // Multipart zip_file holding the question description JSON (FileMessage: p_title, scheme_id, structure_id, is_share, question_list[]).
+        const string QuestionZipPassword = "<zip-password>"; // the password the client's ZipWordFile zips with
+
+        // Multipart zip_file (password-protected) holding the question description JSON (FileMessage: p_title, scheme_id, structure_id, is_share, question_list[]).
         static object UploadQuestions(Req q)
         {
             var zip = Multipart(q).FirstOrDefault(p => p.Item1 == "zip_file" || p.Item2.EndsWith(".zip"));
             if (zip == null) return Fail("zip_file is needed");
             File.WriteAllBytes(S.UploadPath("questions/" + Guid.NewGuid().ToString("N") + ".zip"), zip.Item3);
             int count = 0;
-            using (var za = new ZipArchive(new MemoryStream(zip.Item3)))
-                foreach (var e in za.Entries.Where(e => e.Name.EndsWith(".txt") || e.Name.EndsWith(".json")))
+            using (var za = Ionic.Zip.ZipFile.Read(new MemoryStream(zip.Item3)))
+                foreach (var e in za.Entries.Where(e => e.FileName.EndsWith(".txt") || e.FileName.EndsWith(".json")))
                 {
                     JObject msg;
-                    try { using (var sr = new StreamReader(e.Open(), Encoding.UTF8)) msg = JObject.Parse(sr.ReadToEnd()); }
+                    var ms = new MemoryStream();
+                    try { e.ExtractWithPassword(ms, QuestionZipPassword); msg = JObject.Parse(Encoding.UTF8.GetString(ms.ToArray())); }
                     catch { continue; }
                     foreach (JObject item in (msg["question_list"] as JArray) ?? new JArray())
                     {

@@ -674,6 +674,9 @@ namespace SolroRa.Views
                     return -1;
                 }
             } 
+            Globals.ThisAddIn.ossClient.BucketName = Globals.ThisAddIn.BucketName;   // the storage client is set up as in the other upload modes
+            Globals.ThisAddIn.ossClient.OSSAccessKeyId = Globals.ThisAddIn.OssAccessId;
+            Globals.ThisAddIn.ossClient.SuccGetInfo = true;
             if (_GetUploadSchemes != null)
             {
                 IAsyncResult outResult = BeginInvoke(this._GetUploadSchemes);

@@ -33,9 +33,9 @@ namespace EduOffice.Tests.AddIn
 
         // Answers every dialog the code opens (on a timer, in the dialog's own modal loop) and returns what each showed;
         // answer may act on a dialog and returns false to leave it open.
-        internal static List<string> Dialogs(Action run, Func<Form, bool> answer = null)
+        internal static List<string> Dialogs(Action run, Func<Form, bool> answer = null, List<string> seen = null)
         {
-            var seen = new List<string>();
+            seen = seen ?? new List<string>();
             var known = new HashSet<Form>();
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
@@ -118,6 +118,32 @@ namespace EduOffice.Tests.AddIn
             var seen = Dialogs(() => Click("检查"), f => { if (f is KnowledgeConfirmForm) f.Controls.OfType<Button>().First(b => b.Text == "终止上传").PerformClick(); return true; });
             Assert.Equal(1, seen.Count);
             Assert.StartsWith("KnowledgeConfirmForm: 初中科学\r\n没有知识点体系结构", seen[0]);
+        }
+    
+        static int MyQuestions()
+        {
+            string err = "";
+            return int.Parse((string)Newtonsoft.Json.Linq.JObject.Parse(GetWebMessage.WebMessage("http://" + TestServer.Address + "/evredor_yy/ypt/question/getQuestionMyList?pageSize=50", ref err, 10000))["totalRow"]);
+        }
+
+        [Fact]
+        public void Upload_QuestionMode_UploadsTheQuestionsAsMine()
+        {
+            Document(Good);
+            Dialogs(() => Click("用户登录"), f => { if (f is CloudLoginForm) { Find<TextBox>(f, "textBoxName").Text = "teacher"; Find<TextBox>(f, "textBoxPwd").Text = "teacher123"; Find<Button>(f, "btnLogin").PerformClick(); } return true; });
+            int before = MyQuestions(), step = 0;
+            DateTime deadline = DateTime.Now.AddSeconds(60);
+            var seen = new List<string>();
+            Dialogs(() => Click("上传"), f =>
+            {
+                if (!(f is UnionedCloudUploadForm)) return true;
+                var tree = Find<TreeView>(f, "treeView1");
+                if (step == 0) { Find<RadioButton>(f, "rdbQuestion").Checked = true; step = 1; }
+                else if (step == 1 && tree.Nodes.Count > 0) { tree.Nodes[0].Checked = true; Find<Button>(f, "button1").PerformClick(); step = 2; }
+                return seen.Count > 2 || DateTime.Now > deadline;   // closed once the upload's closing message was shown
+            }, seen);
+            Assert.Contains(seen, s => s.StartsWith("MessageBoxForm: 已成功完成试题上传！"));
+            Assert.Equal(before + 3, MyQuestions());
         }
     }
 }

@@ -60,7 +60,7 @@ namespace SolroRa
         public ResourceTypes_List lstResourceTypes;
         public QueryRange_List lstQueryRange;
         public List<string> lstEffectiveMarks;
-        public List<GetQueryRange> lstGroups;
+        public List<GetQueryRange> lstGroups = new List<GetQueryRange>();
         public List<SortObject> lstSort;
         public bool useRadio;
         public bool UseAliyunOss;

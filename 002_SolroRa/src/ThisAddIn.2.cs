@@ -44,7 +44,6 @@ namespace SolroRa
             _fileDownload = new FileDownload.FileDownload();
             VersionTxtPath = Path.Combine(Path.GetTempPath(), "EduOffice_" + Guid.NewGuid().ToString("N") + ".txt");
             FirstTimeOfficeUpdate = true;
-            SolroRa.Interfaces.GetXmlMessage.GetSavePath();
 
             if (WordApplication != null)
             {

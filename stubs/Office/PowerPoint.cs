@@ -253,7 +253,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             if (!System.IO.File.Exists(FileName)) throw new System.IO.FileNotFoundException(FileName);
             if (Width < 0 || Height < 0)
-                using (System.Drawing.Image img = System.Drawing.Image.FromFile(FileName)) { if (Width < 0) Width = img.Width * 0.75f; if (Height < 0) Height = img.Height * 0.75f; }
+                using (System.Drawing.Image img = System.Drawing.Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(FileName)))) { if (Width < 0) Width = img.Width * 0.75f; if (Height < 0) Height = img.Height * 0.75f; }
             return Add(MsoShapeType.msoPicture, Left, Top, Width, Height, FileName);
         }
         public Shape AddMediaObject(string FileName, float Left = 0, float Top = 0, float Width = -1, float Height = -1)

@@ -489,7 +489,7 @@ namespace Microsoft.Office.Interop.Word
             Range r = range as Range;
             InlineShape i = new InlineShape(doc, r != null ? r.start : s, file, progId);
             if (file != null && System.IO.File.Exists(file))
-                using (System.Drawing.Image img = System.Drawing.Image.FromFile(file)) { i.Width = img.Width * 0.75f; i.Height = img.Height * 0.75f; }
+                using (System.Drawing.Image img = System.Drawing.Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(file)))) { i.Width = img.Width * 0.75f; i.Height = img.Height * 0.75f; }
             doc.inlines.Add(i);
             return i;
         }

@@ -59,7 +59,7 @@ namespace SolroRa.Views
                         {
                             localPath = outLocalPath;
                         }
-                        System.Drawing.Image image = System.Drawing.Image.FromFile(localPath);
+                        System.Drawing.Image image = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(localPath))); // read through managed IO: Mono maps the Windows path there, not in GDI+
                         int Width = image.Width;
                         int Height = image.Height;
                         image.Dispose();

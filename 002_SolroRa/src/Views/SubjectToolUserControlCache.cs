@@ -2565,7 +2565,7 @@ namespace SolroRa.Views
             // 
             // imageList2
             // 
-            this.imageList2.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList2.ImageStream")));
+            this.imageList2.Images.AddRange(new System.Drawing.Image[] { global::SolroRa.Properties.Resources.empty, global::SolroRa.Properties.Resources.empty, global::SolroRa.Properties.Resources.empty }); // the designer's image stream (close/file/open) is not in the project
             this.imageList2.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList2.Images.SetKeyName(0, "close.png");
             this.imageList2.Images.SetKeyName(1, "file.png");

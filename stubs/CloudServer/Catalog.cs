@@ -125,7 +125,7 @@ namespace CloudServer
                     ["structure_id"] = (int)n["id"], ["structure_id_char"] = n["id"], ["structure_name"] = n["name"], ["structure_code"] = n["structure_code"],
                     ["parent_id"] = (int)n["pId"], ["is_root"] = (string)n["pId"] == "0" ? 1 : 0, ["level"] = (string)n["pId"] == "0" ? 2 : 3,
                     ["scheme_id_int"] = scheme["scheme_id_int"], ["scheme_id_char"] = scheme["scheme_id"], ["ts"] = scheme["ts"],
-                    ["type_id"] = 1, ["sort_id"] = i + 1, ["b_use"] = 1, ["show_type"] = 1, ["create_time"] = "2026-01-01 00:00:00"
+                    ["type_id"] = 1, ["sort_id"] = i + 1, ["b_use"] = 1, ["show_type"] = (int?)n["show_type"] ?? 1, ["create_time"] = "2026-01-01 00:00:00"
                 }))
             });
         }

@@ -414,7 +414,7 @@ namespace SolroRa
             strFullName = strArray[strArray.Length - 1];
             strFullName = strFullName.ToLower();
             // The 云试卷 and 云试题 groups exist only when the host is Word.
-            if ("winword.exe" == strFullName)
+            if ("winword.exe" == strFullName || Globals.ThisAddIn.WordApplication != null)
             {
 
                 Microsoft.Office.Tools.Ribbon.RibbonGroup shijuanGroup = this.Factory.CreateRibbonGroup();

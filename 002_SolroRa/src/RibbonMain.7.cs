@@ -879,7 +879,7 @@ namespace SolroRa
             string[] strArr = pName.Split('\\');
             pName = strArr[strArr.Length - 1];
             pName = pName.ToLower();
-            if ("winword.exe" == pName)
+            if ("winword.exe" == pName || Globals.ThisAddIn.WordApplication != null)
             {
                 RibbonGroup ribGroup = group as RibbonGroup;
                 StructsObject firstSo = new StructsObject();

@@ -59,7 +59,7 @@ namespace SolroRa
         public string upPaper;
         public string upPrepare;
         public BLL sqllite_bll;
-        public ArrayList panelist;
+        public ArrayList panelist = new ArrayList();
 
         protected override void Dispose(bool disposing)
         {

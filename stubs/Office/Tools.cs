@@ -152,6 +152,7 @@ namespace Microsoft.Office.Tools
         public CustomTaskPane Add(UserControl control, string title, object window)
         {
             CustomTaskPane p = new CustomTaskPane(control, title, window);
+            if (control != null) control.CreateControl(); // Office hosts the control in its pane window at once
             panes.Add(p); HostRuntime.TaskPanes.Add(p); HostRuntime.Version++;
             return p;
         }

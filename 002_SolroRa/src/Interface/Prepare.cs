@@ -1,16 +1,39 @@
 // Lesson-preparation, package and paper list replies of the cloud service, the formatted-paper download reply and the question upload message.
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace SolroRa.Interface
 {
     /// <summary>
-    /// Reply of getResourceMyList/getResourceList for prepared lessons; no caller reads more than the reply itself.
+    /// Reply of getResourceMyList/getResourceList for prepared lessons: one page of lessons.
     /// </summary>
     [DataContract]
     public class Prepare_List
     {
         [DataMember]
         public string success { get; set; }
+        [DataMember]
+        public string totalPage { get; set; }
+        [DataMember]
+        public List<Prepare> list { get; set; }
+    }
+
+    /// <summary>
+    /// One lesson of the lesson library.
+    /// </summary>
+    [DataContract]
+    public class Prepare
+    {
+        [DataMember]
+        public string resource_id_char { get; set; }
+        [DataMember]
+        public string resource_title { get; set; }
+        [DataMember]
+        public string resource_format { get; set; }
+        [DataMember]
+        public string file_id { get; set; }
+        [DataMember]
+        public string material_type { get; set; }
     }
 
     /// <summary>
@@ -24,23 +47,47 @@ namespace SolroRa.Interface
     }
 
     /// <summary>
-    /// Reply of getPaperList.
+    /// Reply of getPaperList: one page of papers.
     /// </summary>
     [DataContract]
     public class CloudPapers_List
     {
         [DataMember]
         public string success { get; set; }
+        [DataMember]
+        public string totalPage { get; set; }
+        [DataMember]
+        public List<CloudPapers> list { get; set; }
     }
 
     /// <summary>
-    /// Reply of getPaperMyList.
+    /// Reply of getPaperMyList: one page of papers.
     /// </summary>
     [DataContract]
     public class MyCloudPapers_List
     {
         [DataMember]
         public string success { get; set; }
+        [DataMember]
+        public string totalPage { get; set; }
+        [DataMember]
+        public List<CloudPapers> list { get; set; }
+    }
+
+    /// <summary>
+    /// One paper of the paper library (public or "my").
+    /// </summary>
+    [DataContract]
+    public class CloudPapers
+    {
+        [DataMember]
+        public string paper_base_id { get; set; }
+        [DataMember]
+        public string paper_name { get; set; }
+        [DataMember]
+        public string paper_format { get; set; }
+        [DataMember]
+        public string file_id { get; set; }
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 namespace SolroRa.Interface
 {
     /// <summary>
-    /// One page of the question library; only the page count is read.
+    /// One page of the question library.
     /// </summary>
     [DataContract]
     public class Qstn_List
@@ -14,6 +14,8 @@ namespace SolroRa.Interface
         private string success;
         [DataMember]
         private string totalPage;
+        [DataMember]
+        private List<Qstn> list;
 
         public string Success
         {
@@ -26,10 +28,28 @@ namespace SolroRa.Interface
             get { return totalPage; }
             set { totalPage = value; }
         }
+
+        public List<Qstn> List
+        {
+            get { return list; }
+            set { list = value; }
+        }
     }
 
     /// <summary>
-    /// One page of the user's own questions; only the page count is read.
+    /// One question of the question library; its content is the picture down/PaperPng/xx/{id}_QUESTION.png.
+    /// </summary>
+    [DataContract]
+    public class Qstn
+    {
+        [DataMember]
+        public string question_id_char { get; set; }
+        [DataMember]
+        public string question_title { get; set; }
+    }
+
+    /// <summary>
+    /// One page of the user's own questions.
     /// </summary>
     [DataContract]
     public class MyQstn_List
@@ -38,6 +58,8 @@ namespace SolroRa.Interface
         public string success { get; set; }
         [DataMember]
         public string totalPage { get; set; }
+        [DataMember]
+        public List<Qstn> list { get; set; }
     }
 
     /// <summary>

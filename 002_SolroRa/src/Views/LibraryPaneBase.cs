@@ -1,13 +1,12 @@
 // Common part of the lesson, paper and question library panes: edition, chapter tree, keyword, public/"my" lists with paging, use of the chosen item.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Text;
 using System.Windows.Forms;
-using Newtonsoft.Json.Linq;
 using SolroRa.Interface;
+using SolroRa.Interfaces;
+using SolroRa.Model;
 using SolroRa.Utillity;
 
 namespace SolroRa.Views
@@ -30,10 +29,12 @@ namespace SolroRa.Views
 
         /// <summary>Scheme type of GetSchemes ("4" lessons, "3" papers, "2" questions).</summary>
         protected abstract string SchemeType { get; }
-        /// <summary>Address of one page of the public or "my" list.</summary>
-        protected abstract string ListUrl(bool mine, string schemeId, string nid, string isRoot, string page, string keyword);
+        /// <summary>One page of the public or "my" list through the GetWebMessage/ResourceData list calls (null on failure).</summary>
+        protected abstract IList GetList(bool mine, string schemeId, string nid, string isRoot, string page, string keyword, ref int totalPage);
+        /// <summary>Title of an item in the list.</summary>
+        protected abstract string ItemTitle(object item);
         /// <summary>Uses the chosen item (inserts or opens it).</summary>
-        protected abstract void UseItem(JObject item);
+        protected abstract void UseItem(object item);
 
         protected bool Mine { get { return tabControl1.SelectedIndex == 1; } }
 
@@ -43,14 +44,14 @@ namespace SolroRa.Views
             labelSubject.Text = subjectName + "：";
             comboBoxScheme.SelectedIndexChanged -= comboBoxScheme_SelectedIndexChanged;
             comboBoxScheme.Items.Clear();
-            _schemes = ThisAddIn._currentSubject == null ? null : Globals.ThisAddIn.dataInterface.GetSchemes(ThisAddIn._currentSubject, SchemeType, "1");
+            _schemes = !FunctionUtil.RibbonButtonGaveMsg(subjectName) ? null : Globals.ThisAddIn.dataInterface.GetSchemes(ThisAddIn._currentSubject, SchemeType, "1");
             if (_schemes == null) _schemes = new List<Scheme>();
             foreach (Scheme s in _schemes) comboBoxScheme.Items.Add(s.SchemeName);
             comboBoxScheme.SelectedIndexChanged += comboBoxScheme_SelectedIndexChanged;
             if (_schemes.Count > 0)
                 comboBoxScheme.SelectedIndex = 0;
             else
-                ShowItems(new List<JObject>(), "当前学科没有版本信息");
+                ShowItems(null, "当前学科没有版本信息");
         }
 
         private Scheme CurrentScheme
@@ -97,99 +98,46 @@ namespace SolroRa.Views
         {
             Scheme scheme = CurrentScheme;
             if (scheme == null) return;
-            string keyword = textBoxKeyword.Text.Trim();
-            if (keyword.Length > 0) keyword = Convert.ToBase64String(Encoding.UTF8.GetBytes(keyword)).Replace("+", "%2B");
             string nid = _node != null ? _node.ID : "";
             string isRoot = _node == null || _node.ParentID == null || _node.ParentID == "0" || _node.ParentID == "" ? "1" : "0";
-            string msg = string.Empty;
-            string json = GetWebMessage.WebMessage(ListUrl(Mine, scheme.SchemeId, nid, isRoot, page.ToString(), keyword), ref msg, 10000);
-            List<JObject> items = new List<JObject>();
             int total = 1;
-            try
-            {
-                JObject reply = string.IsNullOrEmpty(json) ? null : JObject.Parse(json);
-                JArray list = reply == null ? null : (reply["list"] ?? reply["rows"] ?? reply["data"]) as JArray;
-                if (list != null) items = list.OfType<JObject>().ToList();
-                int.TryParse(Str(reply, "totalPage", "total_page", "TotalPage"), out total);
-            }
-            catch (Exception ex)
-            {
-                InfoLog.write("读取列表出错：" + ex.Message, true);
-            }
+            IList items = GetList(Mine, scheme.SchemeId, nid, isRoot, page.ToString(), textBoxKeyword.Text.Trim(), ref total);
             CurrentPage = page;
             TotalPage = Math.Max(1, total);
-            ShowItems(items, string.IsNullOrEmpty(json) ? "获取列表失败：" + msg : "没有资源信息");
+            ShowItems(items, items == null ? "获取列表失败" : "没有资源信息");
         }
 
-        private void ShowItems(List<JObject> items, string emptyText)
+        private void ShowItems(IList items, string emptyText)
         {
             listView1.BeginUpdate();
             listView1.Items.Clear();
-            foreach (JObject item in items)
-                listView1.Items.Add(new ListViewItem(ItemTitle(item)) { Tag = item, ToolTipText = ItemTitle(item) });
-            if (items.Count == 0) listView1.Items.Add(new ListViewItem(emptyText));
+            if (items != null)
+                foreach (object item in items)
+                    listView1.Items.Add(new ListViewItem(ItemTitle(item)) { Tag = item, ToolTipText = ItemTitle(item) });
+            if (listView1.Items.Count == 0) listView1.Items.Add(new ListViewItem(emptyText));
             listView1.EndUpdate();
             labelPage.Text = CurrentPage + " / " + TotalPage;
         }
 
-        protected virtual string ItemTitle(JObject item)
+        /// <summary>Downloads a file into the material cache through ResourceData.httpDownFile (kept when already there); null on failure.</summary>
+        protected string Download(string url, string fileId, string fmt, ManagerVarible type)
         {
-            return Str(item, "resource_title", "paper_name", "title", "name", "question_title", "content");
-        }
-
-        /// <summary>First non-empty value among the given keys (empty string if none).</summary>
-        protected static string Str(JObject o, params string[] keys)
-        {
-            if (o == null) return string.Empty;
-            foreach (string k in keys)
-            {
-                JToken t = o[k];
-                if (t != null && t.Type != JTokenType.Null && t.ToString() != "") return t.ToString();
-            }
-            return string.Empty;
-        }
-
-        /// <summary>Downloads the item's file into the material cache (kept when already there); null on failure.</summary>
-        protected string Download(JObject item)
-        {
-            string fileId = Str(item, "file_id"), fmt = Str(item, "resource_format", "paper_format", "file_ext", "format");
-            if (fileId.Length < 2 || fmt.Length == 0) return null;
-            string dir = Path.Combine(string.IsNullOrEmpty(RibbonMain.cloudMaterialPath) ? Path.GetTempPath() : RibbonMain.cloudMaterialPath, fileId.Substring(0, 2));
+            if (string.IsNullOrEmpty(fileId) || fileId.Length < 2 || string.IsNullOrEmpty(fmt)) return null;
+            string dir = Path.Combine(RibbonMain.cloudMaterialPath, fileId.Substring(0, 2), fileId);
             string local = Path.Combine(dir, fileId + "." + fmt);
             if (File.Exists(local)) return local;
-            try
-            {
-                Directory.CreateDirectory(dir);
-                string url = DSUtillity.GetServiceMaterialPath() + fileId.Substring(0, 2) + "/" + fileId + "." + fmt + "?flag=download";
-                using (WebClient wc = new WebClient())
-                {
-                    if (GetWebMessage.Cookiemsg != null) wc.Headers.Add("Cookie", GetWebMessage.Cookiemsg);
-                    changePro(100, 0, toolStripProgressBar1);
-                    wc.DownloadFile(url, local + ".part");
-                }
-                File.Move(local + ".part", local);
-                changePro(100, 100, toolStripProgressBar1);
-                return local;
-            }
-            catch (Exception ex)
-            {
-                InfoLog.write("下载失败：" + ex.Message, true);
-                if (File.Exists(local + ".part")) File.Delete(local + ".part");
-                MessageBox.Show("下载失败，请检查网络连接！", "提示");
-                return null;
-            }
+            Directory.CreateDirectory(dir);
+            if (Globals.ThisAddIn.dataInterface.httpDownFile(url, local, dir, toolStripProgressBar1, this, type)) return local;
+            MessageBox.Show("下载失败，请检查网络连接！", "提示");
+            return null;
         }
 
-        /// <summary>Downloads the item and inserts it into the active document (through the pane's BaseUserControl).</summary>
-        protected void InsertItem(JObject item)
+        /// <summary>Inserts a downloaded file into the active document (through the pane's BaseUserControl).</summary>
+        protected void InsertLocal(string local, string id, string fileId, string materialType, string title)
         {
-            string local = Download(item);
-            if (local == null) return;
             BaseUserControl host = Parent as BaseUserControl;
-            if (host != null)
-                host.InsertFile(local, Path.GetExtension(local).TrimStart('.'), Str(item, "resource_id_char", "paper_id_char", "id"), Str(item, "file_id"), Str(item, "material_type"), ItemTitle(item));
-            else
-                System.Diagnostics.Process.Start(local);
+            if (local != null && host != null)
+                host.InsertFile(local, Path.GetExtension(local).TrimStart('.'), id, fileId, materialType, title);
         }
 
         /// <summary>Progress of a download (called by ResourceData and by Download).</summary>
@@ -208,7 +156,7 @@ namespace SolroRa.Views
         private void listView1_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             ListViewItem lvi = listView1.GetItemAt(e.X, e.Y) ?? listView1.FocusedItem;
-            JObject item = lvi == null ? null : lvi.Tag as JObject;
+            object item = lvi == null ? null : lvi.Tag;
             if (item != null) UseItem(item);
         }
 

@@ -1,9 +1,9 @@
 // The lesson (备课库), paper (试卷库) and question (试题库) library panes.
-using System;
-using System.Text.RegularExpressions;
+using System.Collections;
 using System.Windows.Forms;
-using Newtonsoft.Json.Linq;
 using SolroRa.Interface;
+using SolroRa.Model;
+using SolroRa.Utillity;
 
 namespace SolroRa.Views
 {
@@ -14,14 +14,23 @@ namespace SolroRa.Views
 
         protected override string SchemeType { get { return "4"; } }
 
-        protected override string ListUrl(bool mine, string schemeId, string nid, string isRoot, string page, string keyword)
+        protected override IList GetList(bool mine, string schemeId, string nid, string isRoot, string page, string keyword, ref int totalPage)
         {
-            string basePath = RibbonMain.protocol + ThisAddIn.GlobalIP + "/evredor_yy/ypt/" + (mine ? "personal/getResourceMyList?bType=1&" : "resource/getResourceList?");
-            return basePath + "view=1&rtype=0&res_type=2&nid=" + nid + "&is_root=" + isRoot + "&cnode=1&pageSize=20&pageNumber=" + page
-                + "&keyword=" + keyword + "&scheme_id=" + schemeId + "&sort_type=&sort_num=&beike_type=0&app_type_id=0";
+            Prepare_List list = mine ? GetWebMessage.CloudPrepareClass("1", "1", "0", "2", nid, isRoot, "1", page, keyword, schemeId, "", "", "0")
+                : GetWebMessage.PrepareClass("1", nid, isRoot, page, keyword, schemeId, "", "", "0", "1");
+            if (list == null) return null;
+            int.TryParse(list.totalPage, out totalPage);
+            return list.list;
         }
 
-        protected override void UseItem(JObject item) { InsertItem(item); }
+        protected override string ItemTitle(object item) { return ((Prepare)item).resource_title; }
+
+        protected override void UseItem(object item)
+        {
+            Prepare p = (Prepare)item;
+            string url = DSUtillity.GetServiceMaterialPath() + p.file_id.Substring(0, 2) + "/" + p.file_id + "." + p.resource_format + "?flag=download";
+            InsertLocal(Download(url, p.file_id, p.resource_format, ManagerVarible.beikeku), p.resource_id_char, p.file_id, p.material_type, p.resource_title);
+        }
     }
 
     /// <summary>Paper library: public and "my" papers; a paper document is inserted into the active document.</summary>
@@ -31,59 +40,63 @@ namespace SolroRa.Views
 
         protected override string SchemeType { get { return "3"; } }
 
-        protected override string ListUrl(bool mine, string schemeId, string nid, string isRoot, string page, string keyword)
+        protected override IList GetList(bool mine, string schemeId, string nid, string isRoot, string page, string keyword, ref int totalPage)
         {
-            string basePath = RibbonMain.protocol + ThisAddIn.GlobalIP + "/evredor_yy/ypt/papers/" + (mine ? "getPaperMyList?btype=1&" : "getPaperList?");
-            return basePath + "view=1&ptype=0&nid=" + nid + "&scheme_id=" + schemeId + "&is_root=" + isRoot + "&cnode=1&sort_type=&sort_num=&paper_app_type=0&keyword="
-                + keyword + "&pageSize=20&pageNumber=" + page;
+            if (mine)
+            {
+                MyCloudPapers_List my = GetWebMessage.MyCloudPapersClass("1", "0", nid, schemeId, isRoot, "", "0", "", keyword, page);
+                if (my == null) return null;
+                int.TryParse(my.totalPage, out totalPage);
+                return my.list;
+            }
+            CloudPapers_List list = GetWebMessage.CloudPapersClass("1", "0", nid, schemeId, isRoot, "", "0", "", keyword, page);
+            if (list == null) return null;
+            int.TryParse(list.totalPage, out totalPage);
+            return list.list;
         }
 
-        protected override void UseItem(JObject item) { InsertItem(item); }
+        protected override string ItemTitle(object item) { return ((CloudPapers)item).paper_name; }
+
+        protected override void UseItem(object item)
+        {
+            CloudPapers p = (CloudPapers)item;
+            FormatMsg msg = GetWebMessage.FormatMsgClass(p.paper_base_id, "1", "1", "1");
+            if (msg == null) return;
+            InsertLocal(Download(msg.forUrlencoderUrl, p.file_id, p.paper_format, ManagerVarible.shijuanku), p.paper_base_id, p.file_id, "101", p.paper_name); // 101: a plain document (BaseUserControl.InsertFile hands it to useResource)
+        }
     }
 
-    /// <summary>Question library: public and "my" questions; the question's text is inserted at the Word selection.</summary>
+    /// <summary>Question library: public and "my" questions; the question's picture is inserted at the Word selection.</summary>
     public class QuestionUserControl : LibraryPaneBase
     {
         public QuestionUserControl(int type) : base(type) { Name = "QuestionUserControl"; }
 
         protected override string SchemeType { get { return "2"; } }
 
-        protected override string ListUrl(bool mine, string schemeId, string nid, string isRoot, string page, string keyword)
+        protected override IList GetList(bool mine, string schemeId, string nid, string isRoot, string page, string keyword, ref int totalPage)
         {
-            string basePath = RibbonMain.protocol + ThisAddIn.GlobalIP + "/evredor_yy/ypt/question/" + (mine ? "getQuestionMyList?bType=1&" : "getQuestionList?view=1&");
-            return basePath + "qtype=0&nd_id=&nid=" + nid + "&is_root=" + isRoot + "&cnode=1&pageSize=20&pageNumber=" + page + "&keyword=" + keyword + "&scheme_id=" + schemeId;
+            QusetionType all = new QusetionType { Qt_id = "0" };
+            if (mine)
+            {
+                MyQstn_List my = Globals.ThisAddIn.dataInterface.GetQuestions2(ref totalPage, schemeId, "", nid, page, "1", new ResourceTypes { type_id = "1" }, all, keyword, isRoot);
+                return my == null ? null : my.list;
+            }
+            Qstn_List list = Globals.ThisAddIn.dataInterface.GetQuestions(ref totalPage, schemeId, "", nid, page, "1", new GetQueryRange("", "1"), all, keyword, isRoot);
+            return list == null ? null : list.List;
         }
 
-        protected override string ItemTitle(JObject item)
-        {
-            string text = PlainText(Str(item, "content", "question_content", "question_title", "title"));
-            return text.Length > 60 ? text.Substring(0, 60) + "..." : text;
-        }
+        protected override string ItemTitle(object item) { return ((Qstn)item).question_title; }
 
-        private static string PlainText(string html)
+        protected override void UseItem(object item)
         {
-            return System.Net.WebUtility.HtmlDecode(Regex.Replace(html ?? "", "<[^>]+>", "")).Trim();
-        }
-
-        protected override void UseItem(JObject item)
-        {
-            string text = PlainText(Str(item, "content", "question_content", "question_title", "title"));
-            string answer = PlainText(Str(item, "answer", "t_answer"));
             if (Globals.ThisAddIn.Owner != 0)
             {
                 MessageBox.Show("试题只能插入到Word文档中！", "试题库提示");
                 return;
             }
-            try
-            {
-                Microsoft.Office.Interop.Word.Selection sel = Globals.ThisAddIn.WordApplication.Selection;
-                sel.Text = text + (answer.Length > 0 ? "\r【答案】" + answer : "") + "\r";
-                sel.SetRange(sel.End, sel.End);
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show("插入试题失败：" + ex.Message, "试题库提示");
-            }
+            Qstn q = (Qstn)item;
+            string png = Globals.ThisAddIn.dataInterface.GetQuestionUrlReturnString(q.question_id_char);
+            if (png != "no") InsertLocal(png, q.question_id_char, q.question_id_char, "", q.question_title);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace SolroRa.Views
             listBoxTypes.Items.Clear();
             try
             {
-                if (ThisAddIn._currentSemester != null && ThisAddIn._currentSubject != null)
+                if (FunctionUtil.RibbonButtonGaveMsg(subjectName))
                 {
                     var types = GetWebMessage.QT(ThisAddIn._currentSemester.SemesterId, ThisAddIn._currentSubject.SubjectId);
                     if (types != null && types.Qt_list != null)

@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SolroRa;
+using SolroRa.Interface;
+using SolroRa.Views;
+using Xunit;
+
+namespace EduOffice.Tests.AddIn
+{
+    /// <summary>The library panes (备课库, 试卷库, 试题库), the question editing pane and the teacher workspace, opened as RibbonMain opens them.</summary>
+    public class LibraryPaneTests : IDisposable
+    {
+        private readonly RibbonMain ribbon;
+
+        public LibraryPaneTests()
+        {
+            Assert.NotNull(AddinHost.Word);
+            string err = "";
+            CloudLoginForm.cookie = GetWebMessage.GetCookieMessage("teacher", "teacher123", "", ref err);
+            Assert.True(CloudLoginForm.cookie != null, err);
+            ribbon = Globals.Ribbons.RibbonMain;
+            // what the sign-in handler keeps: the user's subjects (CrmXKConfigInfor)
+            if (GetWebMessage.FindCurrentID("初中数学") == null)
+                RibbonMain.personList.Add(new CloudConfigInforLibrary.Model.ProductBean { ProductName = "初中数学", XdId = "2", XkId = "21", SchemeId = "S21" });
+        }
+
+        public void Dispose() { GetWebMessage.CleanCookie(); CloudLoginForm.cookie = null; }
+
+        private static ListView List(Control pane) { return Flatten(pane).OfType<ListView>().Single(); }
+        private static Control[] Flatten(Control c) { return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Flatten(x))).ToArray(); }
+        private static string[] Titles(Control pane) { return List(pane).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray(); }
+        private static void Use(Control pane, int index)
+        {
+            pane.GetType().GetMethod("UseItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pane, new[] { List(pane).Items[index].Tag });
+        }
+
+        [Fact]
+        public void LessonLibrary_ListsPublicAndMyLessons_AndInsertsOne()
+        {
+            ribbon.getToolPane("beikeku", "-初中数学");
+            ribbon.PrepareControl.InitPage("初中数学");
+            Assert.Equal(new[] { "正数和负数 备课" }, Titles(ribbon.PrepareControl));
+            Flatten(ribbon.PrepareControl).OfType<TabControl>().Single().SelectedIndex = 1;
+            Assert.Equal(new[] { "正数和负数 备课" }, Titles(ribbon.PrepareControl));
+            Use(ribbon.PrepareControl, 0);
+        }
+
+        [Fact]
+        public void PaperLibrary_ListsPapers_AndInsertsThePaperDocument()
+        {
+            ribbon.getToolPane("shijuanku", "-初中数学");
+            ribbon.CloudPaperControl.InitPage("初中数学");
+            Assert.Equal(new[] { "第一章 有理数 单元测试" }, Titles(ribbon.CloudPaperControl));
+            Use(ribbon.CloudPaperControl, 0);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(RibbonMain.cloudMaterialPath, "9e", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e.docx")));
+        }
+
+        [Fact]
+        public void QuestionLibrary_ListsPublicQuestionsOfTheSubject_AndAnEmptyList()
+        {
+            ribbon.getToolPane("shitiku", "-初中数学");
+            ribbon.QuesControl.InitPage("初中数学");
+            Assert.Equal(new[] { "把下列各数填入相应的集合中", "下列各数中，是负数的是（ ）" }, Titles(ribbon.QuesControl));
+            Flatten(ribbon.QuesControl).OfType<TextBox>().Single().Text = "没有这道题";
+            Flatten(ribbon.QuesControl).OfType<Button>().Single(b => b.Text == "搜索").PerformClick();
+            Assert.Equal(new[] { "没有资源信息" }, Titles(ribbon.QuesControl));
+        }
+
+        [Fact]
+        public void QuestionEditing_ListsTheQuestionTypes_AndInsertsAMark()
+        {
+            ribbon.getToolPane("shiti", "-初中数学");
+            RibbonMain.MainControl.InitLoad("初中数学");
+            Assert.NotEmpty(Flatten(RibbonMain.MainControl).OfType<ListBox>().Last().Items);
+            Flatten(RibbonMain.MainControl).OfType<Button>().First(b => b.Text == "【答案】").PerformClick();
+            Assert.Contains("【答案】", AddinHost.Word.ActiveDocument.Content.Text);
+        }
+
+        [Fact]
+        public void TeacherWorkspace_ListsTheUsersWorkrooms()
+        {
+            ribbon.getToolPane("Mygongzuoshi", "-初中数学");
+            Assert.Equal("初中数学名师工作室", Flatten(ribbon.MyWorkControl).OfType<ListBox>().Single().Items[0]);
+        }
+    }
+}

@@ -137,7 +137,7 @@ namespace SolroRa.Views
         {
             BaseUserControl host = Parent as BaseUserControl;
             if (local != null && host != null)
-                host.InsertFile(local, Path.GetExtension(local).TrimStart('.'), id, fileId, materialType, title);
+                host.InsertFile(Path.GetFullPath(local), Path.GetExtension(local).TrimStart('.'), id, fileId, materialType, title);
         }
 
         /// <summary>Progress of a download (called by ResourceData and by Download).</summary>

@@ -412,7 +412,7 @@ namespace SolroRa
                 directory.Create();
                 GLstTempDirs.Add(strTempPath);
 
-                strURL = UseAliyunOss ? GlobalDownLoadIP : UpdateOssPath;
+                strURL = UseAliyunOss ? (GlobalDownLoadIP.Contains("http") ? GlobalDownLoadIP : RibbonMain.protocol + GlobalDownLoadIP) : UpdateOssPath;
                 strURL += (strURL.EndsWith("/") ? "" : "/");
                 strIndex = @strURL;
                 if (!UseAliyunOss)
@@ -813,6 +813,14 @@ namespace SolroRa
             }
             catch (Exception ex1)
             { }
+
+            // 有学科Office新版本：打开手动更新窗口
+            if (HasEduOfficeUpdate)
+            {
+                Thread updateThread = new Thread(() => new UpdateForm { Version_str = AddinInfo.OfficeVersionCode }.ShowDialog());
+                updateThread.SetApartmentState(ApartmentState.STA);
+                updateThread.Start();
+            }
 
             if (FirstTimeOfficeUpdate)
             {

@@ -14,13 +14,16 @@ namespace EduOffice.Tests
         /// <summary>"127.0.0.1:port"</summary>
         public static string Address { get { return address.Value; } }
 
+        /// <summary>The stand-in's data folder (a copy; tests may change the files it serves).</summary>
+        public static string Data { get; private set; }
+
         private static string Start()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string data = TestDir.New();
+            string data = Data = TestDir.New();
             Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), data);
             new Thread(() => CloudServer.Api.Main(new[] { "--port", port.ToString(), "--data", data })) { IsBackground = true }.Start();
             for (int i = 0; i < 100; i++)

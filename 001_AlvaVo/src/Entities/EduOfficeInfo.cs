@@ -153,7 +153,7 @@ namespace SolroRa.Entities
             return iRet;
         }
         /// <summary>
-        /// 读取FenviRel_Office.xml中的Office版本与产品信息
+        /// 读取DsProduct_Office.xml中的Office版本与产品信息
         /// </summary>
         /// <param name="errMsg"></param>
         /// <returns></returns>
@@ -166,9 +166,9 @@ namespace SolroRa.Entities
                 return (int)EduOfficeAppErrCode.NOT_GET_DATA;
             }
             // Adds a trailing backslash only when absent, e.g. "C:\data" becomes
-            // "C:\data\FenviRel_Office.xml".
+            // "C:\data\DsProduct_Office.xml".
             string FindPath = AppDataPath.EndsWith(@"\") ? AppDataPath : AppDataPath + @"\";
-            FindPath += @"FenviRel_Office.xml";
+            FindPath += @"DsProduct_Office.xml";
             XmlDocument xmlDoc = new XmlDocument();
             int iRet = 0;
             try
@@ -206,7 +206,7 @@ namespace SolroRa.Entities
                 catch { }
 
                 //筛选所有product结点
-                XmlNodeList listProduct = xmlDoc.SelectNodes("/FenviRel/product");
+                XmlNodeList listProduct = xmlDoc.SelectNodes("/DsProduct/product");
                 foreach (XmlNode xn in listProduct)
                 {
                     EduOfficeProductInfo pInfo = new EduOfficeProductInfo();

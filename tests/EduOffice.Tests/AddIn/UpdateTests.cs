@@ -16,6 +16,8 @@ namespace EduOffice.Tests.AddIn
         private static string UpdateDir { get { return Path.Combine(TestServer.Data, "renbeto", "update", "data", "office", "update"); } }
         private static string AddinDir { get { return AddIn.AddinInfo.AddInPath; } }
 
+        private static string Settings(string name) { return Path.Combine(AddIn.AddinInfo.AppDataPath, name); }
+
         private static void RunTimerHandler(string name)
         {
             using (var timer = new System.Timers.Timer(1000))
@@ -43,7 +45,7 @@ namespace EduOffice.Tests.AddIn
         private static string RecordedVersion()
         {
             var doc = new XmlDocument();
-            doc.Load(Path.Combine(AddinHost.AppData, "DsProduct_Office.xml"));
+            doc.Load(Settings("DsProduct_Office.xml"));
             return doc.DocumentElement.GetAttribute("UpdateVersion");
         }
 
@@ -52,7 +54,7 @@ namespace EduOffice.Tests.AddIn
         {
             Directory.CreateDirectory(AddinDir);
             File.WriteAllText(Path.Combine(AddinDir, "readme.txt"), "old");
-            string settings = File.ReadAllText(Path.Combine(AddinHost.AppData, "DsProduct_Office.xml"));
+            string settings = File.ReadAllText(Settings("DsProduct_Office.xml"));
             try
             {
                 Serve(version, zip);
@@ -61,7 +63,7 @@ namespace EduOffice.Tests.AddIn
             }
             finally
             {
-                File.WriteAllText(Path.Combine(AddinHost.AppData, "DsProduct_Office.xml"), settings);
+                File.WriteAllText(Settings("DsProduct_Office.xml"), settings);
                 Serve("1.0", Zip("readme.txt", "1.0"));
             }
         }
@@ -82,6 +84,59 @@ namespace EduOffice.Tests.AddIn
         public void AutomaticUpdate_LeavesTheOldFiles_WhenThePackageIsBroken()
         {
             Assert.Equal(new[] { "old", "1.0" }, UpdateTo("1.2", Encoding.UTF8.GetBytes("not a zip")));
+        }
+
+        // Runs the data update timer; the settings files it changes are put back afterwards.
+        private static void DataUpdate(Action before, Action after)
+        {
+            string[] files = { "DsProduct_Office.xml", "DsStructureForOffice.xml" };
+            string[] saved = files.Select(f => File.ReadAllText(Settings(f))).ToArray();
+            try
+            {
+                before();
+                RunTimerHandler("DataUpdateElapsed");
+                after();
+            }
+            finally
+            {
+                for (int i = 0; i < files.Length; i++) File.WriteAllText(Settings(files[i]), saved[i]);
+            }
+        }
+
+        [Fact]
+        public void DataUpdate_InstallsNewerSchemeStructuresAndIcons_AndRecordsTheirTimestamp()
+        {
+            DataUpdate(() => { }, () =>
+            {
+                var structures = new XmlDocument();
+                structures.Load(Settings("DsStructureForOffice.xml"));
+                Assert.Equal("1.1 正数和负数", structures.SelectSingleNode("/StructData/root[@STRUCTURE_ID_CHAR='2101']/@STRUCTURE_NAME").Value);
+                Assert.Equal("20260101000000", ProductAttribute("S32", "structurets"));
+                Assert.True(File.Exists(Path.Combine(AddIn.AddinInfo.ResourcePath, "Office", "eduoffice", "S21", "2101.png")));
+                Assert.Empty(Directory.GetFiles(AddinHost.AppData, "*.bak"));
+            });
+        }
+
+        [Fact]
+        public void DataUpdate_RestoresTheCopiesAnInterruptedUpdateLeft()
+        {
+            string product = Settings("DsProduct_Office.xml");
+            DataUpdate(() =>
+            {
+                File.WriteAllText(product + ".bak", File.ReadAllText(product).Replace("xkid=\"21\"", "xkid=\"99\""));
+                File.WriteAllText(product, "<broken");
+            }, () =>
+            {
+                Assert.Equal("99", ProductAttribute("S21", "xkid"));
+                Assert.False(File.Exists(product + ".bak"));
+            });
+        }
+
+        private static string ProductAttribute(string scheme, string name)
+        {
+            var doc = new XmlDocument();
+            doc.Load(Settings("DsProduct_Office.xml"));
+            return ((XmlElement)doc.SelectSingleNode("/DsProduct/product[@scheme_id='" + scheme + "']")).GetAttribute(name);
         }
     }
 }

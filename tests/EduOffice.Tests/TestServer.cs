@@ -15,7 +15,8 @@ namespace EduOffice.Tests
         public static string Address { get { return address.Value; } }
 
         /// <summary>The stand-in's data folder (a copy; tests may change the files it serves).</summary>
-        public static string Data { get; private set; }
+        public static string Data { get { return address.Value != null ? data : null; } }
+        private static string data;
 
         private static string Start()
         {
@@ -23,7 +24,7 @@ namespace EduOffice.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string data = Data = TestDir.New();
+            data = TestDir.New();
             Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), data);
             new Thread(() => CloudServer.Api.Main(new[] { "--port", port.ToString(), "--data", data })) { IsBackground = true }.Start();
             for (int i = 0; i < 100; i++)

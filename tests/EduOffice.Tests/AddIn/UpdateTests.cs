@@ -132,6 +132,47 @@ namespace EduOffice.Tests.AddIn
             });
         }
 
+        [Fact]
+        public void ManualUpdate_OpensWhenTheCheckFindsANewerVersion_AndInstallsThePackageOnConfirm()
+        {
+            string office = Path.Combine(TestServer.Data, "renbeto", "update", "data", "office");
+            string settings = File.ReadAllText(Settings("DsProduct_Office.xml")), index = File.ReadAllText(Path.Combine(office, "1.0", "index.txt"));
+            byte[] zip = Zip(Path.Combine("AlvaVoX86", "manual.txt"), "1.2");
+            File.WriteAllBytes(Path.Combine(office, "manual", "p.zip"), zip);
+            File.WriteAllText(Path.Combine(office, "manual", "version.txt"), "office:1.0:1.2:p.zip:" + string.Concat(MD5.Create().ComputeHash(zip).Select(b => b.ToString("x2"))) + ":x");
+            File.WriteAllText(Path.Combine(office, "1.0", "index.txt"), "office:1.0:1.2");
+            using (var key = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"Word.Application\CurVer")) key.SetValue("", "Word.Application.16");
+            try
+            {
+                RunTimerHandler("Elapsed");
+                var form = (SolroRa.Views.UpdateForm)WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<SolroRa.Views.UpdateForm>().FirstOrDefault());
+                var confirm = form.Controls.Find("dsButton2", true)[0];
+                Assert.Equal("发现新版本，是否要升级到最新版本V1.2？", WaitFor(() => confirm.Visible ? form.Controls.Find("label2", true)[0].Text : null));
+                form.Invoke(new Action(() => ((System.Windows.Forms.Button)confirm).PerformClick()));
+                WaitFor(() => AddIn.HasEduOfficeUpdate ? null : "done");
+                form.Invoke(new Action(form.Close));
+                Assert.Equal("1.2", File.ReadAllText(Path.Combine(AddinDir, "manual.txt")));
+                var doc = new XmlDocument();
+                doc.Load(Settings("DsProduct_Office.xml"));
+                Assert.Equal("1.2", doc.DocumentElement.GetAttribute("OfficeVersion"));
+            }
+            finally
+            {
+                File.WriteAllText(Settings("DsProduct_Office.xml"), settings);
+                File.WriteAllText(Path.Combine(office, "1.0", "index.txt"), index);
+            }
+        }
+
+        private static object WaitFor(Func<object> get)
+        {
+            for (int i = 0; i < 300; i++, System.Threading.Thread.Sleep(100))
+            {
+                object o = get();
+                if (o != null) return o;
+            }
+            throw new TimeoutException();
+        }
+
         private static string ProductAttribute(string scheme, string name)
         {
             var doc = new XmlDocument();

@@ -20,6 +20,7 @@ install() {
   done
   reg "software/renbeto" AppData "$APPDATA_DIR" materialpath "$APPDATA_DIR/Material"
   reg "software/renbeto/addin" path "$PWD/002_SolroRa/$OUT"
+  reg "../ClassesRoot/word.application/curver" "" "Word.Application.16"   # Office's own version key (the update form reads it)
 }
 
 # reg KEY NAME VALUE [NAME VALUE ...]: string values of HKEY_LOCAL_MACHINE\KEY in Mono's registry files

@@ -61,7 +61,7 @@ namespace SolroRa.Views
             InitializeComponent();
 
             //设置圆角窗体
-            SetFormRoundRectRgn(this, 6); //调用函数
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT) SetFormRoundRectRgn(this, 6); //调用函数 (gdi32 only on Windows)
             this.BackColor = System.Drawing.Color.FromArgb(0, 153, 204);
             panel1.BackColor = System.Drawing.Color.FromArgb(0, 153, 204);
             this.progressBar1.Visible = false;

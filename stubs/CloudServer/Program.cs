@@ -156,6 +156,7 @@ namespace CloudServer
                 }
                 lock (S) return h(q); // one operation at a time: the lists are plain JSON arrays
             }
+            if (p.StartsWith("icomet/", StringComparison.OrdinalIgnoreCase)) return Comet(q, p);
             if (p.StartsWith("thumb/", StringComparison.OrdinalIgnoreCase))
             {
                 // avatar thumbnails: thumb/Material/xx/ID@85w_85h_100Q_1x.ext -> down/Material/xx/ID.ext

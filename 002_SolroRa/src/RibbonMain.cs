@@ -751,10 +751,6 @@ namespace SolroRa
                     info.UseAliyun = string.Compare(Globals.ThisAddIn.info.ossConfig.cloudupload, "true", true) == 0;
                     info.IcometUrl = Globals.ThisAddIn.info.opInfo.icomet_url;
                     info.AddResCode = Globals.ThisAddIn.info.opInfo.addResCode;
-                    if (!string.IsNullOrEmpty(info.IcometUrl))
-                    {
-                        Globals.ThisAddIn.StartComet(info.IcometUrl);
-                    }
                 }
                 else
                 {

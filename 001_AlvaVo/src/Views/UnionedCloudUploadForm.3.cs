@@ -690,6 +690,10 @@ namespace SolroRa.Views
                     //20200605
                     info.IcometUrl = Globals.ThisAddIn.info.opInfo.icomet_url;
                     info.AddResCode = Globals.ThisAddIn.info.opInfo.addResCode;
+                    if (!string.IsNullOrEmpty(info.IcometUrl))
+                    {
+                        Globals.ThisAddIn.StartComet(info.IcometUrl);
+                    }
                 }
                 else
                 {

@@ -26,7 +26,8 @@ namespace EduOffice.Tests.AddIn
             string err = string.Empty, content;
             try
             {
-                Assert.Equal(0, SolroRa.Globals.Ribbons.RibbonMain.GetSecondaryInfo("dsoffice://" + Convert.ToBase64String(Encoding.UTF8.GetBytes(json)), ref info, ref err));
+                using (var form = new SolroRa.Views.UnionedCloudUploadForm())
+                    Assert.Equal(0, form.GetSecondaryInfo(Convert.ToBase64String(Encoding.UTF8.GetBytes(json)), ref info, ref err));
                 var received = new Received();
                 addin.cometClient.AddNotifier(received);
                 using (var web = new WebClient()) web.DownloadString(url.Replace("/sub?", "/pub?") + "&content=saved");

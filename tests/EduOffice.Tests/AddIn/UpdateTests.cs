@@ -29,8 +29,7 @@ namespace EduOffice.Tests.AddIn
         {
             string name = "office_update_" + version + ".zip";
             File.WriteAllBytes(Path.Combine(UpdateDir, name), zip);
-            string md5 = string.Concat(MD5.Create().ComputeHash(zip).Select(b => b.ToString("x2")));
-            File.WriteAllText(Path.Combine(UpdateDir, "index.txt"), version + ":" + name + ":" + md5 + "\n");
+            File.WriteAllText(Path.Combine(UpdateDir, "index.txt"), version + ":" + name + ":" + Md5(zip) + "\n");
         }
 
         private static byte[] Zip(string entry, string text)
@@ -42,11 +41,14 @@ namespace EduOffice.Tests.AddIn
             return File.ReadAllBytes(zip);
         }
 
-        private static string RecordedVersion()
+        private static string Md5(byte[] data) { return string.Concat(MD5.Create().ComputeHash(data).Select(b => b.ToString("x2"))); }
+
+        // An attribute of the product settings file.
+        private static string Product(string xpath, string name)
         {
             var doc = new XmlDocument();
             doc.Load(Settings("DsProduct_Office.xml"));
-            return doc.DocumentElement.GetAttribute("UpdateVersion");
+            return ((XmlElement)doc.SelectSingleNode(xpath)).GetAttribute(name);
         }
 
         // Runs the add-in update timer against package {version}: the add-in file and the recorded version after it.
@@ -59,7 +61,7 @@ namespace EduOffice.Tests.AddIn
             {
                 Serve(version, zip);
                 RunTimerHandler("Elapsed");
-                return new[] { File.ReadAllText(Path.Combine(AddinDir, "readme.txt")), RecordedVersion() };
+                return new[] { File.ReadAllText(Path.Combine(AddinDir, "readme.txt")), Product("/DsProduct", "UpdateVersion") };
             }
             finally
             {
@@ -111,7 +113,7 @@ namespace EduOffice.Tests.AddIn
                 var structures = new XmlDocument();
                 structures.Load(Settings("DsStructureForOffice.xml"));
                 Assert.Equal("1.1 正数和负数", structures.SelectSingleNode("/StructData/root[@STRUCTURE_ID_CHAR='2101']/@STRUCTURE_NAME").Value);
-                Assert.Equal("20260101000000", ProductAttribute("S32", "structurets"));
+                Assert.Equal("20260101000000", Product("/DsProduct/product[@scheme_id='S32']", "structurets"));
                 Assert.True(File.Exists(Path.Combine(AddIn.AddinInfo.ResourcePath, "Office", "eduoffice", "S21", "2101.png")));
                 Assert.Empty(Directory.GetFiles(AddinHost.AppData, "*.bak"));
             });
@@ -127,7 +129,7 @@ namespace EduOffice.Tests.AddIn
                 File.WriteAllText(product, "<broken");
             }, () =>
             {
-                Assert.Equal("99", ProductAttribute("S21", "xkid"));
+                Assert.Equal("99", Product("/DsProduct/product[@scheme_id='S21']", "xkid"));
                 Assert.False(File.Exists(product + ".bak"));
             });
         }
@@ -139,7 +141,7 @@ namespace EduOffice.Tests.AddIn
             string settings = File.ReadAllText(Settings("DsProduct_Office.xml")), index = File.ReadAllText(Path.Combine(office, "1.0", "index.txt"));
             byte[] zip = Zip(Path.Combine("AlvaVoX86", "manual.txt"), "1.2");
             File.WriteAllBytes(Path.Combine(office, "manual", "p.zip"), zip);
-            File.WriteAllText(Path.Combine(office, "manual", "version.txt"), "office:1.0:1.2:p.zip:" + string.Concat(MD5.Create().ComputeHash(zip).Select(b => b.ToString("x2"))) + ":x");
+            File.WriteAllText(Path.Combine(office, "manual", "version.txt"), "office:1.0:1.2:p.zip:" + Md5(zip) + ":x");
             File.WriteAllText(Path.Combine(office, "1.0", "index.txt"), "office:1.0:1.2");
             using (var key = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"Word.Application\CurVer")) key.SetValue("", "Word.Application.16");
             try
@@ -152,9 +154,7 @@ namespace EduOffice.Tests.AddIn
                 WaitFor(() => AddIn.HasEduOfficeUpdate ? null : "done");
                 form.Invoke(new Action(form.Close));
                 Assert.Equal("1.2", File.ReadAllText(Path.Combine(AddinDir, "manual.txt")));
-                var doc = new XmlDocument();
-                doc.Load(Settings("DsProduct_Office.xml"));
-                Assert.Equal("1.2", doc.DocumentElement.GetAttribute("OfficeVersion"));
+                Assert.Equal("1.2", Product("/DsProduct", "OfficeVersion"));
             }
             finally
             {
@@ -171,13 +171,6 @@ namespace EduOffice.Tests.AddIn
                 if (o != null) return o;
             }
             throw new TimeoutException();
-        }
-
-        private static string ProductAttribute(string scheme, string name)
-        {
-            var doc = new XmlDocument();
-            doc.Load(Settings("DsProduct_Office.xml"));
-            return ((XmlElement)doc.SelectSingleNode("/DsProduct/product[@scheme_id='" + scheme + "']")).GetAttribute(name);
         }
     }
 }

@@ -100,12 +100,11 @@ namespace CloudServer
             };
         }
 
-        // Tree_List: the top chapters of a scheme, or the children of node id.
+        // The bare array of Tree nodes (the client wraps it as tree_list): the top chapters of a scheme, or the children of node id.
         static object Tree(Req q)
         {
             string id = q["id"], scheme = q["scheme_id"];
             var nodes = S.Arr("structures").Cast<JObject>().Where(n => id != "" ? (string)n["pId"] == id : (string)n["scheme_id"] == scheme && (string)n["pId"] == "0");
-            // a bare array: TreeMsg/Tool_TreeMsg wrap the reply as {"tree_list": ...}
             return new JArray(nodes.Select(n => new JObject
             {
                 ["id"] = n["id"], ["pId"] = n["pId"], ["name"] = n["name"], ["structure_code"] = n["structure_code"],

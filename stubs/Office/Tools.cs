@@ -152,7 +152,7 @@ namespace Microsoft.Office.Tools
         public CustomTaskPane Add(UserControl control, string title, object window)
         {
             CustomTaskPane p = new CustomTaskPane(control, title, window);
-            if (control != null) control.CreateControl(); // Office hosts the control in its pane window at once
+            IntPtr handle = control.Handle; // Office puts the control in its pane window at once, so it can take BeginInvoke
             panes.Add(p); HostRuntime.TaskPanes.Add(p); HostRuntime.Version++;
             return p;
         }

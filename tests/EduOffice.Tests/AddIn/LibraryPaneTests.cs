@@ -12,21 +12,18 @@ namespace EduOffice.Tests.AddIn
     /// <summary>The library panes (备课库, 试卷库, 试题库), the question editing pane and the teacher workspace, opened as RibbonMain opens them.</summary>
     public class LibraryPaneTests : IDisposable
     {
-        private readonly RibbonMain ribbon;
+        private RibbonMain ribbon { get { return Globals.Ribbons.RibbonMain; } }
 
-        public LibraryPaneTests()
+        public LibraryPaneTests() { Assert.Equal("", LoginTests.LogIn("teacher", "teacher123")); }
+
+        public void Dispose() { LoginTests.LogOut(); }
+
+        // Clicks a ribbon control as the user does; the pane fills itself in the queued InitPage.
+        private static void Click(string label)
         {
-            Assert.NotNull(AddinHost.Word);
-            string err = "";
-            CloudLoginForm.cookie = GetWebMessage.GetCookieMessage("teacher", "teacher123", "", ref err);
-            Assert.True(CloudLoginForm.cookie != null, err);
-            ribbon = Globals.Ribbons.RibbonMain;
-            // what the sign-in handler keeps: the user's subjects (CrmXKConfigInfor)
-            if (GetWebMessage.FindCurrentID("初中数学") == null)
-                RibbonMain.personList.Add(new CloudConfigInforLibrary.Model.ProductBean { ProductName = "初中数学", XdId = "2", XkId = "21", SchemeId = "S21" });
+            LoginTests.Click("ShowPan", RibbonMain.loginChangeStateBtnList.Cast<Microsoft.Office.Tools.Ribbon.RibbonControl>().First(c => c.Label == label));
+            Application.DoEvents();
         }
-
-        public void Dispose() { GetWebMessage.CleanCookie(); CloudLoginForm.cookie = null; }
 
         private static ListView List(Control pane) { return Flatten(pane).OfType<ListView>().Single(); }
         private static Control[] Flatten(Control c) { return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Flatten(x))).ToArray(); }
@@ -39,8 +36,7 @@ namespace EduOffice.Tests.AddIn
         [Fact]
         public void LessonLibrary_ListsPublicAndMyLessons_AndInsertsOne()
         {
-            ribbon.getToolPane("beikeku", "-初中数学");
-            ribbon.PrepareControl.InitPage("初中数学");
+            Click("备课库");
             Assert.Equal(new[] { "正数和负数 备课" }, Titles(ribbon.PrepareControl));
             Flatten(ribbon.PrepareControl).OfType<TabControl>().Single().SelectedIndex = 1;
             Assert.Equal(new[] { "正数和负数 备课" }, Titles(ribbon.PrepareControl));
@@ -50,8 +46,7 @@ namespace EduOffice.Tests.AddIn
         [Fact]
         public void PaperLibrary_ListsPapers_AndInsertsThePaperDocument()
         {
-            ribbon.getToolPane("shijuanku", "-初中数学");
-            ribbon.CloudPaperControl.InitPage("初中数学");
+            Click("试卷库");
             Assert.Equal(new[] { "第一章 有理数 单元测试" }, Titles(ribbon.CloudPaperControl));
             Use(ribbon.CloudPaperControl, 0);
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(RibbonMain.cloudMaterialPath, "9e", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e.docx")));
@@ -60,8 +55,7 @@ namespace EduOffice.Tests.AddIn
         [Fact]
         public void QuestionLibrary_ListsTheSubjectsQuestions_InsertsOnesPicture_AndShowsAnEmptyList()
         {
-            ribbon.getToolPane("shitiku", "-初中数学");
-            ribbon.QuesControl.InitPage("初中数学");
+            Click("试题库");
             Assert.Equal(new[] { "把下列各数填入相应的集合中", "下列各数中，是负数的是（ ）" }, Titles(ribbon.QuesControl));
             int pictures = AddinHost.Word.ActiveDocument.Shapes.Count;
             Use(ribbon.QuesControl, 0);
@@ -74,8 +68,7 @@ namespace EduOffice.Tests.AddIn
         [Fact]
         public void QuestionEditing_ListsTheQuestionTypes_AndInsertsAMark()
         {
-            ribbon.getToolPane("shiti", "-初中数学");
-            RibbonMain.MainControl.InitLoad("初中数学");
+            Click("试题编辑");
             Assert.NotEmpty(Flatten(RibbonMain.MainControl).OfType<ListBox>().Last().Items);
             Flatten(RibbonMain.MainControl).OfType<Button>().First(b => b.Text == "【答案】").PerformClick();
             Assert.Contains("【答案】", AddinHost.Word.ActiveDocument.Content.Text);

@@ -7,7 +7,7 @@ using SolroRa.Utillity;
 
 namespace SolroRa.Views
 {
-    /// <summary>Lesson library: public and "my" lessons; a lesson document is inserted into the active document.</summary>
+    /// <summary>Lesson library: public and "my" lessons; the chosen lesson is downloaded and handed to BaseUserControl.InsertFile (documents are opened).</summary>
     public class PrepareUserControl : LibraryPaneBase
     {
         public PrepareUserControl(int type) : base(type) { Name = "PrepareUserControl"; }
@@ -33,7 +33,7 @@ namespace SolroRa.Views
         }
     }
 
-    /// <summary>Paper library: public and "my" papers; a paper document is inserted into the active document.</summary>
+    /// <summary>Paper library: public and "my" papers; the chosen paper is downloaded through downloadPaper's address and opened (BaseUserControl.InsertFile).</summary>
     public class CloudPaperUserControl : LibraryPaneBase
     {
         public CloudPaperUserControl(int type) : base(type) { Name = "CloudPaperUserControl"; }
@@ -62,7 +62,7 @@ namespace SolroRa.Views
             CloudPapers p = (CloudPapers)item;
             FormatMsg msg = GetWebMessage.FormatMsgClass(p.paper_base_id, "1", "1", "1");
             if (msg == null) return;
-            InsertLocal(Download(msg.forUrlencoderUrl, p.file_id, p.paper_format, ManagerVarible.shijuanku), p.paper_base_id, p.file_id, "101", p.paper_name); // 101: a plain document (BaseUserControl.InsertFile hands it to useResource)
+            InsertLocal(Download(msg.forUrlencoderUrl, p.file_id, p.paper_format, ManagerVarible.shijuanku), p.paper_base_id, p.file_id, "", p.paper_name);
         }
     }
 

@@ -28,28 +28,33 @@ namespace EduOffice.Tests.AddIn
         private static ListView List(Control pane) { return Flatten(pane).OfType<ListView>().Single(); }
         private static Control[] Flatten(Control c) { return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Flatten(x))).ToArray(); }
         private static string[] Titles(Control pane) { return List(pane).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray(); }
+        private static bool Cached(string fileId, string ext)
+        {
+            return System.IO.File.Exists(System.IO.Path.Combine(RibbonMain.cloudMaterialPath, fileId.Substring(0, 2), fileId, fileId + "." + ext));
+        }
         private static void Use(Control pane, int index)
         {
             pane.GetType().GetMethod("UseItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pane, new[] { List(pane).Items[index].Tag });
         }
 
         [Fact]
-        public void LessonLibrary_ListsPublicAndMyLessons_AndInsertsOne()
+        public void LessonLibrary_ListsPublicAndMyLessons_AndFetchesTheChosenOne()
         {
             Click("备课库");
             Assert.Equal(new[] { "正数和负数 备课" }, Titles(ribbon.PrepareControl));
             Flatten(ribbon.PrepareControl).OfType<TabControl>().Single().SelectedIndex = 1;
             Assert.Equal(new[] { "正数和负数 备课" }, Titles(ribbon.PrepareControl));
             Use(ribbon.PrepareControl, 0);
+            Assert.True(Cached("6c8b0a2f4e3d9f7a3b1c9d7e5f6a8b0c", "pptx"));
         }
 
         [Fact]
-        public void PaperLibrary_ListsPapers_AndInsertsThePaperDocument()
+        public void PaperLibrary_ListsPapers_AndFetchesThePaperThroughItsDownloadAddress()
         {
             Click("试卷库");
             Assert.Equal(new[] { "第一章 有理数 单元测试" }, Titles(ribbon.CloudPaperControl));
             Use(ribbon.CloudPaperControl, 0);
-            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(RibbonMain.cloudMaterialPath, "9e", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e.docx")));
+            Assert.True(Cached("9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e", "docx"));
         }
 
         [Fact]

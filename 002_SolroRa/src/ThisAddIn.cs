@@ -60,7 +60,7 @@ namespace SolroRa
         public ResourceTypes_List lstResourceTypes;
         public QueryRange_List lstQueryRange;
         public List<string> lstEffectiveMarks;
-        public List<GetQueryRange> lstGroups;
+        public List<GetQueryRange> lstGroups = new List<GetQueryRange>();
         public List<SortObject> lstSort;
         public bool useRadio;
         public bool UseAliyunOss;
@@ -412,7 +412,7 @@ namespace SolroRa
                 directory.Create();
                 GLstTempDirs.Add(strTempPath);
 
-                strURL = UseAliyunOss ? GlobalDownLoadIP : UpdateOssPath;
+                strURL = UseAliyunOss ? (GlobalDownLoadIP.Contains("http") ? GlobalDownLoadIP : RibbonMain.protocol + GlobalDownLoadIP) : UpdateOssPath;
                 strURL += (strURL.EndsWith("/") ? "" : "/");
                 strIndex = @strURL;
                 if (!UseAliyunOss)
@@ -813,6 +813,14 @@ namespace SolroRa
             }
             catch (Exception ex1)
             { }
+
+            // 有学科Office新版本：打开手动更新窗口
+            if (HasEduOfficeUpdate)
+            {
+                Thread updateThread = new Thread(() => new UpdateForm { Version_str = AddinInfo.OfficeVersionCode }.ShowDialog());
+                updateThread.SetApartmentState(ApartmentState.STA);
+                updateThread.Start();
+            }
 
             if (FirstTimeOfficeUpdate)
             {

@@ -11,8 +11,24 @@ using Word = Microsoft.Office.Interop.Word;
 
 namespace EduOffice.Tests.AddIn
 {
-    public class QuestionTests
+    public class QuestionTests : IDisposable
     {
+        readonly Semester semester = ThisAddIn._currentSemester;
+        readonly Subject subject = ThisAddIn._currentSubject;
+        readonly string cookie = GetWebMessage.Cookiemsg;
+        readonly CookieMsg loginCookie = CloudLoginForm.cookie;
+        static Word.Document previous, added;
+
+        // The sign-in and subject these tests set are put back as they were.
+        public void Dispose()
+        {
+            ThisAddIn._currentSemester = semester;
+            ThisAddIn._currentSubject = subject;
+            GetWebMessage.Cookiemsg = cookie;
+            CloudLoginForm.cookie = loginCookie;
+            if (added != null) { added.Close(false); previous.Activate(); added = null; }
+        }
+
         internal const string Good =
             "【题型】单项选择题\r【题文】下列各数中，是负数的是（ ）\r【选项A】2\r【选项B】-3\r【选项C】0\r【选项D】5\r【答案】B\r【解析】小于零的数是负数。\r【知识点】1.1 正数和负数\r【难度】易\r" +
             "【题型】填空题\r【题文】-5的相反数是____。\r【答案】5\r【解析】只有符号不同的两个数互为相反数。\r【知识点】1.2 有理数\r【难度】中\r" +
@@ -26,9 +42,9 @@ namespace EduOffice.Tests.AddIn
             CloudLoginForm.cookie = GetWebMessage.GetCookieMessage("teacher", "teacher123", "", ref err);
             ThisAddIn._currentSemester = new Semester { SemesterId = "2", SemesterName = "初中" };
             ThisAddIn._currentSubject = new Subject { SubjectId = "21", SubjectName = "数学" };
-            var doc = word.ActiveDocument;
-            doc.Content.Text = text;
-            return doc;
+            if (added == null) { previous = word.ActiveDocument; added = word.Documents.Add(); }   // a new document of its own
+            added.Content.Text = text;
+            return added;
         }
 
         // Answers every dialog the code opens (on a timer, in the dialog's own modal loop) and returns what each showed;
@@ -129,8 +145,13 @@ namespace EduOffice.Tests.AddIn
         [Fact]
         public void Upload_QuestionMode_UploadsTheQuestionsAsMine()
         {
+            Assert.Equal("", LoginTests.LogIn("teacher", "teacher123"));
+            try { Upload(); } finally { LoginTests.LogOut(); }
+        }
+
+        void Upload()
+        {
             Document(Good);
-            Dialogs(() => Click("用户登录"), f => { if (f is CloudLoginForm) { Find<TextBox>(f, "textBoxName").Text = "teacher"; Find<TextBox>(f, "textBoxPwd").Text = "teacher123"; Find<Button>(f, "btnLogin").PerformClick(); } return true; });
             int before = MyQuestions(), step = 0;
             DateTime deadline = DateTime.Now.AddSeconds(60);
             var seen = new List<string>();

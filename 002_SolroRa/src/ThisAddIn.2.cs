@@ -32,6 +32,8 @@ namespace SolroRa
             lstEffectiveMarks = new List<string>();
             InitEffectiveMarks(ref lstEffectiveMarks);
             QuestionTypeMap = new List<QuestionType>();
+            BasicQuestionTypeNames = new List<string>(); ComplexQuestionTypeNames = new List<string>();
+            qr = new QuestionRegconization();
             hook = new KeyboardHook();
             GetXmlMessage.GetSavePath();
 
@@ -41,7 +43,10 @@ namespace SolroRa
             {
                 InfoLog.write("获取Office信息失败：" + errorMessage, true);
             }
+            AddinInfo.SetInfo(EduOfficeIds.AddinId, EduOfficeIds.VersionId, EduOfficeIds.UpdateId, ref errorMessage);
+            AddinInfo.GetProductInfo(ref errorMessage);
             _fileDownload = new FileDownload.FileDownload();
+            _fileDownload.SetDownloadBehavior(new FileDownload.HttpDownload());
             VersionTxtPath = Path.Combine(Path.GetTempPath(), "EduOffice_" + Guid.NewGuid().ToString("N") + ".txt");
             FirstTimeOfficeUpdate = true;
 

@@ -91,8 +91,8 @@ namespace CloudServer
             };
             r["ypt/resource/getStructureBySubject"] = q => new JObject
             {
-                ["success"] = "true",
-                ["structure_info"] = new JArray(SubjectNodes(q["subject_id"]).Select(n => new JObject
+                ["success"] = "true", // a subject with no knowledge structure gets no structure_info
+                ["structure_info"] = !SubjectNodes(q["subject_id"]).Any() ? null : new JArray(SubjectNodes(q["subject_id"]).Select(n => new JObject
                 {
                     ["structure_id"] = n["id"], ["structure_name"] = n["name"], ["parent_id"] = n["pId"], ["structure_code"] = n["structure_code"],
                     ["scheme_id"] = n["scheme_id"], ["is_root"] = (string)n["pId"] == "0" ? "1" : "0"
@@ -100,20 +100,16 @@ namespace CloudServer
             };
         }
 
-        // Tree_List: the top chapters of a scheme, or the children of node id.
+        // The bare array of Tree nodes (the client wraps it as tree_list): the top chapters of a scheme, or the children of node id.
         static object Tree(Req q)
         {
             string id = q["id"], scheme = q["scheme_id"];
             var nodes = S.Arr("structures").Cast<JObject>().Where(n => id != "" ? (string)n["pId"] == id : (string)n["scheme_id"] == scheme && (string)n["pId"] == "0");
-            return new JObject
+            return new JArray(nodes.Select(n => new JObject
             {
-                ["success"] = true,
-                ["tree_list"] = new JArray(nodes.Select(n => new JObject
-                {
-                    ["id"] = n["id"], ["pId"] = n["pId"], ["name"] = n["name"], ["structure_code"] = n["structure_code"],
-                    ["isParent"] = S.Arr("structures").Any(c => (string)c["pId"] == (string)n["id"]) ? "true" : "false"
-                }))
-            };
+                ["id"] = n["id"], ["pId"] = n["pId"], ["name"] = n["name"], ["structure_code"] = n["structure_code"],
+                ["isParent"] = S.Arr("structures").Any(c => (string)c["pId"] == (string)n["id"]) ? "true" : "false"
+            }));
         }
 
         // StructureInfos (success, structures[]): every node of the scheme as StructureInfo, or the client's "no structure" text.
@@ -129,7 +125,7 @@ namespace CloudServer
                     ["structure_id"] = (int)n["id"], ["structure_id_char"] = n["id"], ["structure_name"] = n["name"], ["structure_code"] = n["structure_code"],
                     ["parent_id"] = (int)n["pId"], ["is_root"] = (string)n["pId"] == "0" ? 1 : 0, ["level"] = (string)n["pId"] == "0" ? 2 : 3,
                     ["scheme_id_int"] = scheme["scheme_id_int"], ["scheme_id_char"] = scheme["scheme_id"], ["ts"] = scheme["ts"],
-                    ["type_id"] = 1, ["sort_id"] = i + 1, ["b_use"] = 1, ["show_type"] = 1, ["create_time"] = "2026-01-01 00:00:00"
+                    ["type_id"] = 1, ["sort_id"] = i + 1, ["b_use"] = 1, ["show_type"] = (int?)n["show_type"] ?? 1, ["create_time"] = "2026-01-01 00:00:00"
                 }))
             });
         }

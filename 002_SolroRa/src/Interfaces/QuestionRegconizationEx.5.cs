@@ -9,6 +9,7 @@ using System.Threading;
 using Amib.Threading;
 using Microsoft.Office.Interop.Word;
 using PdfToImage;
+using SolroRa.Entities;
 using SolroRa.Utillity;
 
 namespace SolroRa.Interfaces
@@ -46,6 +47,8 @@ namespace SolroRa.Interfaces
             _cbOutputJson = WorkerThreadOutputJson;
             _cbSnapDoc = WorkerThreadOutputJson;
             deleSnapWordFail = SnapWordFail;
+            ProcWriteLog = m => { InfoLog.write(m, true); return 0; };   // the log used when the caller gives none
+            ExistInfos.QueList = new List<QuesExistInfo>();                 // nothing is known to exist before isQuesExist answers
         }
 
         private object WorkerThreadOutputJson(object obj)
@@ -186,7 +189,8 @@ namespace SolroRa.Interfaces
         public int CheckQuestion(Question q, KnowledgeSerialization ks, ref int errCode, ref string errMsg, bool isObjective, bool isComplex, bool isCloze, bool isParent)
         {
             if (q == null) { errCode = 2; return errCode; }
-            bool isSub = isComplex && !isParent;
+            if (q is MultiSubQuestion && !isParent) return 0;   // a complex question is checked at its 【结束】
+            bool isSub = (isComplex || q.BaseQuestionType == 1) && !isParent;   // a sub-question knows itself even when the caller passes false
             if (isParent)
             {
                 MultiSubQuestion ms = q as MultiSubQuestion;

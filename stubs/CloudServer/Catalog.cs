@@ -105,15 +105,11 @@ namespace CloudServer
         {
             string id = q["id"], scheme = q["scheme_id"];
             var nodes = S.Arr("structures").Cast<JObject>().Where(n => id != "" ? (string)n["pId"] == id : (string)n["scheme_id"] == scheme && (string)n["pId"] == "0");
-            return new JObject
+            return new JArray(nodes.Select(n => new JObject // a bare array: TreeMsg wraps it in {"tree_list":...}
             {
-                ["success"] = true,
-                ["tree_list"] = new JArray(nodes.Select(n => new JObject
-                {
-                    ["id"] = n["id"], ["pId"] = n["pId"], ["name"] = n["name"], ["structure_code"] = n["structure_code"],
-                    ["isParent"] = S.Arr("structures").Any(c => (string)c["pId"] == (string)n["id"]) ? "true" : "false"
-                }))
-            };
+                ["id"] = n["id"], ["pId"] = n["pId"], ["name"] = n["name"], ["structure_code"] = n["structure_code"],
+                ["isParent"] = S.Arr("structures").Any(c => (string)c["pId"] == (string)n["id"]) ? "true" : "false"
+            }));
         }
 
         // StructureInfos (success, structures[]): every node of the scheme as StructureInfo, or the client's "no structure" text.

@@ -84,7 +84,7 @@ namespace SolroRa.Views
             {
                 OnPaint(ref m);
             }
-            if (m.Msg == 0xf || m.Msg == 0x133)//WM_PAINT || WM_CTLCOLOREDIT
+            if ((m.Msg == 0xf || m.Msg == 0x133) && Environment.OSVersion.Platform == PlatformID.Win32NT)//WM_PAINT || WM_CTLCOLOREDIT (user32 only on Windows)
             {
                 IntPtr hDC = GetWindowDC(m.HWnd);
                 Int32 intHDC = hDC.ToInt32();

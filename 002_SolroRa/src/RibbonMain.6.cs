@@ -284,6 +284,8 @@ namespace SolroRa
                 }
 
                 Globals.ThisAddIn.is_Login = true;
+                string ossError = string.Empty;
+                Globals.ThisAddIn.ossClient.get_OSSInfo(ref ossError, 0); // the storage access id and bucket the upload buttons need
                 try
                 {
                     for (int i = 0; i < Globals.ThisAddIn.CustomTaskPanes.Count; i++)

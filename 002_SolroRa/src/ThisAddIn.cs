@@ -89,7 +89,7 @@ namespace SolroRa
 
         #endregion
 
-        public BranetecInfo _info;
+        public BranetecInfo _info = new BranetecInfo();
 
         #region 编辑选项
         public static int _shareType;
@@ -101,7 +101,7 @@ namespace SolroRa
         #region 重传
         public int ReuploadLimit;
         public int ReuploadInterval;
-        public List<string> SecondaryTempFiles;
+        public List<string> SecondaryTempFiles = new List<string>();
         #endregion
 
         public bool ClearBlankParagraph;

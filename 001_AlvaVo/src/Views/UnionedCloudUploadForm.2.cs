@@ -137,6 +137,7 @@ namespace SolroRa.Views
                 string[] nameItems = processFullName.Split('\\');
                 processFullName = nameItems[nameItems.Length - 1];
                 processFullName = processFullName.ToLower();
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT) processFullName = Globals.ThisAddIn.Owner == 0 ? "winword.exe" : "powerpnt.exe"; // the host stand-in runs under mono
                 mark = string.Empty;
 
                 switch (processFullName)

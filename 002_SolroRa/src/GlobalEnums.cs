@@ -2,7 +2,7 @@ public enum OwnerType
 {
     word = 0,
     ppt = 1,
-    branetec = 2,   // a Word document opened from the web for a secondary edit (cloud save)
+    branetec = 0,   // a Word document opened from the web for a secondary edit (cloud save): the upload form takes it for Word
 }
 
 internal enum TreeNodeType

@@ -83,6 +83,10 @@ namespace EduOffice.Tests.AddIn
             });
             Click(login);
             Assert.True(SolroRa.Globals.ThisAddIn.is_Login);
+            var subjects = SolroRa.Globals.Ribbons.RibbonMain.Tabs.First().Groups.First(g => g.Label == "切换学科").Items.OfType<RibbonGallery>().First();
+            if (subjects.Items.Count == 0) return new SignOut(login);
+            subjects.SelectedItem = subjects.Items[0]; // the user picks the subject (初中数学)
+            Click(subjects);
             return new SignOut(login);
         }
 
@@ -236,6 +240,19 @@ namespace EduOffice.Tests.AddIn
                 }
             }
             Assert.Contains("错误代码RM001：连接云存储服务器身份验证异常，详细信息请参见日志！", Shown);
+        }
+
+        [Fact]
+        public void UnifiedUpload_WithoutUploadRights_IsDisabledAndRefused()
+        {
+            bool refused = false;
+            using (SignIn("guest"))
+            {
+                Assert.False(Control("上传").Enabled);
+                Answer(f => { if (!(f is DsAlertNoCrmForm)) return false; refused = true; f.Close(); return true; });
+                Click(Control("上传"));
+            }
+            Assert.True(refused);
         }
     }
 }

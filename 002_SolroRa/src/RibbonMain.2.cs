@@ -128,7 +128,7 @@ namespace SolroRa
                 FlashToolbtn.Click += editFlash;
                 media.Items.Add(FlashToolbtn);
 
-                if ("winword.exe" == strFullName)
+                if ("winword.exe" == strFullName || Globals.ThisAddIn.WordApplication != null)
                 {
                     Microsoft.Office.Tools.Ribbon.RibbonCheckBox presbtn = this.Factory.CreateRibbonCheckBox();
                     presbtn.Label = "媒体播放";
@@ -415,7 +415,7 @@ namespace SolroRa
             strFullName = strFullName.ToLower();
             if (Environment.OSVersion.Platform != PlatformID.Win32NT && Globals.ThisAddIn.Owner == 0) strFullName = "winword.exe"; // the host stand-in runs under mono
             // The 云试卷 and 云试题 groups exist only when the host is Word.
-            if ("winword.exe" == strFullName)
+            if ("winword.exe" == strFullName || Globals.ThisAddIn.WordApplication != null)
             {
 
                 Microsoft.Office.Tools.Ribbon.RibbonGroup shijuanGroup = this.Factory.CreateRibbonGroup();

@@ -615,7 +615,7 @@ namespace SolroRa.Views
         /// </summary>
         public int GetSecondaryInfo(string secondaryInfo, ref BranetecInfo info, ref string errMsg)
         {
-            string jsonStr = secondaryInfo.Replace("dsoffice://", ""); // the launch scheme ForOfficeDoc writes (see RibbonMain.GetSecondaryInfo)
+            string jsonStr = secondaryInfo.Replace("welnezo://", "");
 
             if (jsonStr.EndsWith("/"))
             {
@@ -690,6 +690,10 @@ namespace SolroRa.Views
                     //20200605
                     info.IcometUrl = Globals.ThisAddIn.info.opInfo.icomet_url;
                     info.AddResCode = Globals.ThisAddIn.info.opInfo.addResCode;
+                    if (!string.IsNullOrEmpty(info.IcometUrl))
+                    {
+                        Globals.ThisAddIn.StartComet(info.IcometUrl);
+                    }
                 }
                 else
                 {

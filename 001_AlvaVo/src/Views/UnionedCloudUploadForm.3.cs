@@ -615,7 +615,7 @@ namespace SolroRa.Views
         /// </summary>
         public int GetSecondaryInfo(string secondaryInfo, ref BranetecInfo info, ref string errMsg)
         {
-            string jsonStr = secondaryInfo.Replace("welnezo://", "");
+            string jsonStr = secondaryInfo.Replace("dsoffice://", ""); // the launch scheme ForOfficeDoc writes (see RibbonMain.GetSecondaryInfo)
 
             if (jsonStr.EndsWith("/"))
             {

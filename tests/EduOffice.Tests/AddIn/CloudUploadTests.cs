@@ -85,7 +85,7 @@ namespace EduOffice.Tests.AddIn
             Assert.True(SolroRa.Globals.ThisAddIn.is_Login);
             var subjects = SolroRa.Globals.Ribbons.RibbonMain.Tabs.First().Groups.First(g => g.Label == "切换学科").Items.OfType<RibbonGallery>().First();
             if (subjects.Items.Count == 0) return new SignOut(login);
-            subjects.SelectedItem = subjects.Items[0]; // the user picks the subject (初中数学)
+            subjects.SelectedItem = subjects.Items.First(i => i.Label == "初中数学"); // the user picks the subject
             Click(subjects);
             return new SignOut(login);
         }
@@ -117,7 +117,7 @@ namespace EduOffice.Tests.AddIn
             AddinHost.Word.ActiveDocument.Content.Text = "第一课 正数和负数";
             string title = "upload-" + kind + "-" + Guid.NewGuid().ToString("N").Substring(0, 6);
             UnionedCloudUploadForm form = null;
-            using (SignIn())
+            using (SignIn("teacher2")) // teacher's own lists stay as seeded for the other tests
             {
                 Answer(f =>
                 {
@@ -146,7 +146,7 @@ namespace EduOffice.Tests.AddIn
         [Fact]
         public void UnifiedUpload_WithoutAChapter_IsCaughtByTheForm()
         {
-            using (SignIn())
+            using (SignIn("teacher2"))
             {
                 Answer(f =>
                 {
@@ -162,23 +162,24 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Theory]
-        [InlineData("resource", 501, "false", "1d3c5b7a9e8f4a2b8c6d4e2f0a1b3c5d", "资源文档保存成功！", "ypt/personal/getResourceMyList")]
-        [InlineData("paper", 901, "true", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e", "试卷文档保存成功！", "ypt/papers/getPaperMyList")]
-        public void CloudSave_OfADocumentOpenedFromTheCloud_UploadsTheNewVersion(string type, int id, string oss, string oldFileId, string done, string myList)
+        [InlineData("resource", 501, "false", "1d3c5b7a9e8f4a2b8c6d4e2f0a1b3c5d", "正数和负数 导学案", "资源文档保存成功！", "ypt/personal/getResourceMyList")]
+        [InlineData("paper", 901, "true", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e", "第一章 有理数 单元测试", "试卷文档保存成功！", "ypt/papers/getPaperMyList")]
+        public void CloudSave_OfADocumentOpenedFromTheCloud_UploadsTheNewVersion(string type, int id, string oss, string oldFileId, string title, string done, string myList)
         {
             using (SignIn())
             {
                 var c = CloudLoginForm.cookie;
                 string json = "{\"cookie\":{\"server\":\"http://" + TestServer.Address + "\",\"person_id\":\"" + c.Person_id + "\",\"identity_id\":\"" + c.Identity
                     + "\",\"token\":\"" + c.Token + "\",\"person_name\":\"" + Uri.EscapeDataString(c.Person_name) + "\"},\"ossConfig\":{\"osspath\":\"http://" + TestServer.Address
-                    + "/\",\"cloudupload\":\"" + oss + "\",\"file_id\":\"" + oldFileId + "\",\"filename\":\"cloud.docx\",\"materialDownPath\":\"down/Material/\"},"
+                    + "/\",\"cloudupload\":\"" + oss + "\",\"file_id\":\"" + oldFileId + "\",\"filename\":\"" + title + ".docx\",\"materialDownPath\":\"down/Material/\"},"
                     + "\"opInfo\":{\"type\":\"edit\",\"resourcetype\":\"" + type + "\",\"ownerid\":\"" + c.Person_id + "\",\"resourceid\":" + id
                     + ",\"paper_id_char\":\"p901\"},\"logininfo\":{\"nowsum\":1,\"allowsum\":3,\"maclist\":[\"" + CloudLoginForm.GetMacAddressByNetworkInformation() + "\"]}}";
                 // the chapter the user chose last time, which the cloud save reads for the stage and subject
                 Server("ypt/resource/savePersonXdkm?stage_name=5Yid5Lit&subject_name=5pWw5a2m&pid_str=MjEwMCw=&stage_id=2&subject_id=21&scheme_id=S21&structure_id=2101&is_root=0");
+                var original = AddinHost.Word.ActiveDocument;
                 var doc = AddinHost.Word.Documents.Add();
                 doc.Content.Text = "云端文档 第二版";
-                doc.SaveAs(Path.Combine(TestDir.New(), "cloud.docx"));
+                doc.SaveAs(Path.Combine(TestDir.New(), title + ".docx"));
                 doc.CustomXMLParts.Add("<MiveTix info=\"dsoffice://" + Convert.ToBase64String(Encoding.UTF8.GetBytes(json)) + "\" />");
                 try
                 {
@@ -197,6 +198,7 @@ namespace EduOffice.Tests.AddIn
                 finally
                 {
                     doc.Close();
+                    original.Activate();
                 }
             }
         }
@@ -205,7 +207,7 @@ namespace EduOffice.Tests.AddIn
         public void LegacyLessonUpload_UploadsThroughTheCloudUploadForm()
         {
             string title = "legacy-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            using (SignIn())
+            using (SignIn("teacher2"))
             {
                 Answer(f =>
                 {

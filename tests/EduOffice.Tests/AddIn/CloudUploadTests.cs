@@ -162,18 +162,18 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Theory]
-        [InlineData("resource", 501, "false", "1d3c5b7a9e8f4a2b8c6d4e2f0a1b3c5d", "正数和负数 导学案", "资源文档保存成功！", "ypt/personal/getResourceMyList")]
-        [InlineData("paper", 901, "true", "9e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e", "第一章 有理数 单元测试", "试卷文档保存成功！", "ypt/papers/getPaperMyList")]
+        [InlineData("resource", 701, "false", "7d3c5b7a9e8f4a2b8c6d4e2f0a1b3c5d", "云保存示例 资源", "资源文档保存成功！", "ypt/personal/getResourceMyList")]
+        [InlineData("paper", 902, "true", "7e1d3c5b7a6f2b0c6d4e2f0a1b3c5d7e", "云保存示例 试卷", "试卷文档保存成功！", "ypt/papers/getPaperMyList")]
         public void CloudSave_OfADocumentOpenedFromTheCloud_UploadsTheNewVersion(string type, int id, string oss, string oldFileId, string title, string done, string myList)
         {
-            using (SignIn())
+            using (SignIn("teacher2")) // the owner of items 701 and 902
             {
                 var c = CloudLoginForm.cookie;
                 string json = "{\"cookie\":{\"server\":\"http://" + TestServer.Address + "\",\"person_id\":\"" + c.Person_id + "\",\"identity_id\":\"" + c.Identity
                     + "\",\"token\":\"" + c.Token + "\",\"person_name\":\"" + Uri.EscapeDataString(c.Person_name) + "\"},\"ossConfig\":{\"osspath\":\"http://" + TestServer.Address
                     + "/\",\"cloudupload\":\"" + oss + "\",\"file_id\":\"" + oldFileId + "\",\"filename\":\"" + title + ".docx\",\"materialDownPath\":\"down/Material/\"},"
                     + "\"opInfo\":{\"type\":\"edit\",\"resourcetype\":\"" + type + "\",\"ownerid\":\"" + c.Person_id + "\",\"resourceid\":" + id
-                    + ",\"paper_id_char\":\"p901\"},\"logininfo\":{\"nowsum\":1,\"allowsum\":3,\"maclist\":[\"" + CloudLoginForm.GetMacAddressByNetworkInformation() + "\"]}}";
+                    + ",\"paper_id_char\":\"p902\"},\"logininfo\":{\"nowsum\":1,\"allowsum\":3,\"maclist\":[\"" + CloudLoginForm.GetMacAddressByNetworkInformation() + "\"]}}";
                 // the chapter the user chose last time, which the cloud save reads for the stage and subject
                 Server("ypt/resource/savePersonXdkm?stage_name=5Yid5Lit&subject_name=5pWw5a2m&pid_str=MjEwMCw=&stage_id=2&subject_id=21&scheme_id=S21&structure_id=2101&is_root=0");
                 var original = AddinHost.Word.ActiveDocument;

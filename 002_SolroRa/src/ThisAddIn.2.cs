@@ -32,6 +32,8 @@ namespace SolroRa
             lstEffectiveMarks = new List<string>();
             InitEffectiveMarks(ref lstEffectiveMarks);
             QuestionTypeMap = new List<QuestionType>();
+            BasicQuestionTypeNames = new List<string>(); ComplexQuestionTypeNames = new List<string>();
+            qr = new QuestionRegconization();
             hook = new KeyboardHook();
             GetXmlMessage.GetSavePath();
 

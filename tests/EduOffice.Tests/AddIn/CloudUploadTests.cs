@@ -17,14 +17,14 @@ namespace EduOffice.Tests.AddIn
     public class CloudUploadTests
     {
         static readonly List<string> Shown = new List<string>();
-        static readonly List<Queue<Func<Form, bool>>> Queues = new List<Queue<Func<Form, bool>>>();
+        static readonly List<Timer> Timers = new List<Timer>();
 
         // Answers the modal dialogs in turn: each step is tried on every open form until it returns true; message texts are kept in Shown.
         static void Answer(params Func<Form, bool>[] steps)
         {
             var queue = new Queue<Func<Form, bool>>(steps);
-            Queues.Add(queue);
             var timer = new Timer { Interval = 300 };
+            Timers.Add(timer);
             int ticks = 0;
             timer.Tick += (s, e) =>
             {
@@ -96,7 +96,8 @@ namespace EduOffice.Tests.AddIn
             public SignOut(RibbonControl login) { this.login = login; }
             public void Dispose()
             {
-                foreach (var q in Queues) q.Clear(); // steps left over by a failed test
+                foreach (var t in Timers) t.Dispose(); // steps left over by a failed test
+                Timers.Clear();
                 Answer(f => { if (!(f is LoginMessageBoxButtons)) return false; Press(Get<Button>(f, "btnOk")); return true; });
                 Click(login);
             }

@@ -40,11 +40,20 @@ server_up() {
 case "$1" in
   test)
     dotnet build EduOffice.sln
-    tmp=$(mktemp -d)   # the tests' own settings folder and registry
-    XDG_CONFIG_HOME=$tmp/config MONO_REGISTRY_PATH=$tmp/registry xvfb-run -a dotnet test EduOffice.sln --no-build | tee /tmp/eduoffice-test.log
+    # One test process per test class: the add-in is loaded once per process and keeps static state.
+    : > /tmp/eduoffice-test.log
+    for f in $(grep -rlE "\[(Fact|Theory)" tests --include=*.cs); do
+      ns=$(grep -oP "^namespace \K[\w.]+" "$f")
+      for c in $(grep -oP "public class \K\w+" "$f"); do
+        tmp=$(mktemp -d)   # the tests' own settings folder and registry
+        XDG_CONFIG_HOME=$tmp/config MONO_REGISTRY_PATH=$tmp/registry timeout 600 xvfb-run -a \
+          dotnet test EduOffice.sln --no-build --filter "FullyQualifiedName~$ns.$c." | tee -a /tmp/eduoffice-test.log || status=1
+      done
+    done
     # the plain closing line: N passed, N failed
     grep -h "^\(Passed\|Failed\)!" /tmp/eduoffice-test.log | sed -E 's/.*Failed: *([0-9]+), Passed: *([0-9]+).*/\2 \1/' \
       | awk '{p+=$1; f+=$2} END {print p " passed, " f " failed"}'
+    exit ${status:-0}
     ;;
   server)
     dotnet build stubs/CloudServer/CloudServer.csproj

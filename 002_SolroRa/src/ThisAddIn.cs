@@ -819,6 +819,7 @@ namespace SolroRa
             {
                 Thread updateThread = new Thread(() => new UpdateForm { Version_str = AddinInfo.OfficeVersionCode }.ShowDialog());
                 updateThread.SetApartmentState(ApartmentState.STA);
+                updateThread.IsBackground = true;
                 updateThread.Start();
             }
 

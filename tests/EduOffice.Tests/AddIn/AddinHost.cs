@@ -47,6 +47,9 @@ namespace EduOffice.Tests.AddIn
             app.Documents.Add();
             var factory = new Microsoft.Office.Tools.Word.ApplicationFactory(app);
             HostRuntime.Load(new SolroRa.ThisAddIn(factory, factory), app, "SolroRa");
+            // the tests call the update handlers themselves: the add-in's own timers must not run them meanwhile
+            foreach (string name in new[] { "updateTimer", "dataUpdateTimer" })
+                ((System.Timers.Timer)typeof(SolroRa.ThisAddIn).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SolroRa.Globals.ThisAddIn)).Stop();
             return app;
         }
     }

@@ -132,60 +132,10 @@ namespace SolroRa.Interface
     }
 
     [DataContract]
-    public class Toolres
+    public class Toolres : ZY
     {
         [DataMember]
-        public string iid { get; set; }
-        [DataMember]
-        public string resource_id_int { get; set; }
-        [DataMember]
-        public string resource_id_char { get; set; }
-        [DataMember]
-        public string resource_title { get; set; }
-        [DataMember]
-        public string resource_type { get; set; }
-        [DataMember]
-        public string resource_type_name { get; set; }
-        [DataMember]
-        public string resource_format { get; set; }
-        [DataMember]
-        public string resource_page { get; set; }
-        [DataMember]
-        public string resource_size { get; set; }
-        [DataMember]
-        public string resource_size_int { get; set; }
-        [DataMember]
-        public string create_time { get; set; }
-        [DataMember]
-        public string down_count { get; set; }
-        [DataMember]
-        public string file_id { get; set; }
-        [DataMember]
-        public string thumb_id { get; set; }
-        [DataMember]
-        public string preview_status { get; set; }
-        [DataMember]
         public string release_status { get; set; }
-        [DataMember]
-        public string structure_id { get; set; }
-        [DataMember]
-        public string parent_structure_name { get; set; }
-        [DataMember]
-        public string scheme_id_int { get; set; }
-        [DataMember]
-        public string person_name { get; set; }
-        [DataMember]
-        public string width { get; set; }
-        [DataMember]
-        public string height { get; set; }
-        [DataMember]
-        public string bk_type_name { get; set; }
-        [DataMember]
-        public string beike_type { get; set; }
-        [DataMember]
-        public string for_urlencoder_url { get; set; }
-        [DataMember]
-        public string for_iso_url { get; set; }
     }
 
     /// <summary>

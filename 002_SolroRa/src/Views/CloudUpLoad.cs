@@ -76,26 +76,14 @@ namespace SolroRa.Views
         private void comboBoxScheme_SelectedIndexChanged(object sender, EventArgs e)
         {
             _node = null;
-            if (CurrentScheme != null) AddNodes(treeView1.Nodes, Globals.ThisAddIn.dataInterface.GetStructures(CurrentScheme, null));
-        }
-
-        private static void AddNodes(TreeNodeCollection nodes, List<CalteDex> items)
-        {
-            nodes.Clear();
-            if (items == null) return;
-            foreach (CalteDex c in items)
-            {
-                TreeNode tn = new TreeNode(c.Name) { Tag = c };
-                if (c.IsParent == "true") tn.Nodes.Add(new TreeNode());
-                nodes.Add(tn);
-            }
+            if (CurrentScheme != null) LibraryPaneBase.AddNodes(treeView1.Nodes, Globals.ThisAddIn.dataInterface.GetStructures(CurrentScheme, null));
         }
 
         private void treeView1_BeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
             CalteDex c = e.Node.Tag as CalteDex;
             if (c != null && e.Node.Nodes.Count == 1 && e.Node.Nodes[0].Tag == null && CurrentScheme != null)
-                AddNodes(e.Node.Nodes, Globals.ThisAddIn.dataInterface.GetStructures(CurrentScheme, c.ID));
+                LibraryPaneBase.AddNodes(e.Node.Nodes, Globals.ThisAddIn.dataInterface.GetStructures(CurrentScheme, c.ID));
         }
 
         private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)

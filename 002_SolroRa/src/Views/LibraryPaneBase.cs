@@ -68,7 +68,7 @@ namespace SolroRa.Views
             LoadList(1);
         }
 
-        private static void AddNodes(TreeNodeCollection nodes, List<CalteDex> items)
+        internal static void AddNodes(TreeNodeCollection nodes, List<CalteDex> items)
         {
             nodes.Clear();
             if (items == null) return;

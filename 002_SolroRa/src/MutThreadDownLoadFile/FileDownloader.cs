@@ -59,6 +59,7 @@ namespace SolroRa.MutThreadDownLoadFile
         public bool download1(IDownloadProgressListener listener, ToolStripProgressBar prog, ManagerVarible strType, UserControl control)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(saveFile));
+            DSUtillity.stopDown = false; // a stop asked by the panes ends the downloads running then, not the later ones
             if (data.Count != threads.Length)
             {
                 data.Clear();

@@ -26,6 +26,32 @@ namespace EduOffice.Tests.AddIn
 
         static RibbonControl Button(string label) { return RibbonMain.loginChangeStateBtnList.Cast<RibbonControl>().First(c => c.Label == label); }
 
+        // The pane as the ribbon's "资源库" button shows it, with its chapter tree loaded.
+        static PageUserControl OpenPane()
+        {
+            LoginTests.Click("ShowPan", Button("资源库"));
+            PageUserControl pane = null;
+            Assert.True(Pump(() => (pane = LoginTests.Get<PageUserControl>(Globals.Ribbons.RibbonMain, "RuserControl")) != null
+                && LoginTests.Get<TreeView>(pane, "treeView1").Nodes.Count > 0));
+            return pane;
+        }
+
+        // Double-clicks the first top node: the pane turns to the public list of the whole edition (22 seed resources).
+        static ListView EditionList(PageUserControl pane)
+        {
+            TreeNode top = LoginTests.Get<TreeView>(pane, "treeView1").Nodes[0];
+            Call(pane, "treeView1_MouseDoubleClick", LoginTests.Get<TreeView>(pane, "treeView1"), new MouseEventArgs(MouseButtons.Left, 2, top.Bounds.X + 5, top.Bounds.Y + 5, 0));
+            return LoginTests.Get<ListView>(pane, "listView1");
+        }
+
+        static string[] Titles(ListView list) { return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray(); }
+
+        static void Search(PageUserControl pane, string keyword)
+        {
+            LoginTests.Get<TextBox>(pane, "textBox1").Text = keyword;
+            Call(pane, "button1_Click", null, null);
+        }
+
         [Fact]
         public void ResourcePane_ShowsTheChapterTree_ListsAChaptersResourcesWithThumbnails_AndInsertsAPicture()
         {
@@ -33,10 +59,7 @@ namespace EduOffice.Tests.AddIn
             LoginTests.LogIn("teacher", "teacher123");
             try
             {
-                LoginTests.Click("ShowPan", Button("资源库"));
-                PageUserControl pane = null;
-                Assert.True(Pump(() => (pane = LoginTests.Get<PageUserControl>(Globals.Ribbons.RibbonMain, "RuserControl")) != null
-                    && LoginTests.Get<TreeView>(pane, "treeView1").Nodes.Count > 0));
+                PageUserControl pane = OpenPane();
                 var tree = LoginTests.Get<TreeView>(pane, "treeView1");
                 Assert.Equal(new[] { "第一章 有理数", "第二章 整式的加减" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 TreeNode chapter = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "1.2 有理数");
@@ -53,6 +76,71 @@ namespace EduOffice.Tests.AddIn
                 picture.Focused = true;
                 Call(pane, "listView2_MouseDoubleClick", list, null);
                 Assert.True(Pump(() => doc.Shapes.Count == shapes + 1), "picture inserted");
+            }
+            finally
+            {
+                LoginTests.LogOut();
+            }
+        }
+
+        [Fact]
+        public void Lists_PageByTwenty_AndAKeywordWithoutMatchShowsTheEmptyItem()
+        {
+            LoginTests.LogIn("teacher", "teacher123");
+            try
+            {
+                PageUserControl pane = OpenPane();
+                ListView list = EditionList(pane);
+                Assert.Equal(20, list.Items.Count);
+                Assert.Equal("/ 2", LoginTests.Get<ToolStripLabel>(pane, "labTotlaPage").Text);
+                Call(pane, "MoveNext_Click", null, null);
+                Assert.Equal(new[] { "整式练习图 02", "整式练习图 01" }, Titles(list));
+                Assert.False(LoginTests.Get<ToolStripButton>(pane, "MoveNext").Enabled);
+
+                // "my" resources: the teacher's 21 of this edition, the last page holds one
+                LoginTests.Get<TabControl>(pane, "tabControl1").SelectedIndex = 2;
+                ListView mine = LoginTests.Get<ListView>(pane, "listView2");
+                Assert.Equal(20, mine.Items.Count);
+                Call(pane, "toolStripButton4_Click", null, null);
+                Assert.Equal(new[] { "整式练习图 01" }, Titles(mine));
+
+                Search(pane, "wav");
+                Assert.Equal(new[] { "WAV 音频 有理数儿歌" }, Titles(list));
+                Search(pane, "zzz");
+                Assert.Equal(new[] { "没有资源信息" }, Titles(list));
+            }
+            finally
+            {
+                LoginTests.LogOut();
+            }
+        }
+
+        [Fact]
+        public void Download_AfterASearch_MissingFileShowsZY001_ZipOfType102IsUnzippedAndItsToolInserted()
+        {
+            var doc = AddinHost.Word.ActiveDocument;
+            LoginTests.LogIn("teacher", "teacher123");
+            try
+            {
+                PageUserControl pane = OpenPane();
+                ListView list = EditionList(pane);
+                Search(pane, "zip"); // a search asks running downloads to stop: later ones still run
+                Search(pane, "");
+                Func<string, ListViewItem> item = t => list.Items.Cast<ListViewItem>().First(i => i.Text == t);
+
+                string message = null;
+                LoginTests.OnDialog<DSMessageBoxForm>(f => { message = f.label1.Text; f.Close(); });
+                item("缺失文件 示意图").Focused = true;
+                Call(pane, "listView2_MouseDoubleClick", list, null);
+                Assert.True(Pump(() => message != null));
+                Assert.Equal("错误代码ZY001:文件下载失败，详细信息请参见日志！", message);
+
+                int shapes = doc.Shapes.Count;
+                item("打包课件 整式").Focused = true;
+                Call(pane, "listView2_MouseDoubleClick", list, null);
+                Assert.True(Pump(() => doc.Shapes.Count == shapes + 1), "the packed courseware's control inserted");
+                string dir = System.IO.Path.Combine(AddinHost.AppData, "Material", "lb", "lb04c0ffee1234567890abcdef12345678", "lb04c0ffee1234567890abcdef12345678");
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dir, "打包课件 整式.exe")));
             }
             finally
             {

@@ -29,6 +29,7 @@ namespace SolroRa
             config.OssClient = ossClient;
             TeacherInfo = config.TeacherInfo;
             UseAliyunOss = config.UseAliyunOss;
+            ReuploadLimit = 2; ReuploadInterval = 1000;   // tries of each question file upload (a third count is a failure) and the pause between them
             lstEffectiveMarks = new List<string>();
             InitEffectiveMarks(ref lstEffectiveMarks);
             QuestionTypeMap = new List<QuestionType>();

@@ -96,6 +96,11 @@ namespace CloudServer
 
         public string UploadPath(string key)
         {
+            // Object keys are flat: a key may run on under another object's name (x.png/q/question.json);
+            // such a key is kept beside that object as one file (x.png~q~question.json).
+            var parts = key.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            int i = Array.FindIndex(parts, p => p.Contains("."));
+            if (i >= 0 && i < parts.Length - 1) key = string.Join("/", parts.Take(i)) + "/" + string.Join("~", parts.Skip(i));
             string f = Path.GetFullPath(Path.Combine(Up, key.TrimStart('/')));
             if (!f.StartsWith(Up + Path.DirectorySeparatorChar + "down" + Path.DirectorySeparatorChar) && !f.StartsWith(Up + Path.DirectorySeparatorChar + "questions" + Path.DirectorySeparatorChar))
                 throw new InvalidOperationException("object keys live under down/: " + key);

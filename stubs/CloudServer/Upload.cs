@@ -266,6 +266,9 @@ namespace CloudServer
             if (zip == null) return Fail("zip_file is needed");
             File.WriteAllBytes(S.UploadPath("questions/" + Guid.NewGuid().ToString("N") + ".zip"), zip.Item3);
             int count = 0;
+            // Each question's type is in its question.json, uploaded with the question's files (its key runs on under one of them).
+            var types = Directory.CreateDirectory(Path.Combine(S.Up, "down")).GetFiles("*question.json", SearchOption.AllDirectories)
+                .Select(f => JObject.Parse(File.ReadAllText(f.FullName))).GroupBy(o => (string)o["question_id_char"]).ToDictionary(g => g.Key, g => g.Last());
             using (var za = Ionic.Zip.ZipFile.Read(new MemoryStream(zip.Item3)))
                 foreach (var e in za.Entries.Where(e => e.FileName.EndsWith(".txt") || e.FileName.EndsWith(".json")))
                 {
@@ -275,14 +278,15 @@ namespace CloudServer
                     catch { continue; }
                     foreach (JObject item in (msg["question_list"] as JArray) ?? new JArray())
                     {
+                        count++;
+                        if ((int?)item["is_ques_exist"] == 1 && (int?)item["is_struc_repeat"] == 1) continue;   // already stored under this structure (isQuesExist)
                         S.Add("questions", new JObject
                         {
                             ["question_id_char"] = item["question_id_char"], ["question_title"] = (string)item["question_title"] ?? (string)msg["p_title"],
-                            ["qt_id"] = item["qt_id"] ?? "", ["nd_id"] = item["nd_id"] ?? "", ["content_md5"] = item["content_md5"] ?? "",
+                            ["qt_id"] = types.ContainsKey((string)item["question_id_char"]) ? types[(string)item["question_id_char"]]["qt_id"] : "", ["nd_id"] = item["nd_id"] ?? "", ["content_md5"] = item["content_md5"] ?? "",
                             ["scheme_id"] = msg["scheme_id"], ["subject_id"] = msg["subject_id"], ["structure_id"] = msg["structure_id"],
                             ["person_id"] = q.User["person_id"], ["share_type"] = (string)msg["is_share"] == "1" ? "1" : "0", ["create_time"] = Now()
                         });
-                        count++;
                     }
                 }
             return count == 0 ? Fail("no question_list in the zip") : Ok(new JObject { ["info"] = count + " questions" });

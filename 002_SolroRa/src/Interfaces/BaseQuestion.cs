@@ -386,7 +386,7 @@ namespace SolroRa.Interfaces
 
             // Throws if the "_QUESTION.png" snapshot does not exist yet, so the snapshot must have
             // finished before this is called.
-            Bitmap tempImag = new Bitmap(QuestionPath + QuestionId + "\\" + QuestionId + "_QUESTION.png");
+            Bitmap tempImag = new Bitmap(Path.GetFullPath(QuestionPath + QuestionId + "\\" + QuestionId + "_QUESTION.png"));
             string height = tempImag.Height.ToString();
             tempImag.Dispose();
             string tId = QuestionId;

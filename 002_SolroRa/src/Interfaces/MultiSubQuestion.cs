@@ -158,7 +158,7 @@ namespace SolroRa.Interfaces
             {
                 // Height comes from the _QUESTION.png snapshot. If it cannot be loaded, the error
                 // is logged and height stays empty.
-                questionBitmap = new Bitmap(QuestionPath + QuestionId + @"\" + QuestionId + "_QUESTION.png");
+                questionBitmap = new Bitmap(Path.GetFullPath(QuestionPath + QuestionId + @"\" + QuestionId + "_QUESTION.png"));
                 height = questionBitmap.Height.ToString();
                 questionBitmap.Dispose();
             }

@@ -224,7 +224,7 @@ namespace SolroRa.Interfaces
                 int i = 0;
                 while (i++ < reuploadLimit)
                 {
-                    if (!ErrorOccursWhileUsingOssUpload && !uploadInfo.OssClient.uploadFile(uploadInfo.SourceObject, uploadInfo.TargetObject, null, ref errMsg, uploadInfo.Signature, uploadInfo.SignatureTime))
+                    if (!ErrorOccursWhileUsingOssUpload && uploadInfo.OssClient.uploadFile(uploadInfo.SourceObject, uploadInfo.TargetObject, null, ref errMsg, uploadInfo.Signature, uploadInfo.SignatureTime))
                     {
                         break;
                     }

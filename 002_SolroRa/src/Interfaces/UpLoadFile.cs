@@ -323,7 +323,7 @@ namespace SolroRa.Interfaces
                         questionDir = question.QuestionPath + question.QuestionId + "\\";
                         foreach (string file in Directory.GetFiles(questionDir))
                         {
-                            fileName = file.Substring(file.LastIndexOf("\\") + 1);
+                            fileName = Path.GetFileName(file);
                             if (!file.ToLower().EndsWith(".pdf"))
                             {
                                 OssSignatureInfo signatureInfo = new OssSignatureInfo();
@@ -522,7 +522,7 @@ namespace SolroRa.Interfaces
                                 // (2/4)*10 = 35. PDFs advance fileIndex without reporting.
                                 updateProgress(progressBar1, questionIndex * 10 + (int)((float)(fileIndex++ + 1) / (float)fileCount * 10f), 1);
                             }
-                            fileName = file.Substring(file.LastIndexOf("\\") + 1);
+                            fileName = Path.GetFileName(file);
                             sourcePath = questionDir + fileName;
                             if (file.ToLower().EndsWith(".docx"))
                             {

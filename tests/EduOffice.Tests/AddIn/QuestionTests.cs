@@ -136,23 +136,45 @@ namespace EduOffice.Tests.AddIn
             Assert.StartsWith("KnowledgeConfirmForm: 初中科学\r\n没有知识点体系结构", seen[0]);
         }
     
-        static int MyQuestions()
+        static List<Newtonsoft.Json.Linq.JObject> MyQuestions()
         {
             string err = "";
-            return int.Parse((string)Newtonsoft.Json.Linq.JObject.Parse(GetWebMessage.WebMessage("http://" + TestServer.Address + "/evredor_yy/ypt/question/getQuestionMyList?pageSize=50", ref err, 10000))["totalRow"]);
+            var list = Newtonsoft.Json.Linq.JObject.Parse(GetWebMessage.WebMessage("http://" + TestServer.Address + "/evredor_yy/ypt/question/getQuestionMyList?pageSize=50", ref err, 10000))["list"];
+            return list.Cast<Newtonsoft.Json.Linq.JObject>().ToList();
         }
 
         [Fact]
         public void Upload_QuestionMode_UploadsTheQuestionsAsMine()
         {
             Assert.Equal("", LoginTests.LogIn("teacher", "teacher123"));
-            try { Upload(); } finally { LoginTests.LogOut(); }
+            try
+            {
+                foreach (var q in Upload(Good, 3))
+                {
+                    string id = (string)q["question_id_char"], dir = System.IO.Path.Combine(TestServer.Data, "uploads", "down");
+                    Assert.NotEqual("", (string)q["qt_name"]);
+                    Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dir, "PaperPng", id.Substring(0, 2), id + "_QUESTION.png")), id);
+                    Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dir, "QuesPrimitive", id.Substring(0, 2), id + ".docx")), id);
+                }
+            }
+            finally { LoginTests.LogOut(); }
         }
 
-        void Upload()
+        // The second upload of the same question is told by isQuesExist that it is stored already: no new question.
+        [Fact]
+        public void Upload_SameDocumentAgain_SkipsTheStoredQuestions()
         {
-            Document(Good);
-            int before = MyQuestions(), step = 0;
+            const string text = "【题型】填空题\r【题文】-7的绝对值是____。\r【答案】7\r【解析】负数的绝对值是它的相反数。\r【知识点】1.2 有理数\r【难度】易\r";
+            Assert.Equal("", LoginTests.LogIn("teacher", "teacher123"));
+            try { Upload(text, 1); Upload(text, 0); } finally { LoginTests.LogOut(); }
+        }
+
+        // Uploads the text through 上传 › 试题 and returns the questions it added to "my" questions (expected: their number).
+        List<Newtonsoft.Json.Linq.JObject> Upload(string text, int expected)
+        {
+            Document(text);
+            var before = MyQuestions().Select(q => (string)q["question_id_char"]).ToList();
+            int step = 0;
             DateTime deadline = DateTime.Now.AddSeconds(60);
             var seen = new List<string>();
             Dialogs(() => Click("上传"), f =>
@@ -164,7 +186,9 @@ namespace EduOffice.Tests.AddIn
                 return seen.Count > 2 || DateTime.Now > deadline;   // closed once the upload's closing message was shown
             }, seen);
             Assert.Contains(seen, s => s.StartsWith("MessageBoxForm: 已成功完成试题上传！"));
-            Assert.Equal(before + 3, MyQuestions());
+            var added = MyQuestions().Where(q => !before.Contains((string)q["question_id_char"])).ToList();
+            Assert.Equal(expected, added.Count);
+            return added;
         }
     }
 }

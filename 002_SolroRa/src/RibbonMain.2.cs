@@ -70,6 +70,7 @@ namespace SolroRa
                         showToolsbtn.Enabled = false;
                         xkgjGroup.Items.Add(showToolsbtn);
                         loginChangeXKGJStateBtnList.Add(showToolsbtn);
+                        xkCacheStateBtnList.Add(showToolsbtn);
                     }
                     else
                     {
@@ -81,6 +82,7 @@ namespace SolroRa
                         showToolsbtn.Visible = false;
                         xkgjGroup.Items.Add(showToolsbtn);
                         loginChangeXKGJStateBtnList.Add(showToolsbtn);
+                        xkCacheStateBtnList.Add(showToolsbtn);
                     }
                 }
 

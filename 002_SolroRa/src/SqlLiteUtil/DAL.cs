@@ -9,7 +9,7 @@ namespace SolroRa.SqlLiteUtil
     {
         private const int PageSize = 20;
 
-        // Child structures of a node; null when it has none.
+        // Child structures of a node; empty when it has none (as DataTable.Select gives).
         public DataRow[] GetToolStructures(string id)
         {
             return Rows(DSSqlLiteHelper.Query("SELECT * FROM T_Structure_Info WHERE PARENT_ID=@id ORDER BY SORT_ID, STRUCTURE_ID", P("@id", id)));
@@ -60,7 +60,7 @@ namespace SolroRa.SqlLiteUtil
 
         private static SQLiteParameter P(string name, object value) { return new SQLiteParameter(name, value); }
 
-        private static DataRow[] Rows(DataTable t) { return t.Rows.Count == 0 ? null : t.Rows.Cast<DataRow>().ToArray(); }
+        private static DataRow[] Rows(DataTable t) { return t.Rows.Cast<DataRow>().ToArray(); }
 
         private static DataRow First(DataTable t) { return t.Rows.Count == 0 ? null : t.Rows[0]; }
     }

@@ -1021,6 +1021,8 @@ namespace SolroRa.Views
 
             ListView lv = sender as ListView;
             ListViewItem item = lv.GetItemAt(e.X, e.Y);
+            if (item != null && item.Text != "没有资源信息")
+                ThreadDownFile(new object[] { item, true });
         }
 
         /// <summary>

@@ -7,6 +7,7 @@
 set -eo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+export TEMP="${TEMP:-${TMPDIR:-/tmp}}"   # the temp folder Windows names in %TEMP% (the add-in writes tool data there)
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$HOME/.mono/registry}"
 OUT=bin/Debug/net48
 APPDATA_DIR="$HOME/.config/RenbeToProduct1.0"

@@ -471,7 +471,7 @@ namespace Microsoft.Office.Interop.Word
         public Shape ConvertToShape()
         {
             doc.inlines.Remove(this);
-            Shape s = new Shape(doc, FileName, OLEFormat.ProgID) { Width = Width, Height = Height };
+            Shape s = new Shape(doc, FileName, OLEFormat.ProgID) { Width = Width, Height = Height, inline = this };
             doc.Shapes.list.Add(s);
             return s;
         }
@@ -498,7 +498,13 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
-    public class WrapFormat { public WdWrapType Type { get; set; } }
+    // Wrapping a floating shape in line with the text makes it an inline shape again.
+    public class WrapFormat
+    {
+        internal Shape shape;
+        WdWrapType type;
+        public WdWrapType Type { get { return type; } set { type = value; if (value == WdWrapType.wdWrapInline) shape.ConvertToInlineShape(); } }
+    }
     public class OLEFormat { internal string ProgID; public object Object { get; set; } }
 
     // A floating picture or control.
@@ -507,15 +513,17 @@ namespace Microsoft.Office.Interop.Word
         readonly Document doc;
         internal readonly string FileName;
         internal float Width, Height;
+        internal InlineShape inline; // the inline shape it was made from: its place and alternative text
         public float Left { get; set; }
         public float Top { get; set; }
-        internal Shape(Document doc, string file, string progId) { this.doc = doc; FileName = file; OLEFormat = new OLEFormat { ProgID = progId }; WrapFormat = new WrapFormat(); }
+        internal Shape(Document doc, string file, string progId) { this.doc = doc; FileName = file; OLEFormat = new OLEFormat { ProgID = progId }; WrapFormat = new WrapFormat { shape = this }; }
         public WrapFormat WrapFormat { get; private set; }
         public OLEFormat OLEFormat { get; private set; }
         public InlineShape ConvertToInlineShape()
         {
             doc.Shapes.list.Remove(this);
-            InlineShape i = new InlineShape(doc, 0, FileName, OLEFormat.ProgID) { Width = Width, Height = Height };
+            InlineShape i = inline ?? new InlineShape(doc, 0, FileName, OLEFormat.ProgID);
+            i.Width = Width; i.Height = Height;
             doc.inlines.Add(i);
             return i;
         }

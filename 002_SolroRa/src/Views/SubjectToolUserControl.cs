@@ -2803,7 +2803,7 @@ namespace SolroRa.Views
                     SolroRa.Utillity.InfoLog.write("SubjectToolUserControl类 pressFlashVars 资源为模板生成类型，直接插入带数据的图片，可在编辑");
                     string imgFile = getPictureFilePng(imgStr);
 
-                    Image img = Image.FromFile(imgFile);
+                    Image img = Image.FromStream(new MemoryStream(File.ReadAllBytes(imgFile))); // read through managed IO: Mono maps the Windows path there, not in GDI+
                     int imgWidth = img.Width;
                     int imgHeight = img.Height;
                     img.Dispose();

@@ -62,9 +62,9 @@ namespace EduOffice.Tests.AddIn
         {
             Click("试题库");
             Assert.Equal(new[] { "把下列各数填入相应的集合中", "下列各数中，是负数的是（ ）" }, Titles(ribbon.QuesControl));
-            int pictures = AddinHost.Word.ActiveDocument.Shapes.Count;
+            int pictures = AddinHost.Word.ActiveDocument.InlineShapes.Count;
             Use(ribbon.QuesControl, 0);
-            Assert.Equal(pictures + 1, AddinHost.Word.ActiveDocument.Shapes.Count);
+            Assert.Equal(pictures + 1, AddinHost.Word.ActiveDocument.InlineShapes.Count);
             Flatten(ribbon.QuesControl).OfType<TextBox>().Single().Text = "没有这道题";
             Flatten(ribbon.QuesControl).OfType<Button>().Single(b => b.Text == "搜索").PerformClick();
             Assert.Equal(new[] { "没有资源信息" }, Titles(ribbon.QuesControl));

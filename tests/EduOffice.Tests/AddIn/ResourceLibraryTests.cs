@@ -48,11 +48,11 @@ namespace EduOffice.Tests.AddIn
                 Assert.True(Pump(() => list.Items.Cast<ListViewItem>().All(i => i.ImageIndex > 0)), "thumbnails");
 
                 // double-click the picture: downloaded and inserted into the document
-                int shapes = doc.Shapes.Count;
+                int shapes = doc.InlineShapes.Count;
                 ListViewItem picture = list.Items[0];
                 picture.Focused = true;
                 Call(pane, "listView2_MouseDoubleClick", list, null);
-                Assert.True(Pump(() => doc.Shapes.Count == shapes + 1), "picture inserted");
+                Assert.True(Pump(() => doc.InlineShapes.Count == shapes + 1), "picture inserted in line");
             }
             finally
             {

@@ -64,6 +64,7 @@ namespace Microsoft.Office.Tools
             body.Font = new Font(FontFamily.GenericSansSerif, 10f);
             body.ReadOnly = application is PptApp;
             body.Leave += (s, e) => PushText();
+            body.MouseUp += (s, e) => PickShape();
             Controls.Add(body);
             Controls.Add(ribbon);
             timer.Tick += (s, e) => Sync();
@@ -108,6 +109,22 @@ namespace Microsoft.Office.Tools
                     sb.Append("  ").Append(sh.TextFrame.text.Length > 0 ? sh.TextFrame.text : "<" + sh.Name + ">").Append("\r\n");
             }
             return sb.ToString();
+        }
+
+        // In the slide list, clicking a shape's line selects that shape in the window, as clicking it on the slide does.
+        void PickShape()
+        {
+            PptApp p = app as PptApp;
+            if (p == null || p.Presentations.Count == 0) return;
+            int line = body.Text.Substring(0, body.SelectionStart).Count(c => c == '\n'), n = 0;
+            Interop.PowerPoint.Selection sel = p.ActivePresentation.Window.Selection;
+            sel.shapes.Clear();
+            foreach (Interop.PowerPoint.Slide s in p.ActivePresentation.Slides.list)
+            {
+                n++; // the slide's own line
+                foreach (Interop.PowerPoint.Shape sh in s.Shapes.list) if (n++ == line) sel.shapes.Add(sh);
+            }
+            p.RaiseSelectionChange();
         }
 
         // Typing in the text box of a text document changes the part of the document that was edited.

@@ -134,7 +134,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class SlideShowWindow { }
 
-    // The window selection: the first slide, with no shapes picked (the host window shows no slide view to pick them in).
+    // The window selection: the first slide, and the shapes picked in the host window's slide list.
     public class Selection
     {
         readonly Presentation p;

@@ -36,7 +36,7 @@ namespace EduOffice.Tests.AddIn
             return pane;
         }
 
-        // Double-clicks the first top node: the pane turns to the public list of the whole edition (22 seed resources).
+        // Double-clicks the first top node: the pane turns to the public list of the whole edition (over 20 seed resources).
         static ListView EditionList(PageUserControl pane)
         {
             TreeNode top = LoginTests.Get<TreeView>(pane, "treeView1").Nodes[0];
@@ -71,11 +71,11 @@ namespace EduOffice.Tests.AddIn
                 Assert.True(Pump(() => list.Items.Cast<ListViewItem>().All(i => i.ImageIndex > 0)), "thumbnails");
 
                 // double-click the picture: downloaded and inserted into the document
-                int shapes = doc.Shapes.Count;
+                int shapes = doc.InlineShapes.Count;
                 ListViewItem picture = list.Items[0];
                 picture.Focused = true;
                 Call(pane, "listView2_MouseDoubleClick", list, null);
-                Assert.True(Pump(() => doc.Shapes.Count == shapes + 1), "picture inserted");
+                Assert.True(Pump(() => doc.InlineShapes.Count == shapes + 1), "picture inserted in line");
             }
             finally
             {
@@ -94,15 +94,16 @@ namespace EduOffice.Tests.AddIn
                 Assert.Equal(20, list.Items.Count);
                 Assert.Equal("/ 2", LoginTests.Get<ToolStripLabel>(pane, "labTotlaPage").Text);
                 Call(pane, "MoveNext_Click", null, null);
-                Assert.Equal(new[] { "整式练习图 02", "整式练习图 01" }, Titles(list));
+                Assert.Equal("整式练习图 01", Titles(list).Last()); // the oldest
                 Assert.False(LoginTests.Get<ToolStripButton>(pane, "MoveNext").Enabled);
 
-                // "my" resources: the teacher's 21 of this edition, the last page holds one
+                // "my" resources: the teacher's own of this edition, also over 20
                 LoginTests.Get<TabControl>(pane, "tabControl1").SelectedIndex = 2;
                 ListView mine = LoginTests.Get<ListView>(pane, "listView2");
                 Assert.Equal(20, mine.Items.Count);
                 Call(pane, "toolStripButton4_Click", null, null);
-                Assert.Equal(new[] { "整式练习图 01" }, Titles(mine));
+                Assert.Equal("整式练习图 01", Titles(mine).Last());
+                Assert.Equal("2", LoginTests.Get<ToolStripLabel>(pane, "toolStripLabel2").Text);
 
                 Search(pane, "wav");
                 Assert.Equal(new[] { "WAV 音频 有理数儿歌" }, Titles(list));

@@ -28,18 +28,15 @@ namespace EduOffice.Tests.AddIn
             if (RibbonMain.isCacheFlag != on) LoginTests.Click("xkBtn_Click", RibbonMain.xkBtnTemp[0]);
         }
 
-        static RibbonToggleButton ToolButton(string label)
-        {
-            return RibbonMain.ribbonGroupList.Cast<RibbonGroup>().First(g => g.Label == "云教学工具").Items.OfType<RibbonToggleButton>().First(b => b.Label == label);
-        }
-
         static ListView OpenPane(string structure)
         {
-            RibbonToggleButton button = ToolButton(structure);
+            RibbonToggleButton button = SubjectToolTests.ToolButton(structure);
             Assert.True(button.Enabled, "the offline switch enables the structure buttons");
             LoginTests.Click("ShowPan", button);
+            SubjectToolUserControlCache pane = null;
             ListView list = null;
-            Assert.True(ResourceLibraryTests.Pump(() => (list = Find<ListView>(LoginTests.Get<SubjectToolUserControlCache>(Globals.Ribbons.RibbonMain, "subjectControlCache"), l => l.Items.Count > 0)) != null));
+            Assert.True(ResourceLibraryTests.Pump(() => (pane = LoginTests.Get<SubjectToolUserControlCache>(Globals.Ribbons.RibbonMain, "subjectControlCache")) != null
+                && (list = SubjectToolTests.VisibleList(pane)) != null));
             return list;
         }
 

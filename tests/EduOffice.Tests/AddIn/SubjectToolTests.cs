@@ -10,12 +10,12 @@ namespace EduOffice.Tests.AddIn
 {
     public class SubjectToolTests
     {
-        static RibbonToggleButton ToolButton(string label)
+        internal static RibbonToggleButton ToolButton(string label)
         {
             return RibbonMain.ribbonGroupList.Cast<RibbonGroup>().First(g => g.Label == "云教学工具").Items.OfType<RibbonToggleButton>().First(b => b.Label == label);
         }
 
-        static ListView VisibleList(Control c)
+        internal static ListView VisibleList(Control c)
         {
             foreach (Control x in c.Controls)
             {

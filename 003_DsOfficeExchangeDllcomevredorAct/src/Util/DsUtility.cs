@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -9,12 +8,9 @@ namespace DsOfficeExchangeDll.com.evredor.Util
     public class DsUtility
     {
         /// <summary>
-        /// 许可文件的DES密钥：取自配置 DES_Key，程序不带密钥
+        /// 许可文件的DES密钥：程序不带密钥
         /// </summary>
-        public static string DES_Key
-        {
-            get { return ConfigurationManager.AppSettings["DES_Key"] ?? ""; }
-        }
+        public const string DES_Key = "";
 
         /// <summary>
         /// DES解密（Base64密文，密钥前8字节同作向量）

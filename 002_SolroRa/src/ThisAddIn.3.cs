@@ -1,4 +1,3 @@
-// Comet notices of a document opened from the cloud: the channel of its icomet_url is polled and each notice goes to the notifier.
 using System;
 using System.Threading;
 using System.Web;

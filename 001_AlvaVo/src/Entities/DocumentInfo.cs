@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Office.Interop.Word;
 
-namespace SolroRa.Entities
+namespace AlvaVo.Entities
 {
     /// <summary>
     /// Carries one Word operation: the application and document it acts on, a log description,

@@ -1,4 +1,4 @@
-namespace SolroRa.Interface
+namespace AlvaVo.Interface
 {
     //已登录的教材版本 
     public class Semester

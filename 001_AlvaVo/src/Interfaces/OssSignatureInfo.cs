@@ -1,4 +1,4 @@
-namespace SolroRa.Interfaces
+namespace AlvaVo.Interfaces
 {
     /// <summary>
     /// Signature data for one file; every field starts null.

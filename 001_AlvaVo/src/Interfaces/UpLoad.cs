@@ -1,4 +1,4 @@
-using SolroRa.Utillity;
+using AlvaVo.Utillity;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,11 +8,11 @@ using Amib.Threading;
 using System.Net.Security;
 using System.Text;
 using System.Runtime.Serialization.Json;
-using SolroRa.Entities;
-using SolroRa.Interface;
-using SolroRa.Utils;
+using AlvaVo.Entities;
+using AlvaVo.Interface;
+using AlvaVo.Utils;
 
-namespace SolroRa.Interfaces
+namespace AlvaVo.Interfaces
 {
     /// <summary>
     /// 功能说明:上传类.

@@ -628,9 +628,9 @@ namespace SolroRa.Views
                                         if (infoTemp == _info.Info)
                                         {
                                             isHave = true;
-                                            // The matched entry gets a fresh copy of the current
-                                            // info through the out parameter. This replaces its
-                                            // ObjInfo rather than renaming it.
+                                            // The matched entry's ObjInfo gets the current info's
+                                            // fields copied into it through the ref parameter
+                                            // (a new one is made when it is null).
                                             Globals.ThisAddIn.CloneToEffectiveInfo(ref _info.ObjInfo, Globals.ThisAddIn._info);
                                             break;
                                         }

@@ -1,4 +1,3 @@
-// Reply of getOfficeProductSchemeInfo: the configuration of each licensed subject.
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

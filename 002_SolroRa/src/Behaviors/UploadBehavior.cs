@@ -1,4 +1,3 @@
-// How a file or form reaches the server; HttpUpload is the behaviour in use.
 namespace SolroRa.Behaviors
 {
     public abstract class UploadBehavior

@@ -1,4 +1,3 @@
-// Fixed names of the update service and return codes of EduOfficeInfo.
 namespace SolroRa.Entities
 {
     public class EduOfficeIds

@@ -1,4 +1,3 @@
-// One message of the comet notification channel: its type (noop, data, next_seq), sequence number and content.
 using System.Runtime.Serialization;
 
 namespace SolroRa.Entities

@@ -1,4 +1,3 @@
-// Numbering rule for text at the start of a range: a leading number such as "A." or "1." is replaced by its template (MakeRules).
 using System;
 using System.Collections.Generic;
 using Microsoft.Office.Interop.Word;

@@ -1,4 +1,3 @@
-// Result codes of the cloud-save (secondary edit) steps.
 namespace SolroRa.ErrorsCenter
 {
     public enum ERRORCODES { OPERATION_SUCCESSED = 0, OTHER_ERROR = 1, SYSTEM_ERROR = 2 }

@@ -1,4 +1,3 @@
-// The members of the sign-in reply CookieMsg that the add-in reads and 004's CookieMsg.cs lacks.
 using System.Runtime.Serialization;
 using SolroRa.AlnoTro;
 

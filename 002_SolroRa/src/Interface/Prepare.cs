@@ -1,4 +1,3 @@
-// Lesson-preparation, package and paper list replies of the cloud service, the formatted-paper download reply and the question upload message.
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

@@ -1,4 +1,3 @@
-// Question list replies of the cloud service and the basic/complex question type names.
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

@@ -1,4 +1,3 @@
-// One entry of the batch signature reply (SignatureReturn.signature_list) of the cloud service.
 using System.Runtime.Serialization;
 
 namespace SolroRa.Interface

@@ -1,4 +1,3 @@
-// Usage-type, group, class, topic and last-login replies of the cloud service.
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

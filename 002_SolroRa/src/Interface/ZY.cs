@@ -1,4 +1,3 @@
-// Resource list replies of the cloud service (resource library, my resources, subject-tool resources).
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

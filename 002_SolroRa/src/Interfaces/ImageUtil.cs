@@ -1,4 +1,3 @@
-// Image work for question snapshots: resize, find and cut blank borders. Pixels are read with LockBits.
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

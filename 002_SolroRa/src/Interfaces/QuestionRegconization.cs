@@ -1,4 +1,3 @@
-// Result of the last question recognition run (ThisAddIn.qr).
 using System.Collections.Generic;
 
 namespace SolroRa.Interfaces

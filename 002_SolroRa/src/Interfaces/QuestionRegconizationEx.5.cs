@@ -1,5 +1,3 @@
-// The members of QuestionRegconizationEx that neither 001 nor 002 holds: set-up of the work groups,
-// finding the 【...】 marks, checking each question, copying and snapshotting Word ranges.
 using System;
 using System.Collections.Generic;
 using System.IO;

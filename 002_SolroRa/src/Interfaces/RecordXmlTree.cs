@@ -1,4 +1,3 @@
-// Where the user last was in a library pane (kept in DsProduct_Office.xml by GetXmlMessage.ChangeXmlTreeMsg).
 using SolroRa.Interface;
 
 namespace SolroRa.Interfaces

@@ -1,4 +1,3 @@
-// One knowledge structure node of the getStructureBySubject reply (KnowledgeSerialization.structure_info).
 using System.Runtime.Serialization;
 
 namespace SolroRa.Interfaces

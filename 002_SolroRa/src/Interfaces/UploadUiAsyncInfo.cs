@@ -1,4 +1,3 @@
-// What a pooled upload work item reports to the UI when its file is done: the progress bar, the value, the type and the update delegate.
 using System.Windows.Forms;
 
 namespace SolroRa.Interfaces

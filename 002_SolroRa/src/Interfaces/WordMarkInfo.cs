@@ -1,4 +1,3 @@
-// One mark such as 【题型】 found in a Word document, with the character positions of the mark and of the text it heads.
 namespace SolroRa.Interfaces
 {
     public class WordMarkInfo

@@ -1,4 +1,3 @@
-// A product of the local product list: its name with the stage (xdid) and subject (xkid) ids.
 namespace SolroRa.Interfaces
 {
     public class XmlMsg

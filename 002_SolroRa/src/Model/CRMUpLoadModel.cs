@@ -1,4 +1,3 @@
-// The upload rights the user's licence grants, one flag per library (set from the CRM modules).
 namespace SolroRa.Model
 {
     public class CRMUpLoadModel

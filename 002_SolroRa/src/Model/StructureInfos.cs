@@ -1,4 +1,3 @@
-// Reply of getOfficeStructureByScheme: the structures (subject-tool buttons) of a scheme.
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

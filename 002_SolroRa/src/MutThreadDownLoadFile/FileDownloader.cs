@@ -1,6 +1,3 @@
-// Multi-threaded resumable download: the file is split into one block per thread; the bytes each
-// thread has written are kept in "<file>.cfg" ("id:length;...") so a later run resumes.
-// Threads are started with their saved length and do not read the file themselves.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// Queries of the offline cache for BLL; values are passed as SQL parameters.
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;

@@ -1,5 +1,3 @@
-// The offline cache database (SQLite): opened or created from OfflineCache.sql next to the add-in,
-// and the four tables loaded into memory when offline mode is switched on.
 using System.Data;
 using System.Data.SQLite;
 using System.IO;

@@ -1,4 +1,3 @@
-// Shared add-in helpers: tool process focus, rounded avatars, app settings, material URLs, downloads, zip, DES.
 using System;
 using System.Collections;
 using System.Configuration;

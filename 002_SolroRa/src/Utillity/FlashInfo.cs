@@ -1,4 +1,3 @@
-// Stage size of a Flash (.swf) file, read from its header (FWS plain or CWS zlib-compressed).
 using System;
 using System.IO;
 using System.IO.Compression;

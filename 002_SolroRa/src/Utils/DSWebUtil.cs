@@ -1,4 +1,3 @@
-// Plain HTTP requests for the notifier: a blocking one and one that hands the reply to a callback.
 using System;
 using System.IO;
 using System.Net;

@@ -1,4 +1,3 @@
-// Question mark texts the question tools insert and colour.
 namespace SolroRa.Utils
 {
     public class Define

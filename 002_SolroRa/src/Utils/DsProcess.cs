@@ -1,4 +1,3 @@
-// Process helpers: is a program running, end it, start a program with arguments.
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,5 +1,3 @@
-// Keyboard hook of the question editor: F1..F7 insert the tag marks, Ctrl+1..4 the options A..D
-// (AddinWordHelper.AddWordFromKey). Installed with the question-editing pane, removed otherwise.
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;

@@ -1,4 +1,3 @@
-// MD5 check of a downloaded file (the check itself is FileHelper.IsValidFile).
 namespace SolroRa.Utils
 {
     public class Md5Check

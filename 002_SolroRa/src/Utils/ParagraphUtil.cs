@@ -1,4 +1,3 @@
-// Paragraph lookups in a Word document; indexes are 0-based (Paragraphs[i + 1] in Word).
 using Microsoft.Office.Interop.Word;
 
 namespace SolroRa.Utils

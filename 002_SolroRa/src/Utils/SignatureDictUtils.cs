@@ -1,4 +1,3 @@
-// Copies the signatures of a batch signature reply onto the files waiting for upload.
 using System;
 using System.Collections.Generic;
 using SolroRa.Interface;

@@ -1,4 +1,3 @@
-// Registers an uploaded document with the server through the chosen UploadBehavior.
 using System;
 using SolroRa.Behaviors;
 using SolroRa.Utillity;

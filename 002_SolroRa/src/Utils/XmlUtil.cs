@@ -1,4 +1,3 @@
-// Merges the nodes an XPath selects from one XML file into another.
 using System;
 using System.Xml;
 

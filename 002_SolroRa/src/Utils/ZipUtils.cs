@@ -1,4 +1,3 @@
-// Zip and gzip helpers (DotNetZip for archives, GZipStream for strings).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// Sign-in dialog: user name and password, signed in through GetWebMessage.GetCookieMessage; also the sign-in from a web token.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-// Legacy paper/lesson upload form ("试卷上传"/"备课上传"): edition, chapter and title; the active document is saved as a copy, uploaded and registered.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-// Asks the owner of a document opened from the cloud whether to overwrite it or save it under a new name.
 using System;
 using System.Windows.Forms;
 

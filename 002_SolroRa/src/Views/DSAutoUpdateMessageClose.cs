@@ -1,4 +1,3 @@
-// Notice shown when the update window is closed while an update is running.
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-// Flat push button used by the update form (UpdateForm.2.Designer.cs).
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-// Result of a passed question check: the number of questions of each type.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,4 +1,3 @@
-// Plain message dialog of the resource pane; the caller sets label1.Text.
 using System;
 using System.Windows.Forms;
 

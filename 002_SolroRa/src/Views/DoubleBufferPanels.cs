@@ -1,4 +1,3 @@
-// Double-buffered flow and table layout panels of the upload form (like DoubleBufferListView).
 using System.Windows.Forms;
 
 namespace SolroRa.Views

@@ -1,4 +1,3 @@
-// Notice that a resource file could not be downloaded; Is_Show keeps it from being shown twice at once.
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-// Notice shown when the user's CRM modules grant no upload right.
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-// Message dialog listing the lines of Messtr; checkBox1 ("不再提示") is shown when the ctor asks for it.
 using System;
 using System.Collections;
 using System.Windows.Forms;

@@ -1,4 +1,3 @@
-// Asks whether to go on uploading questions when the subject has no knowledge-point structure.
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-// Common part of the lesson, paper and question library panes: edition, chapter tree, keyword, public/"my" lists with paging, use of the chosen item.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-// The lesson (备课库), paper (试卷库) and question (试题库) library panes.
 using System.Collections;
 using System.Windows.Forms;
 using SolroRa.Interface;

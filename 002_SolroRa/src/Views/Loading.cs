@@ -1,4 +1,3 @@
-// Small borderless "loading" window with a turning circle, shown while a subject tool is fetched.
 using System.Windows.Forms;
 
 namespace SolroRa.Views

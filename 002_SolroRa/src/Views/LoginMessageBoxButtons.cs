@@ -1,4 +1,3 @@
-// Log-out confirmation dialog: flag is true when the user confirms.
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-// Question editing pane ("试题编辑"): pick the question type, insert the question marks (【题型】…【结束】) at the selection, list and find the marks of the document.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

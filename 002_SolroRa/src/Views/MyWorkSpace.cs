@@ -1,4 +1,3 @@
-// Teacher workspace pane: lists the signed-in user's workrooms (reached only through getToolPane("Mygongzuoshi")).
 using System;
 using System.Windows.Forms;
 using SolroRa.Interface;

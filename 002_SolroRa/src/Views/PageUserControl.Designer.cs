@@ -1,4 +1,3 @@
-// Designer part of the resource library pane: the state fields and the controls the code looks up or binds.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

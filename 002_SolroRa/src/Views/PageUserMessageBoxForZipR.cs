@@ -1,4 +1,3 @@
-// Notice shown before a zipped resource is unpacked and inserted.
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-// Proxy settings dialog: shows the proxy of DsProductReference.xml and saves it through GetXmlMessage.ChangeXmlProxy.
 using System;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;

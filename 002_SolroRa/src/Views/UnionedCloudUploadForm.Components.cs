@@ -1,4 +1,3 @@
-// Designer part and missing form logic of the unified upload form (001's UnionedCloudUploadForm*.cs declare the fields).
 using System;
 using System.Collections.Generic;
 using System.Drawing;

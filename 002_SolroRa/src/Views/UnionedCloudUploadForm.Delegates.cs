@@ -1,4 +1,3 @@
-// The delegate types of UnionedCloudUploadForm, with the signatures of the methods bound to them (UnionedCloudUploadForm.3/.7/.8.cs).
 using System.Windows.Forms;
 using SolroRa.BraneTec.utils;
 

@@ -1,4 +1,3 @@
-// Status strip of the tool pane ("已连接"/"未连接") and the lookup of the real file inside an unpacked resource.
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 using Word = Microsoft.Office.Interop.Word;
 using PPT = Microsoft.Office.Interop.PowerPoint;
-namespace SolroRa.BraneTec.entities
+namespace AlvaVo.BraneTec.entities
 {
     /// <summary>
     /// Carries the user's session identity and one resource file's state, alongside the open Office

@@ -3,7 +3,7 @@
 
 #endregion
 
-namespace SolroRa.BraneTec.entities
+namespace AlvaVo.BraneTec.entities
 {
     /// <summary>
     /// Pairs an info object with a text message.

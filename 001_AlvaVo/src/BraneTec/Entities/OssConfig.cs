@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace SolroRa.BraneTec.Entities
+namespace AlvaVo.BraneTec.Entities
 {
     /// <summary>
     /// Upload settings read from a data contract; field names are the serialized keys and must stay

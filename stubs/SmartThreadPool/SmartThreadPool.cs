@@ -23,10 +23,7 @@ namespace Amib.Threading
 
     public interface IWorkItemResult<TResult>
     {
-        bool IsCompleted { get; }
-        bool IsCanceled { get; }
         object State { get; }
-        TResult Result { get; }
     }
 
     public interface IWorkItemResult : IWorkItemResult<object> { }
@@ -43,39 +40,24 @@ namespace Amib.Threading
         void Cancel(bool abortExecution);
     }
 
-    // One queued piece of work and its outcome.
+    // One queued piece of work; a failing item does not end its worker thread.
     internal class WorkItem : IWorkItemResult
     {
         private readonly Func<object> _work;
-        private readonly ManualResetEvent _done = new ManualResetEvent(false);
-        private object _result;
-        private Exception _error;
-        private int _state; // 0 queued, 1 running, 2 completed, 3 canceled
+        private int _state; // 0 queued, 1 running, 2 canceled
 
         internal WorkItem(Func<object> work, object state) { _work = work; State = state; }
 
         public object State { get; private set; }
-        public bool IsCompleted { get { return _state >= 2; } }
-        public bool IsCanceled { get { return _state == 3; } }
-        public object Result { get { return GetResult(); } }
 
-        public object GetResult()
-        {
-            _done.WaitOne();
-            if (IsCanceled) throw new OperationCanceledException("Work item canceled");
-            if (_error != null) throw new Exception("Work item failed", _error);
-            return _result;
-        }
-
-        public bool Cancel() { return Interlocked.CompareExchange(ref _state, 3, 0) == 0 && _done.Set(); }
+        public bool Cancel() { return Interlocked.CompareExchange(ref _state, 2, 0) == 0; }
 
         internal void Execute()
         {
             if (Interlocked.CompareExchange(ref _state, 1, 0) != 0) return;
-            try { _result = _work(); }
+            try { _work(); }
             catch (ThreadAbortException) { throw; }
-            catch (Exception e) { _error = e; }
-            finally { _state = 2; _done.Set(); }
+            catch (Exception) { }
         }
     }
 
@@ -189,7 +171,6 @@ namespace Amib.Threading
             while (_started && _running < _concurrency && _pending.Count > 0)
             {
                 WorkItem item = _pending.Dequeue();
-                if (item.IsCanceled) continue;
                 _running++;
                 _pool.Enqueue(() => Run(item));
             }

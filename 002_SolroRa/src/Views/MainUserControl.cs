@@ -28,7 +28,7 @@ namespace SolroRa.Views
             }
         }
 
-        /// <summary>Loads the question types of the current stage and subject and the marks of the document.</summary>
+        /// <summary>Loads the question types of the current stage and subject.</summary>
         public void InitLoad(string subjectName)
         {
             labelSubject.Text = subjectName;
@@ -47,7 +47,6 @@ namespace SolroRa.Views
                 InfoLog.write("获取题型出错：" + ex.Message, true);
             }
             if (listBoxTypes.Items.Count > 0) listBoxTypes.SelectedIndex = 0;
-            RefreshMarks();
         }
 
         private void listBoxTypes_SelectedIndexChanged(object sender, EventArgs e)
@@ -68,58 +67,6 @@ namespace SolroRa.Views
             {
                 InfoLog.write("插入标记出错：" + ex.Message, true);
             }
-            RefreshMarks();
-        }
-
-        /// <summary>Lists the marks found in the active document with their positions.</summary>
-        private void RefreshMarks()
-        {
-            listBoxMarks.Items.Clear();
-            if (Globals.ThisAddIn.Owner != 0) return;
-            try
-            {
-                string text = Globals.ThisAddIn.WordApplication.ActiveDocument.Content.Text ?? string.Empty;
-                List<string> marks = new List<string>();
-                Globals.ThisAddIn.InitEffectiveMarks(ref marks);
-                for (int i = text.IndexOf('【'); i >= 0; i = text.IndexOf('【', i + 1))
-                {
-                    int end = text.IndexOf('】', i);
-                    if (end < 0) break;
-                    string mark = text.Substring(i, end - i + 1);
-                    if (marks.Contains(mark)) listBoxMarks.Items.Add(new MarkItem { Mark = mark, Start = i });
-                }
-            }
-            catch (Exception ex)
-            {
-                InfoLog.write("读取文档标记出错：" + ex.Message, true);
-            }
-        }
-
-        private void listBoxMarks_DoubleClick(object sender, EventArgs e)
-        {
-            MarkItem item = listBoxMarks.SelectedItem as MarkItem;
-            if (item == null) return;
-            try
-            {
-                object s = item.Start, en = item.Start + item.Mark.Length;
-                Globals.ThisAddIn.WordApplication.ActiveDocument.Range(ref s, ref en).Select();
-            }
-            catch (Exception ex)
-            {
-                InfoLog.write("定位标记出错：" + ex.Message, true);
-            }
-        }
-
-        private void buttonRefresh_Click(object sender, EventArgs e)
-        {
-            RefreshMarks();
-        }
-
-        private class MarkItem
-        {
-            public string Mark;
-            public int Start;
-            public override string ToString() { return Mark + "  (" + Start + ")"; }
         }
     }
 }

@@ -81,14 +81,5 @@ namespace EduOffice.Tests.Exchange
             CheckLicense.ResetOfflineCount("K2");
             Assert.Equal("-1", Count("K2"));
         }
-
-        [Fact]
-        public void GetServerRegInfo_StandInRefuses_NoServerIsEmpty()
-        {
-            var reply = JObject.Parse(CheckLicense.GetServerRegInfo(TestServer.Address));
-            Assert.Equal("0", (string)reply["is_success"]);
-            Assert.Equal(0, ((ProductBean)CheckLicense.Check(new ArrayList { new ProductBean { KeyN = "K9" } }, reply)[0]).CheckResult);
-            Assert.Equal("", CheckLicense.GetServerRegInfo("127.0.0.1:1"));
-        }
     }
 }

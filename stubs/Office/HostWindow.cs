@@ -16,7 +16,7 @@ namespace Microsoft.Office.Tools
     {
         static readonly Dictionary<object, HostWindow> windows = new Dictionary<object, HostWindow>();
         readonly object app;
-        readonly TabControl ribbon = new TabControl { Dock = DockStyle.Top, Height = 150 };
+        readonly TabControl ribbon = new TabControl { Dock = DockStyle.Top, Height = 170 };
         readonly TextBox body = new TextBox { Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = true };
         readonly Timer timer = new Timer { Interval = 300 };
         readonly List<Control> paneHolders = new List<Control>();
@@ -63,8 +63,8 @@ namespace Microsoft.Office.Tools
             Size = new Size(1100, 750);
             body.Font = new Font(FontFamily.GenericSansSerif, 10f);
             body.ReadOnly = application is PptApp;
-            body.Leave += (s, e) => PushText();
-            body.MouseUp += (s, e) => PickShape();
+            body.TextChanged += (s, e) => { if (body.Focused) PushText(); };
+            body.MouseUp += (s, e) => Pick();
             Controls.Add(body);
             Controls.Add(ribbon);
             timer.Tick += (s, e) => Sync();
@@ -97,7 +97,7 @@ namespace Microsoft.Office.Tools
             if (app is WordApp)
             {
                 WordApp w = (WordApp)app;
-                return w.Documents.Count == 0 ? "" : w.ActiveDocument.text.ToString().TrimEnd('\r').Replace("\r", "\r\n").Replace("\v", "\r\n");
+                return w.Documents.Count == 0 ? "" : w.ActiveDocument.text.ToString(0, w.ActiveDocument.text.Length - 1).Replace("\r", "\r\n").Replace("\v", "\r\n");
             }
             PptApp p = (PptApp)app;
             if (p.Presentations.Count == 0) return "";
@@ -111,9 +111,12 @@ namespace Microsoft.Office.Tools
             return sb.ToString();
         }
 
-        // In the slide list, clicking a shape's line selects that shape in the window, as clicking it on the slide does.
-        void PickShape()
+        // A click in a text document's text puts the document's selection there. In the slide list, clicking a slide's
+        // line selects that slide, and clicking a shape's line selects that shape in the window, as clicking it on the slide does.
+        void Pick()
         {
+            WordApp w = app as WordApp;
+            if (w != null && w.Documents.Count > 0) w.Selection.SetRange(DocPos(body.SelectionStart), DocPos(body.SelectionStart + body.SelectionLength));
             PptApp p = app as PptApp;
             if (p == null || p.Presentations.Count == 0) return;
             int line = body.Text.Substring(0, body.SelectionStart).Count(c => c == '\n'), n = 0;
@@ -121,18 +124,21 @@ namespace Microsoft.Office.Tools
             sel.shapes.Clear();
             foreach (Interop.PowerPoint.Slide s in p.ActivePresentation.Slides.list)
             {
-                n++; // the slide's own line
-                foreach (Interop.PowerPoint.Shape sh in s.Shapes.list) if (n++ == line) sel.shapes.Add(sh);
+                if (n++ == line) sel.slide = s; // the slide's own line
+                foreach (Interop.PowerPoint.Shape sh in s.Shapes.list) if (n++ == line) { sel.shapes.Add(sh); sel.slide = s; }
             }
             p.RaiseSelectionChange();
         }
+
+        // The document position of a place in the text box (a line end there is "\r\n", or "\n" where the user typed one).
+        int DocPos(int i) { return body.Text.Substring(0, i).Replace("\r\n", "\r").Length; }
 
         // Typing in the text box of a text document changes the part of the document that was edited.
         void PushText()
         {
             WordApp w = app as WordApp;
             if (w == null || w.Documents.Count == 0) return;
-            string t = body.Text.Replace("\r\n", "\r") + "\r", old = w.ActiveDocument.text.ToString();
+            string t = body.Text.Replace("\r\n", "\r").Replace('\n', '\r') + "\r", old = w.ActiveDocument.text.ToString().Replace('\v', '\r'); // a line break shows as a line end
             int p = 0, q = 0;
             while (p < old.Length && p < t.Length && old[p] == t[p]) p++;
             while (q < old.Length - p && q < t.Length - p && old[old.Length - 1 - q] == t[t.Length - 1 - q]) q++;
@@ -141,8 +147,10 @@ namespace Microsoft.Office.Tools
 
         void BuildRibbon()
         {
-            int sel = ribbon.SelectedIndex;
+            int sel = ribbon.SelectedIndex, scroll = sel < 0 ? 0 : -((ScrollableControl)ribbon.TabPages[sel].Controls[0]).AutoScrollPosition.X;
+            TabPage[] old = ribbon.TabPages.Cast<TabPage>().ToArray();
             ribbon.TabPages.Clear();
+            foreach (TabPage o in old) o.Dispose(); // their windows go with them
             foreach (RibbonBase rb in HostRuntime.Ribbons)
                 foreach (RibbonTab tab in rb.Tabs.Where(t => t.Visible))
                 {
@@ -150,19 +158,37 @@ namespace Microsoft.Office.Tools
                     FlowLayoutPanel groups = new FlowLayoutPanel { Dock = DockStyle.Fill, WrapContents = false, AutoScroll = true };
                     foreach (RibbonGroup g in tab.Groups.Where(x => x.Visible))
                     {
-                        GroupBox box = new GroupBox { Text = g.Label, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, MinimumSize = new Size(60, 90) };
-                        FlowLayoutPanel items = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, FlowDirection = FlowDirection.TopDown, WrapContents = true, MaximumSize = new Size(0, 78) };
+                        GroupBox box = new GroupBox { Text = g.Label };
+                        FlowLayoutPanel items = new FlowLayoutPanel { Location = new Point(3, 16), FlowDirection = FlowDirection.TopDown, WrapContents = true };
                         foreach (RibbonControl c in g.Items.Where(x => x.Visible)) items.Controls.Add(Make(c));
+                        items.Size = items.GetPreferredSize(new Size(0, 90)); // every column of the group (Mono's auto-size keeps one)
+                        box.Size = new Size(Math.Max(60, items.Width + 6), Math.Max(90, items.Height + 20));
                         box.Controls.Add(items);
                         groups.Controls.Add(box);
                     }
                     page.Controls.Add(groups);
                     ribbon.TabPages.Add(page);
                 }
-            if (sel >= 0 && sel < ribbon.TabPages.Count) ribbon.SelectedIndex = sel;
+            if (sel >= 0 && sel < ribbon.TabPages.Count) { ribbon.SelectedIndex = sel; ((ScrollableControl)ribbon.SelectedTab.Controls[0]).AutoScrollPosition = new Point(scroll, 0); } // stay where the user scrolled
         }
 
-        static Control Make(RibbonControl c)
+        // As in Office, an exception out of an add-in's ribbon handler ends only that callback; one out of a dialog it opens
+        // (which Mono would let end every message loop) closes the callback's dialogs. A modal form that disposes itself
+        // leaves its owner disabled under Mono: the window is enabled again after the callback.
+        void Raise(Action handler)
+        {
+            System.Threading.ThreadExceptionEventHandler end = (s, e) =>
+            {
+                Console.WriteLine(e.Exception);
+                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(x => x.Modal).ToArray()) f.Close();
+            };
+            System.Windows.Forms.Application.ThreadException += end;
+            try { handler(); }
+            catch (Exception ex) { Console.WriteLine(ex); }
+            finally { System.Windows.Forms.Application.ThreadException -= end; Enabled = true; }
+        }
+
+        Control Make(RibbonControl c)
         {
             Control w;
             if (c is RibbonSeparator) return new Label { Width = 2, Height = 70, BorderStyle = BorderStyle.Fixed3D };
@@ -170,13 +196,13 @@ namespace Microsoft.Office.Tools
             {
                 RibbonToggleButton t = (RibbonToggleButton)c;
                 CheckBox cb = new CheckBox { Checked = t.Checked, Appearance = c is RibbonCheckBox ? Appearance.Normal : Appearance.Button };
-                cb.Click += (s, e) => { t.Checked = cb.Checked; t.PerformClick(); };
+                cb.Click += (s, e) => Raise(() => { t.Checked = cb.Checked; t.PerformClick(); });
                 w = cb;
             }
             else if (c is RibbonGallery || c is RibbonSplitButton)
             {
                 Button b = new Button();
-                b.Click += (s, e) =>
+                b.Click += (s, e) => Raise(() =>
                 {
                     ContextMenuStrip menu = new ContextMenuStrip();
                     if (c is RibbonGallery)
@@ -186,27 +212,27 @@ namespace Microsoft.Office.Tools
                         foreach (RibbonDropDownItem it in g.Items)
                         {
                             RibbonDropDownItem item = it;
-                            menu.Items.Add(item.Label, item.Image, (s2, e2) => { g.SelectedItem = item; g.PerformClick(); });
+                            menu.Items.Add(item.Label, item.Image, (s2, e2) => Raise(() => { g.SelectedItem = item; g.PerformClick(); }));
                         }
                     }
                     else
                     {
                         RibbonSplitButton sb = (RibbonSplitButton)c;
-                        menu.Items.Add(sb.Label, null, (s2, e2) => sb.PerformClick());
+                        menu.Items.Add(sb.Label, null, (s2, e2) => Raise(sb.PerformClick));
                         foreach (RibbonControl it in sb.Items.Where(x => x.Visible))
                         {
                             RibbonControl item = it;
-                            menu.Items.Add(item.Label, item.Image, (s2, e2) => { if (item is RibbonToggleButton) ((RibbonToggleButton)item).Checked = !((RibbonToggleButton)item).Checked; item.PerformClick(); });
+                            menu.Items.Add(item.Label, item.Image, (s2, e2) => Raise(() => { if (item is RibbonToggleButton) ((RibbonToggleButton)item).Checked = !((RibbonToggleButton)item).Checked; item.PerformClick(); }));
                         }
                     }
                     menu.Show(b, new Point(0, b.Height));
-                };
+                });
                 w = b;
             }
             else
             {
                 Button b = new Button();
-                b.Click += (s, e) => c.PerformClick();
+                b.Click += (s, e) => Raise(c.PerformClick);
                 w = b;
             }
             w.Text = (c.ShowLabel ? c.Label : "") + (c is RibbonGallery || c is RibbonSplitButton ? " ▾" : "");

@@ -134,14 +134,15 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class SlideShowWindow { }
 
-    // The window selection: the first slide, and the shapes picked in the host window's slide list.
+    // The window selection: the slide (first by default) and the shapes picked in the host window's slide list.
     public class Selection
     {
         readonly Presentation p;
         internal readonly List<Shape> shapes = new List<Shape>();
+        internal Slide slide;
         internal Selection(Presentation p) { this.p = p; }
         public PpSelectionType Type { get { return shapes.Count > 0 ? PpSelectionType.ppSelectionShapes : PpSelectionType.ppSelectionSlides; } }
-        public SlideRange SlideRange { get { return new SlideRange(p.Slides.list[0]); } }
+        public SlideRange SlideRange { get { return new SlideRange(p.Slides.list.Contains(slide) ? slide : p.Slides.list[0]); } }
         public ShapeRange ShapeRange { get { return new ShapeRange(new List<Shape>(shapes)); } }
         public void Delete() { foreach (Shape s in shapes.ToArray()) s.Delete(); }
     }

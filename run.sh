@@ -13,14 +13,18 @@ OUT=bin/Debug/net48
 APPDATA_DIR="$HOME/.config/RenbeToProduct1.0"
 PORT="${EDUOFFICE_PORT:-18080}"   # the cloud service stand-in's port
 
-# What the add-in's installer does: the settings files and the registry keys the add-in reads.
+# What the add-in's installer does: the settings files and the registry keys the add-in reads, and the
+# add-in's registration for Word and PowerPoint. $1: the add-in's folder, the one the host loads it from.
 install() {
   mkdir -p "$APPDATA_DIR" "$APPDATA_DIR/Material"
   for f in 002_SolroRa/settings/*.xml; do
     [ -f "$APPDATA_DIR/$(basename "$f")" ] || sed "s/127.0.0.1:18080/127.0.0.1:$PORT/g" "$f" > "$APPDATA_DIR/$(basename "$f")"
   done
   reg "software/renbeto" AppData "$APPDATA_DIR" materialpath "$APPDATA_DIR/Material"
-  reg "software/renbeto/addin" path "$PWD/002_SolroRa/$OUT"
+  reg "software/renbeto/addin" path "$1"   # the add-in's folder (its updates are copied into it)
+  for host in word powerpoint; do   # Office loads the add-in registered for it from that folder when it starts
+    reg "software/microsoft/office/$host/addins/solrora" Description SolroRa LoadBehavior 3 Manifest "file://$1/SolroRa.vsto|vstolocal"
+  done
   reg "../ClassesRoot/word.application/curver" "" "Word.Application.16"   # Office's own version key (the update form reads it)
 }
 
@@ -63,13 +67,14 @@ case "$1" in
   word|ppt)
     dotnet build example/OfficeHost/OfficeHost.csproj
     dotnet build stubs/CloudServer/CloudServer.csproj
-    install
+    install "$PWD/002_SolroRa/$OUT"   # the host example has no copy of the add-in
     server_up
     exec mono example/OfficeHost/$OUT/OfficeHost.exe "$1" ${2:+"$2"}
     ;;
   forofficedoc)
     dotnet build 005_ForOfficeDoc/ForOfficeDoc.csproj
     dotnet build stubs/CloudServer/CloudServer.csproj
+    install "$PWD/005_ForOfficeDoc/$OUT"   # its Word and PowerPoint run in its process, which has its own copy of the add-in loaded
     server_up
     exec mono 005_ForOfficeDoc/$OUT/ForOfficeDoc.exe "$2"
     ;;

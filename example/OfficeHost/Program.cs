@@ -1,4 +1,4 @@
-// The host example: does Office's part for the add-in, the way Word or PowerPoint loads a VSTO add-in.
+// The host example: starts the Word or PowerPoint stand-in, which loads the add-ins registered for it (run.sh registers the add-in), and shows its window.
 // Usage: OfficeHost.exe word|ppt [file]
 using System;
 using System.IO;
@@ -29,8 +29,6 @@ namespace OfficeHost
                 if (file != null) word.Documents.Open(file); else word.Documents.Add();
                 app = word;
             }
-            var factory = new Microsoft.Office.Tools.Word.ApplicationFactory(app);
-            HostRuntime.Load(new SolroRa.ThisAddIn(factory, factory), app, "SolroRa");
             if (app is PowerPoint.Application) ((PowerPoint.Application)app).Visible = MsoTriState.msoTrue;
             else ((Word.Application)app).Visible = true;
             System.Windows.Forms.Application.Run(HostWindow.Of(app));

@@ -19,7 +19,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         internal Presentation active;
         MsoTriState visible = MsoTriState.msoFalse;
-        public Application() { Presentations = new Presentations(this); COMAddIns = new COMAddIns(); }
+        public Application() { Presentations = new Presentations(this); COMAddIns = new COMAddIns(); HostRuntime.LoadRegistered(this, "PowerPoint"); }
         public Presentations Presentations { get; private set; }
         public COMAddIns COMAddIns { get; private set; }
         public string Version { get { return "16.0"; } }
@@ -199,6 +199,15 @@ namespace Microsoft.Office.Interop.PowerPoint
     }
 
     public class OLEFormat { internal string ProgID; public object Object { get; internal set; } }
+    // The object of an OLE control: it keeps the properties the add-in sets on its courseware control by name.
+    public class OLEControlObject
+    {
+        public object file_id { get; set; }
+        public object resourceID { get; set; }
+        public object title { get; set; }
+        public object index_file { get; set; }
+        public object nFunctionType { get; set; }
+    }
 
     public class Shape
     {
@@ -213,7 +222,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         internal string Name;
         internal MsoShapeType Type;
         internal float Left, Top;
-        public MsoAutoShapeType AutoShapeType { get { return Type == MsoShapeType.msoAutoShape || Type == MsoShapeType.msoTextBox ? MsoAutoShapeType.msoShapeRectangle : MsoAutoShapeType.msoShapeNotPrimitive; } }
+        // Every shape here has a rectangular frame; PowerPoint gives msoShapeNotPrimitive to the empty placeholders it makes, which the stand-in does not make.
+        public MsoAutoShapeType AutoShapeType { get { return MsoAutoShapeType.msoShapeRectangle; } }
         public float Width { get; set; }
         public float Height { get; set; }
         public string AlternativeText { get; set; }
@@ -268,6 +278,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             Shape s = Add(string.IsNullOrEmpty(ClassName) ? MsoShapeType.msoEmbeddedOLEObject : MsoShapeType.msoOLEControlObject, Left, Top, Width, Height, FileName);
             s.OLEFormat.ProgID = ClassName;
+            if (s.Type == MsoShapeType.msoOLEControlObject) s.OLEFormat.Object = new OLEControlObject();
             return s;
         }
         public Shape AddTextbox(MsoTextOrientation Orientation, float Left, float Top, float Width, float Height)

@@ -1,8 +1,12 @@
 // Stand-in for the add-in runtime (namespaces Microsoft.Office.Tools, .Tools.Word, .Tools.Ribbon, Microsoft.VisualStudio.Tools.Applications.Runtime): add-in base, task panes, ribbon model (not the real library)
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Office.Core;
+using Microsoft.Win32;
 using Microsoft.Office.Tools.Ribbon;
 using WordApp = Microsoft.Office.Interop.Word.Application;
 using PptApp = Microsoft.Office.Interop.PowerPoint.Application;
@@ -44,6 +48,28 @@ namespace Microsoft.Office.Tools
             loaded.Add(addIn);
             COMAddIns list = application is WordApp ? ((WordApp)application).COMAddIns : ((PptApp)application).COMAddIns;
             return list.Add(description, addIn.AutomationObject());
+        }
+
+        // Loads the add-ins registered for the host when it starts, as Office does: the keys
+        // HKLM\SOFTWARE\Microsoft\Office\<host>\Addins\<name> with LoadBehavior 3; Manifest names the add-in's
+        // manifest, the stand-in loads the dll of the same name beside it; Description is its name in COMAddIns.
+        // An add-in keeps static state, of which each Office process has its own: here all applications share one
+        // process, so an add-in already started is not started again for a later application (such as a hidden one it makes).
+        internal static void LoadRegistered(object application, string host)
+        {
+            using (RegistryKey addins = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Office\" + host + @"\Addins"))
+                foreach (string name in addins == null ? new string[0] : addins.GetSubKeyNames())
+                    using (RegistryKey key = addins.OpenSubKey(name))
+                        try
+                        {
+                            if (Convert.ToInt32(key.GetValue("LoadBehavior", 0)) != 3) continue;
+                            string manifest = new Uri(Convert.ToString(key.GetValue("Manifest")).Split('|')[0]).LocalPath;
+                            Type type = Assembly.LoadFrom(Path.ChangeExtension(manifest, ".dll")).GetExportedTypes().First(t => t.IsSubclassOf(typeof(AddInBase)));
+                            if (loaded.Exists(a => a.GetType() == type)) continue;
+                            var factory = new Microsoft.Office.Tools.Word.ApplicationFactory(application);
+                            Load((AddInBase)Activator.CreateInstance(type, factory, factory), application, Convert.ToString(key.GetValue("Description", name)));
+                        }
+                        catch (Exception e) { Console.Error.WriteLine("add-in " + name + " not loaded: " + e); }
         }
 
         // Shuts the loaded add-ins down (the host window does this when it closes).

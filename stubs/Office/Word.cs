@@ -31,7 +31,7 @@ namespace Microsoft.Office.Interop.Word
         internal Document active;
         internal string clipboard = "";
         bool visible;
-        public Application() { Documents = new Documents(this); COMAddIns = new COMAddIns(); }
+        public Application() { Documents = new Documents(this); COMAddIns = new COMAddIns(); HostRuntime.LoadRegistered(this, "Word"); }
         public Documents Documents { get; private set; }
         public COMAddIns COMAddIns { get; private set; }
         public string Version { get { return "16.0"; } }

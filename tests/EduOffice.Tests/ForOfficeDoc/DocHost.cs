@@ -20,8 +20,9 @@ namespace EduOffice.Tests.OfficeDoc
 
         private static readonly Lazy<Form1> form = new Lazy<Form1>(() =>
         {
-            // The add-in host first: it points Mono's registry, which AddinUtil reads when a document closes, at the test home.
-            Assert.NotNull(AddinHost.Word);
+            // The installer's part first: Mono's registry at the test home (AddinUtil reads it when a document closes)
+            // with the add-in registered, so ForOfficeDoc's Word and PowerPoint load it.
+            Assert.NotNull(AddinHost.Home);
             Program.argparam = Word;
             return new Form1();
         });

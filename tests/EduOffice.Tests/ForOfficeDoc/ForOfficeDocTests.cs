@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using EduOffice.Tests.AddIn;
 using ForOfficeDoc;
 using Xunit;
 
@@ -61,13 +60,15 @@ namespace EduOffice.Tests.OfficeDoc
         }
 
         [Fact]
-        public void AddinCheck_FindsTheLoadedAddinByItsDescription()
+        public void AddinCheck_FindsTheAddinItsWordLoadedFromTheRegistry()
         {
+            Assert.NotNull(DocHost.WaitFor(DocHost.Word));
+            var app = (Microsoft.Office.Interop.Word.Application)typeof(Form1).GetField("_appWord", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DocHost.Form);
             bool enabled = false;
             string err = "";
-            Assert.Equal(0, AddinUtil.IsAddinEnabled(AddinHost.Word, "solrora", ref enabled, ref err, false));
+            Assert.Equal(0, AddinUtil.IsAddinEnabled(app, "solrora", ref enabled, ref err, false));
             Assert.True(enabled);
-            Assert.Equal(0, AddinUtil.IsAddinEnabled(AddinHost.Word, "AlvaVo", ref enabled, ref err, false));
+            Assert.Equal(0, AddinUtil.IsAddinEnabled(app, "AlvaVo", ref enabled, ref err, false));
             Assert.False(enabled);
         }
     }

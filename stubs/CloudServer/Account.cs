@@ -41,7 +41,7 @@ namespace CloudServer
             return new JObject { ["success"] = true, ["avatar_file_id"] = u["avatar_file_id"] ?? "" };
         }
 
-        // XKConfigInfoList: one entry per asked subject (from the first product licensing it), with the subject's scheme and first chapter.
+        // XKConfigInfoList: one entry per asked subject (from the first product licensing it), with the subject's scheme and its edition root.
         static object CrmSchemeInfo(Req q)
         {
             var list = new JArray();

@@ -100,7 +100,7 @@ namespace CloudServer
             };
         }
 
-        // The bare array of Tree nodes (the client wraps it as tree_list): the top chapters of a scheme, or the children of node id.
+        // The bare array of Tree nodes (the client wraps it as tree_list): the scheme's edition root (the chapters are its children), or the children of node id.
         static object Tree(Req q)
         {
             string id = q["id"], scheme = q["scheme_id"];
@@ -112,18 +112,20 @@ namespace CloudServer
             }));
         }
 
-        // StructureInfos (success, structures[]): every node of the scheme as StructureInfo, or the client's "no structure" text.
+        // StructureInfos (success, structures[]): every node of the scheme below its edition root as StructureInfo (the chapters as roots), or the client's "no structure" text.
         static object OfficeStructures(Req q)
         {
             var scheme = S.Scheme(q["scheme_id_char"]);
             var nodes = scheme == null ? new List<JObject>() : S.Arr("structures").Cast<JObject>().Where(n => (string)n["scheme_id"] == (string)scheme["scheme_id"]).ToList();
+            string root = (string)nodes.FirstOrDefault(n => (string)n["pId"] == "0")?["id"];
+            nodes.RemoveAll(n => (string)n["pId"] == "0");
             if (nodes.Count == 0) return "该office下没有结构";
             return Ok(new JObject
             {
                 ["structures"] = new JArray(nodes.Select((n, i) => new JObject
                 {
                     ["structure_id"] = (int)n["id"], ["structure_id_char"] = n["id"], ["structure_name"] = n["name"], ["structure_code"] = n["structure_code"],
-                    ["parent_id"] = (int)n["pId"], ["is_root"] = (string)n["pId"] == "0" ? 1 : 0, ["level"] = (string)n["pId"] == "0" ? 2 : 3,
+                    ["parent_id"] = (string)n["pId"] == root ? 0 : (int)n["pId"], ["is_root"] = (string)n["pId"] == root ? 1 : 0, ["level"] = (string)n["pId"] == root ? 2 : 3,
                     ["scheme_id_int"] = scheme["scheme_id_int"], ["scheme_id_char"] = scheme["scheme_id"], ["ts"] = scheme["ts"],
                     ["type_id"] = 1, ["sort_id"] = i + 1, ["b_use"] = 1, ["show_type"] = (int?)n["show_type"] ?? 1, ["create_time"] = "2026-01-01 00:00:00"
                 }))

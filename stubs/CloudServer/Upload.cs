@@ -2,6 +2,8 @@
 // the plain multipart upload, and the registrations that make uploaded items appear in the "my" lists.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -231,10 +233,25 @@ namespace CloudServer
                 ["bk_type"] = q["bk_type"], ["bk_type_name"] = q["bk_type_name"], ["app_type_id"] = q["app_type_id"],
                 ["scheme_id"] = q["scheme_id"], ["subject_id"] = q["subject_id"], ["structure_id"] = q["structure_ids"].Split(',')[0],
                 ["person_id"] = q.User["person_id"], ["share_type"] = q["share_type"] == "" ? "0" : q["share_type"], ["create_time"] = Now(),
-                ["thumb_id"] = "", ["down_count"] = 0, ["material_type"] = "101", ["reg"] = reg
+                ["thumb_id"] = Thumb(fid, name[1]), ["down_count"] = 0, ["material_type"] = "101", ["reg"] = reg
             };
             S.Add("resources", x);
             return Ok(new JObject { ["media_type"] = media, ["resource_id_int"] = x["resource_id_int"], ["resource_id_char"] = x["resource_id_char"] });
+        }
+
+        // The thumbnail made of an uploaded file (down/Thumbs/{xx}/{thumb_id}.thumb): a picture scaled down, a plain grey image for other files.
+        static string Thumb(string fileId, string ext)
+        {
+            string id = Guid.NewGuid().ToString("N");
+            using (var bmp = new Bitmap(100, 75))
+            using (var g = Graphics.FromImage(bmp))
+            {
+                g.Clear(Color.Gainsboro);
+                if (new[] { "png", "jpg", "jpeg", "gif", "bmp" }.Contains(ext))
+                    using (var img = Image.FromFile(S.MaterialFile(fileId, ext))) g.DrawImage(img, 0, 0, 100, 75);
+                bmp.Save(S.UploadPath("down/Thumbs/" + id.Substring(0, 2) + "/" + id + ".thumb"), ImageFormat.Png);
+            }
+            return id;
         }
 
         static object RegisterPaper(Req q)
@@ -247,7 +264,7 @@ namespace CloudServer
                 ["paper_base_id"] = S.NewId(), ["paper_id_char"] = Guid.NewGuid().ToString("N"), ["paper_name"] = name[0], ["file_id"] = fid, ["paper_format"] = name[1],
                 ["paper_app_type"] = q["paper_app_type"], ["paper_app_type_name"] = q["paper_app_type_name"],
                 ["scheme_id"] = q["scheme_id"], ["subject_id"] = q["subject_id"], ["structure_id"] = q["structure_ids"].Split(',')[0],
-                ["person_id"] = q.User["person_id"], ["share_type"] = q["share_type"] == "" ? "0" : q["share_type"], ["create_time"] = Now(), ["thumb_id"] = "",
+                ["person_id"] = q.User["person_id"], ["share_type"] = q["share_type"] == "" ? "0" : q["share_type"], ["create_time"] = Now(), ["thumb_id"] = Thumb(fid, name[1]),
                 ["reg"] = RegParams(q, "structure_ids", "scheme_id", "subject_id", "paper_app_type", "paper_app_type_name", "share_type", "share_ids", "group_id", "paper_type")
             };
             S.Add("papers", x);

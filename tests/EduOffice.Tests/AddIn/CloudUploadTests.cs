@@ -115,32 +115,54 @@ namespace EduOffice.Tests.AddIn
         [InlineData("rdbPaper", "试卷上传已完成", "ypt/papers/getPaperMyList")]
         public void UnifiedUpload_SavesTheDocument_UploadsAndRegistersIt_InTheMyList(string kind, string done, string myList)
         {
-            AddinHost.Word.ActiveDocument.Content.Text = "第一课 正数和负数";
             string title = "upload-" + kind + "-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            UnionedCloudUploadForm form = null;
             using (SignIn("teacher2")) // teacher's own lists stay as seeded for the other tests
             {
-                Answer(f =>
-                {
-                    form = f as UnionedCloudUploadForm;
-                    if (form == null) return false;
-                    Get<RadioButton>(form, kind).Checked = true;
-                    return true;
-                }, f =>
-                {
-                    var tree = Get<TreeView>(form, "dsTreeView1");
-                    if (f != form || tree.Nodes.Count == 0 || tree.Nodes[0].Nodes.Count == 0) return false;
-                    foreach (TreeNode n in tree.Nodes) n.Checked = false;
-                    tree.Nodes[0].Nodes[0].Checked = true;
-                    Get<TextBox>(form, "textBox2").Text = title;
-                    Press(Get<Button>(form, "button3"));
-                    return true;
-                }, Ok(done));
-                Click(Control("上传"));
-                Assert.Contains(done + "！\r\r", Shown);
+                var form = Upload(kind, done, title, tree => tree.Nodes[0].Nodes[0]); // 第一章 under the edition root
                 Assert.Equal(100, Get<ProgressBar>(form, "progressBarUpload").Value);
                 Assert.Contains(title, Server(myList));
-                Assert.Contains("\"2101\"", Server("ypt/resource/getPersonXdkm"));
+                Assert.Contains("\"2100\"", Server("ypt/resource/getPersonXdkm"));
+            }
+        }
+
+        // Uploads the document through 上传 to the node chosen in the form's chapter tree and waits for the closing message.
+        static UnionedCloudUploadForm Upload(string kind, string done, string title, Func<TreeView, TreeNode> node)
+        {
+            AddinHost.Word.ActiveDocument.Content.Text = "第一课 正数和负数";
+            UnionedCloudUploadForm form = null;
+            Answer(f =>
+            {
+                form = f as UnionedCloudUploadForm;
+                if (form == null) return false;
+                Get<RadioButton>(form, kind).Checked = true;
+                return true;
+            }, f =>
+            {
+                var tree = Get<TreeView>(form, "dsTreeView1");
+                if (f != form || tree.Nodes.Count == 0 || tree.Nodes[0].Nodes.Count == 0) return false;
+                foreach (TreeNode n in tree.Nodes) n.Checked = false;
+                node(tree).Checked = true;
+                Get<TextBox>(form, "textBox2").Text = title;
+                Press(Get<Button>(form, "button3"));
+                return true;
+            }, Ok(done));
+            Click(Control("上传"));
+            Assert.Contains(done + "！\r\r", Shown);
+            return form;
+        }
+
+        [Fact]
+        public void UnifiedUpload_ToASectionOfTheSecondChapter_ShowsInMyResourcesWithItsThumbnail()
+        {
+            string title = "thumb-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (SignIn("teacher2"))
+            {
+                Upload("rdbResource", "资源上传已完成", title, tree => { tree.Nodes[0].Nodes[1].Expand(); return tree.Nodes[0].Nodes[1].Nodes[0]; }); // 2.1 整式
+                PageUserControl pane = ResourceLibraryTests.OpenPane();
+                ResourceLibraryTests.NodeList(pane);
+                LoginTests.Get<TabControl>(pane, "tabControl1").SelectedIndex = 2; // 我的资源
+                var mine = LoginTests.Get<ListView>(pane, "listView2").Items.Cast<ListViewItem>();
+                Assert.True(ResourceLibraryTests.Pump(() => mine.Any(i => i.Text == title && i.ImageIndex > 0)), "the upload with its thumbnail");
             }
         }
 

@@ -27,7 +27,7 @@ namespace EduOffice.Tests.AddIn
         static RibbonControl Button(string label) { return RibbonMain.loginChangeStateBtnList.Cast<RibbonControl>().First(c => c.Label == label); }
 
         // The pane as the ribbon's "资源库" button shows it, with its chapter tree loaded.
-        static PageUserControl OpenPane()
+        internal static PageUserControl OpenPane()
         {
             LoginTests.Click("ShowPan", Button("资源库"));
             PageUserControl pane = null;
@@ -36,11 +36,12 @@ namespace EduOffice.Tests.AddIn
             return pane;
         }
 
-        // Double-clicks the first top node: the pane turns to the public list of the whole edition (over 20 seed resources).
-        static ListView EditionList(PageUserControl pane)
+        // Double-clicks a node, by default the edition root: the pane turns to the public list of that node (of the root: the whole edition, over 20 seed resources).
+        internal static ListView NodeList(PageUserControl pane, TreeNode node = null)
         {
-            TreeNode top = LoginTests.Get<TreeView>(pane, "treeView1").Nodes[0];
-            Call(pane, "treeView1_MouseDoubleClick", LoginTests.Get<TreeView>(pane, "treeView1"), new MouseEventArgs(MouseButtons.Left, 2, top.Bounds.X + 5, top.Bounds.Y + 5, 0));
+            var tree = LoginTests.Get<TreeView>(pane, "treeView1");
+            node = node ?? tree.Nodes[0];
+            Call(pane, "treeView1_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, node.Bounds.X + 5, node.Bounds.Y + 5, 0));
             return LoginTests.Get<ListView>(pane, "listView1");
         }
 
@@ -61,12 +62,12 @@ namespace EduOffice.Tests.AddIn
             {
                 PageUserControl pane = OpenPane();
                 var tree = LoginTests.Get<TreeView>(pane, "treeView1");
-                Assert.Equal(new[] { "第一章 有理数", "第二章 整式的加减" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                TreeNode chapter = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "1.2 有理数");
+                Assert.Equal(new[] { "第一章 有理数", "第二章 整式的加减" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text)); // under the edition root
+                tree.Nodes[0].Nodes[0].Expand();
+                TreeNode chapter = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "1.2 有理数");
 
                 // double-click a chapter: the pane turns to the public list of that chapter
-                Call(pane, "treeView1_MouseDoubleClick", tree, new MouseEventArgs(MouseButtons.Left, 2, chapter.Bounds.X + 5, chapter.Bounds.Y + 5, 0));
-                var list = LoginTests.Get<ListView>(pane, "listView1");
+                var list = NodeList(pane, chapter);
                 Assert.Equal(new[] { "数轴示意图", "有理数 课件" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
                 Assert.True(Pump(() => list.Items.Cast<ListViewItem>().All(i => i.ImageIndex > 0)), "thumbnails");
 
@@ -84,13 +85,29 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Fact]
+        public void FirstChapter_ListsOnlyItsOwnResources()
+        {
+            LoginTests.LogIn("teacher", "teacher123");
+            try
+            {
+                PageUserControl pane = OpenPane();
+                ListView list = NodeList(pane, LoginTests.Get<TreeView>(pane, "treeView1").Nodes[0].Nodes[0]);
+                Assert.Equal(new[] { "数轴示意图", "有理数 课件", "正数和负数 导学案" }, Titles(list));
+            }
+            finally
+            {
+                LoginTests.LogOut();
+            }
+        }
+
+        [Fact]
         public void Lists_PageByTwenty_AndAKeywordWithoutMatchShowsTheEmptyItem()
         {
             LoginTests.LogIn("teacher", "teacher123");
             try
             {
                 PageUserControl pane = OpenPane();
-                ListView list = EditionList(pane);
+                ListView list = NodeList(pane);
                 Assert.Equal(20, list.Items.Count);
                 Assert.Equal("/ 2", LoginTests.Get<ToolStripLabel>(pane, "labTotlaPage").Text);
                 Call(pane, "MoveNext_Click", null, null);
@@ -124,7 +141,7 @@ namespace EduOffice.Tests.AddIn
             try
             {
                 PageUserControl pane = OpenPane();
-                ListView list = EditionList(pane);
+                ListView list = NodeList(pane);
                 Search(pane, "zip"); // a search asks running downloads to stop: later ones still run
                 Search(pane, "");
                 Func<string, ListViewItem> item = t => list.Items.Cast<ListViewItem>().First(i => i.Text == t);

@@ -24,6 +24,7 @@ namespace SolroRa.Views
                 // outer edge.
                 Rectangle rect = new Rectangle(0, 0, Width, Height);
                 ControlPaint.DrawBorder(g, rect, _borderColor, _borderStyle);
+                g.Dispose();
             }
         }
 

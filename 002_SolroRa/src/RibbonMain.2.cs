@@ -415,7 +415,6 @@ namespace SolroRa
             string[] strArray = strFullName.Split(Convert.ToChar(@"\"));
             strFullName = strArray[strArray.Length - 1];
             strFullName = strFullName.ToLower();
-            if (Environment.OSVersion.Platform != PlatformID.Win32NT && Globals.ThisAddIn.Owner == 0) strFullName = "winword.exe"; // the host stand-in runs under mono
             // The 云试卷 and 云试题 groups exist only when the host is Word.
             if ("winword.exe" == strFullName || Globals.ThisAddIn.WordApplication != null)
             {

@@ -22,7 +22,7 @@ namespace SolroRa.Utils
             }
         }
 
-        // Extracts every entry into dir (overwriting); 0 on success.
+        // Extracts every entry into dir (overwriting); 0 on success, 1 when nothing could be unpacked.
         public static int UnZipFile(string zipPath, string dir, ref string err)
         {
             try
@@ -30,6 +30,7 @@ namespace SolroRa.Utils
                 Directory.CreateDirectory(dir);
                 using (ZipFile zip = ZipFile.Read(zipPath))
                 {
+                    if (zip.Count == 0) throw new InvalidDataException("压缩包中没有可解压的文件: " + zipPath);
                     zip.ExtractAll(dir, ExtractExistingFileAction.OverwriteSilently);
                 }
                 return 0;

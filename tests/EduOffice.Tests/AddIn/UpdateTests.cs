@@ -85,7 +85,7 @@ namespace EduOffice.Tests.AddIn
         [Fact]
         public void AutomaticUpdate_LeavesTheOldFiles_WhenThePackageIsBroken()
         {
-            Assert.Equal(new[] { "old", "1.0" }, UpdateTo("1.2", Encoding.UTF8.GetBytes("not a zip")));
+            Assert.Equal(new[] { "old", "1.0" }, UpdateTo("1.2", Encoding.ASCII.GetBytes("PK\x05\x06" + new string('\0', 18)))); // a zip with no entries
         }
 
         // Runs the data update timer; the settings files it changes are put back afterwards.

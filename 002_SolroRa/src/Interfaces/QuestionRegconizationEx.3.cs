@@ -532,6 +532,11 @@ namespace SolroRa.Interfaces
                         //选项A,选项B,选项C,选项D
                         if (string.CompareOrdinal(strMark, 0, DsQuestionTypeName.QuestionOptionName, 0, 2) == 0)
                         {
+                            if (strMark[2] != 65 + optionIndex)
+                            {
+                                errCode = optionIndex == 0 ? 33 : 34;
+                                break;
+                            }
                             QuestionOption qo = new QuestionOption();
                             qo.OptionMark = Convert.ToChar((65 + optionIndex)).ToString();
                             qo.OptionContent = GetTextFromParagraph(wordApp, docu, dr, false, false, true, "【*】").Replace("\v", "").Replace("\r", "").Replace(" ", "").Replace("\t", "");

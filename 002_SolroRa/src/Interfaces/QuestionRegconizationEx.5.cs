@@ -129,24 +129,13 @@ namespace SolroRa.Interfaces
             }
         }
 
-        // Every mark must be a known one, and the options of a question must run 【选项A】【选项B】...
+        // Every mark must be a known one (the order of the options is checked in the scan: errors 33 and 34)
         public int CheckQuestionMark(Application wordApp, Document docu, List<WordMarkInfo> lstWMI, ref string errMsg)
         {
-            char next = 'A';
             foreach (WordMarkInfo w in lstWMI)
             {
                 string mark = w.Mark.Trim();
-                if (mark == DsQuestionTypeName.QuestionTypeName || mark == DsQuestionTypeName.QuestionChoiceName) { next = 'A'; continue; }
-                if (mark.StartsWith("选项") && mark.Length == 3)
-                {
-                    if (mark[2] != next)
-                    {
-                        errMsg = next == 'A' ? "【选项】标签不是从【选项A】开始: 【" + mark + "】" : "【选项】标签不是连续的: 【" + mark + "】之前应为【选项" + next + "】";
-                        return 5;
-                    }
-                    next++;
-                    continue;
-                }
+                if (mark.StartsWith("选项") && mark.Length == 3) continue;
                 if (!DsQuestionTypeName.LQuestionMarkNames.Contains(mark) && mark != DsQuestionTypeName.ComplexQuestionEndName && !mark.StartsWith(DsQuestionTypeName.QuestionTypeName))
                 {
                     errMsg = "【" + mark + "】不是有效的试题标签，请确认！";

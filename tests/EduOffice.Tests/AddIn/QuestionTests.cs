@@ -94,8 +94,7 @@ namespace EduOffice.Tests.AddIn
         const string T = "【题型】单项选择题\r【题文】x\r", O = "【选项A】1\r【选项B】2\r", A = "【答案】A\r", K = "【知识点】1.1 正数和负数\r", D = "【难度】易\r";
 
         [Theory]
-        [InlineData("【题型】单项选择题\r【题文】x\r【选项A】1\r【选项C】2\r" + A + K + D, "【选项】标签不是连续的: 【选项C】之前应为【选项B】")]
-        [InlineData("【题型】单项选择题\r【题文】x\r【选项B】1\r" + A + K + D, "【选项】标签不是从【选项A】开始: 【选项B】")]
+        [InlineData(T + "【选项A】1\r【选项C】2\r" + A + K + D, "第 1 题【选项】标签不是连续的，请参照【选项A】【选项B】【选项C】等连续标签！！")]
         [InlineData(T + "【题目】y\r" + O + A + K + D, "【题目】不是有效的试题标签，请确认！")]
         [InlineData("【题文】x\r" + T + O + A + K + D, "第 1 题没有【题型】标签！")]
         [InlineData("【题型】单项选择题\r【题文】\r" + O + A + K + D, "第 1 题【题文】内容为空！")]

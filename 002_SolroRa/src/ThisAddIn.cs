@@ -828,6 +828,7 @@ namespace SolroRa
                 t.Interval = 60 * 60 * 1000;
                 FirstTimeOfficeUpdate = false;
             }
+            t.Enabled = true;
             return;
         }
 

@@ -123,6 +123,11 @@ namespace SolroRa
                             break;
                         }
                     }
+                    // The new subject's structure buttons are usable again, as xkBtn_Click leaves them.
+                    foreach (RibbonControl control in xkCacheStateBtnList)
+                    {
+                        control.Enabled = true;
+                    }
                 }
                 gp.Label = iobj.ProductName;
                 tmpTab.Label = iobj.ProductName;

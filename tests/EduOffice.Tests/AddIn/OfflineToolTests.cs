@@ -73,6 +73,22 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Fact]
+        public void OfflineSubjectSwitch_LeavesTheNewSubjectsStructureButtonsUsable()
+        {
+            SwitchOffline(true);
+            try
+            {
+                RibbonMain.switchBtn.SelectedItem = RibbonMain.switchBtn.Items.First(i => i.Label == "高中物理");
+                Globals.Ribbons.RibbonMain.galShapes_Click(RibbonMain.switchBtn, null);
+                Assert.True(SubjectToolTests.ToolButton("1.1 质点 参考系").Enabled);
+            }
+            finally
+            {
+                SwitchOffline(false);
+            }
+        }
+
+        [Fact]
         public void OfflinePane_AStructureWithNoCachedChildren_IsItsOwnOnlyBand_WithTheEmptyMessage()
         {
             SwitchOffline(true);

@@ -21,7 +21,7 @@ namespace SolroRa
 {
     public partial class RibbonMain
     {
-        private void loginBtnStatic_Click(object sender, RibbonControlEventArgs e)
+        internal void loginBtnStatic_Click(object sender, RibbonControlEventArgs e)
         {
             CloudLoginForm clf = new CloudLoginForm();
             clf.StartPosition = FormStartPosition.CenterScreen;
@@ -202,6 +202,11 @@ namespace SolroRa
                 }
             }
             #endregion
+            else if (sender == null)
+            {
+                // AutoLogin at start (ThisAddIn_Startup): the remembered name and password, without the dialog.
+                clf.btnLogin_Click(null, null);
+            }
             else
             {
                 // Owner 0 means Word, and any other value means PowerPoint. The dialog is owned by

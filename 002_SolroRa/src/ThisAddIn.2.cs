@@ -16,6 +16,16 @@ namespace SolroRa
         private System.Timers.Timer dataUpdateTimer;
 
         /// <summary>
+        /// 日志：InfoLog 经 log4net 写入 AppData 文件夹下的 EduOffice.log（Word 与 PowerPoint 共用）
+        /// </summary>
+        static ThisAddIn()
+        {
+            log4net.Appender.FileAppender log = new log4net.Appender.FileAppender { File = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "RenbeToProduct1.0", "EduOffice.log"), LockingModel = new log4net.Appender.FileAppender.MinimalLock(), Layout = new log4net.Layout.PatternLayout("%date [%thread] %message%newline") };
+            log.ActivateOptions();
+            log4net.Config.BasicConfigurator.Configure(log);
+        }
+
+        /// <summary>
         /// 加载项启动：宿主、全局对象、更新定时器和 Word/PowerPoint 事件
         /// </summary>
         private void ThisAddIn_Startup(object sender, EventArgs e)
@@ -68,6 +78,10 @@ namespace SolroRa
             dataUpdateTimer = new System.Timers.Timer(60 * 1000);
             dataUpdateTimer.Elapsed += DataUpdateElapsed;
             dataUpdateTimer.Start();
+            if (_auto_login_flag.ToLower().Equals("true"))
+            {
+                Globals.Ribbons.RibbonMain.loginBtnStatic_Click(null, null);
+            }
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace SolroRa.Views
             }
         }
 
-        private void btnLogin_Click(object sender, EventArgs e)
+        internal void btnLogin_Click(object sender, EventArgs e)
         {
             string name = textBoxName.Text.Trim(), pwd = textBoxPwd.Text;
             labelMsg.Text = string.Empty;

@@ -20,7 +20,10 @@ namespace SolroRa
         /// </summary>
         static ThisAddIn()
         {
-            log4net.Appender.FileAppender log = new log4net.Appender.FileAppender { File = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "RenbeToProduct1.0", "EduOffice.log"), LockingModel = new log4net.Appender.FileAppender.MinimalLock(), Layout = new log4net.Layout.PatternLayout("%date [%thread] %message%newline") };
+            log4net.Appender.FileAppender log = new log4net.Appender.FileAppender();
+            log.File = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "RenbeToProduct1.0", "EduOffice.log");
+            log.LockingModel = new log4net.Appender.FileAppender.MinimalLock();
+            log.Layout = new log4net.Layout.PatternLayout("%date [%thread] %message%newline");
             log.ActivateOptions();
             log4net.Config.BasicConfigurator.Configure(log);
         }

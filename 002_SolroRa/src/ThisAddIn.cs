@@ -718,6 +718,7 @@ namespace SolroRa
                                         }
                                     }
                                     xdoc.FirstChild.Attributes["UpdateVersion"].Value = arrVersioninfo[0];
+                                    AddinInfo.UpdateVersionCode = arrVersioninfo[0];
                                     xdoc.Save(strAppDataPath);
                                 }
                             }
@@ -815,7 +816,7 @@ namespace SolroRa
             { }
 
             // 有学科Office新版本：打开手动更新窗口
-            if (HasEduOfficeUpdate)
+            if (HasEduOfficeUpdate && FirstTimeOfficeUpdate)
             {
                 Thread updateThread = new Thread(() => new UpdateForm { Version_str = AddinInfo.OfficeVersionCode }.ShowDialog());
                 updateThread.SetApartmentState(ApartmentState.STA);

@@ -18,7 +18,10 @@ namespace ForOfficeDoc
         static void Main(string[] args)
         {            
             // log4net (InfoLog): ForOfficeDoc.log beside the exe
-            log4net.Appender.FileAppender log = new log4net.Appender.FileAppender { File = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ForOfficeDoc.log"), LockingModel = new log4net.Appender.FileAppender.MinimalLock(), Layout = new log4net.Layout.PatternLayout("%date [%thread] %message%newline") };
+            log4net.Appender.FileAppender log = new log4net.Appender.FileAppender();
+            log.File = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ForOfficeDoc.log");
+            log.LockingModel = new log4net.Appender.FileAppender.MinimalLock();
+            log.Layout = new log4net.Layout.PatternLayout("%date [%thread] %message%newline");
             log.ActivateOptions();
             log4net.Config.BasicConfigurator.Configure(log);
             Application.EnableVisualStyles();

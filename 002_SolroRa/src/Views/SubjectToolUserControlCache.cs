@@ -2005,7 +2005,7 @@ namespace SolroRa.Views
                 }
                 //此处修改生产的图片设置打开器大小按照资源库大小等比例调整
                 string pictureName = getPictureFile(base64Str);
-                Image picTleanUp = Image.FromFile(pictureName);
+                Image picTleanUp = Image.FromStream(new MemoryStream(File.ReadAllBytes(pictureName)));
                 int imgWide = picTleanUp.Width;
                 int imgHigh = picTleanUp.Height;
                 picTleanUp.Dispose();
@@ -2051,7 +2051,7 @@ namespace SolroRa.Views
             {
                 InfoLog.write("SubjectToolUserControlCache类 pressFlashVars 资源为模板生成类型，直接插入带数据的图片，可在编辑");
                 string pictureName = getPictureFilePng(base64Str);
-                Image picTleanUp = Image.FromFile(pictureName);
+                Image picTleanUp = Image.FromStream(new MemoryStream(File.ReadAllBytes(pictureName)));
                 int imgWide = picTleanUp.Width;
                 int imgHigh = picTleanUp.Height;
                 picTleanUp.Dispose();

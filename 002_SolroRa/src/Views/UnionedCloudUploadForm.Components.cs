@@ -229,11 +229,11 @@ namespace SolroRa.Views
             this.panel1 = new Panel { Dock = DockStyle.Top, Height = 58 };
             this.label14 = NewLabel("上传类型：", 10, 25);
             this.groupBox3 = new GroupBox { Location = new Point(80, 4), Size = new Size(390, 48) };
-            this.rdbBeiKe = new RadioButton { Name = "rdbBeiKe", Text = "备课", AutoSize = true, Location = new Point(5, 18) };
-            this.rdbPaper = new RadioButton { Name = "rdbPaper", Text = "试卷", AutoSize = true, Location = new Point(80, 18) };
-            this.rdbResource = new RadioButton { Name = "rdbResource", Text = "资源", AutoSize = true, Location = new Point(155, 18) };
-            this.rdbQuestion = new RadioButton { Name = "rdbQuestion", Text = "试题", AutoSize = true, Location = new Point(230, 18) };
-            this.rdbCloudSave = new RadioButton { Name = "rdbCloudSave", Text = "云保存", AutoSize = true, Location = new Point(305, 18) };
+            this.rdbBeiKe = new RadioButton { Name = "rdbBeiKe", Text = "备课", AutoSize = true, Size = new Size(70, 24), Location = new Point(5, 18) };
+            this.rdbPaper = new RadioButton { Name = "rdbPaper", Text = "试卷", AutoSize = true, Size = new Size(70, 24), Location = new Point(80, 18) };
+            this.rdbResource = new RadioButton { Name = "rdbResource", Text = "资源", AutoSize = true, Size = new Size(70, 24), Location = new Point(155, 18) };
+            this.rdbQuestion = new RadioButton { Name = "rdbQuestion", Text = "试题", AutoSize = true, Size = new Size(70, 24), Location = new Point(230, 18) };
+            this.rdbCloudSave = new RadioButton { Name = "rdbCloudSave", Text = "云保存", AutoSize = true, Size = new Size(70, 24), Location = new Point(305, 18) };
             foreach (RadioButton r in new[] { rdbBeiKe, rdbPaper, rdbResource, rdbQuestion, rdbCloudSave })
             {
                 r.CheckedChanged += this.rdbBeiKe_CheckedChanged;

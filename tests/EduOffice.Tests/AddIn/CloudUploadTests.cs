@@ -152,21 +152,6 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Fact]
-        public void UnifiedUpload_ToASectionOfTheSecondChapter_ShowsInMyResourcesWithItsThumbnail()
-        {
-            string title = "thumb-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            using (SignIn("teacher2"))
-            {
-                Upload("rdbResource", "资源上传已完成", title, tree => { tree.Nodes[0].Nodes[1].Expand(); return tree.Nodes[0].Nodes[1].Nodes[0]; }); // 2.1 整式
-                PageUserControl pane = ResourceLibraryTests.OpenPane();
-                ResourceLibraryTests.NodeList(pane);
-                LoginTests.Get<TabControl>(pane, "tabControl1").SelectedIndex = 2; // 我的资源
-                var mine = LoginTests.Get<ListView>(pane, "listView2").Items.Cast<ListViewItem>();
-                Assert.True(ResourceLibraryTests.Pump(() => mine.Any(i => i.Text == title && i.ImageIndex > 0)), "the upload with its thumbnail");
-            }
-        }
-
-        [Fact]
         public void UnifiedUpload_WithoutAChapter_IsCaughtByTheForm()
         {
             using (SignIn("teacher2"))

@@ -1,4 +1,5 @@
 using System;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -68,6 +69,37 @@ namespace EduOffice.Tests.AddIn
             }
             finally
             {
+                SwitchOffline(false);
+            }
+        }
+
+        static SQLiteParameter[] Row(params string[] values) { return values.Select((v, i) => new SQLiteParameter("@p" + i, v)).ToArray(); }
+
+        // The seed's tool case 数轴 案例 and its tool as cache rows (the case in 1.1's child structure), the case file where the online pane caches it.
+        [Fact]
+        public void OfflinePane_ADoubleClickedCachedToolCase_GoesIntoTheDocumentAsItsPictureCarryingTheToolsData()
+        {
+            var app = AddinHost.Word;
+            SwitchOffline(true);
+            try
+            {
+                string insert = "INSERT OR REPLACE INTO T_Resource_Info (id,resource_id_char,resource_title,resource_format,file_id,thumb_id,structure_id,create_time,material_type) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8)";
+                DSSqlLiteHelper.Query(insert, Row("off9100", "ed9100a4c7e0b3d6f9a2c5e8b1d4f7a0c", "数轴 案例", "dat", "ed0c4a7e9b2d5f8103c6e9a2b5d8f1e4", "ed2e6c9f1a4d7b0325e8a1c4f7b0d3e6", "off2101a", "2026-09-07 08:00:00", "103"));
+                DSSqlLiteHelper.Query(insert, Row("off9101", "ed9101b5d8f1c4e7a0b3d6f9c2e5a8b1d", "数轴工具", "dws", "ed1d5b8f0c3e6a9214d7f0b3c6e9a2d5", "ed2e6c9f1a4d7b0325e8a1c4f7b0d3e6", "", "2026-09-07 08:00:00", "104"));
+                DSSqlLiteHelper.Query("INSERT OR REPLACE INTO T_Resource_Gener (id,tool_id) VALUES (@p0,@p1)", Row("off9100", "off9101"));
+                string dir = Path.Combine(RibbonMain.cloudMaterialPath, "ed", "ed0c4a7e9b2d5f8103c6e9a2b5d8f1e4");
+                Directory.CreateDirectory(dir);
+                File.Copy(Path.Combine(TestServer.Data, "down", "Material", "ed", "ed0c4a7e9b2d5f8103c6e9a2b5d8f1e4.dat"), Path.Combine(dir, "ed0c4a7e9b2d5f8103c6e9a2b5d8f1e4.dat"), true);
+                ListView list = OpenPane("1.1 正数和负数");
+                var at = list.Items.Cast<ListViewItem>().First(i => i.Text == "数轴 案例").Bounds;
+                ResourceLibraryTests.Call(LoginTests.Get<SubjectToolUserControlCache>(Globals.Ribbons.RibbonMain, "subjectControlCache"), "listView2_MouseDoubleClick",
+                    list, new MouseEventArgs(MouseButtons.Left, 2, at.X + at.Width / 2, at.Y + at.Height / 2, 0));
+                Assert.True(ResourceLibraryTests.Pump(() => app.Selection.InlineShapes.Count == 1
+                    && (app.Selection.InlineShapes[1].AlternativeText ?? "").Contains("&tempresouceid=ed9101b5d8f1c4e7a0b3d6f9c2e5a8b1d&id=")));
+            }
+            finally
+            {
+                DSSqlLiteHelper.Query("DELETE FROM T_Resource_Info WHERE id IN (@p0,@p1)", Row("off9100", "off9101"));
                 SwitchOffline(false);
             }
         }

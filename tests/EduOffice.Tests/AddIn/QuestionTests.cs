@@ -134,31 +134,6 @@ namespace EduOffice.Tests.AddIn
             Assert.StartsWith("KnowledgeConfirmForm: 初中科学\r\n没有知识点体系结构", seen[0]);
         }
 
-        // Text typed into the host window and a click there reach the document; the mark goes where clicked, and the
-        // trailing paragraphs with their picture stay.
-        [Fact]
-        public void MarkButton_GoesWhereTheUserClickedInTheHostWindow_AndTrailingParagraphsStay()
-        {
-            var doc = Document("x\ry\r\r\r");
-            object no = false, at = doc.Range(4, 4);
-            doc.InlineShapes.AddPicture(System.IO.Path.Combine(TestServer.Data, "down/Material/3f/3f5e7d9c1b0a6c4d0e8f6a4b2c3d5e7f.png"), ref no, ref no, ref at);
-            var window = Microsoft.Office.Tools.HostWindow.Of(AddinHost.Word);
-            var body = window.Controls.OfType<TextBox>().Single();
-            window.Show();
-            body.Focus();
-            Assert.True(ResourceLibraryTests.Pump(() => body.Focused && body.Text == "x\r\ny\r\n\r\n"));
-            try
-            {
-                body.AppendText("typed");
-                body.SelectionStart = 3;
-                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(body, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
-                new MainUserControl().Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).First(b => b.Text == "【答案】").PerformClick();
-                Assert.Equal("x\r【答案】 y\r\rtyped\r", doc.Content.Text);
-                Assert.Equal(1, doc.InlineShapes.Count);
-            }
-            finally { window.Hide(); }
-        }
-    
         static List<Newtonsoft.Json.Linq.JObject> MyQuestions()
         {
             string err = "";

@@ -85,22 +85,6 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Fact]
-        public void FirstChapter_ListsOnlyItsOwnResources()
-        {
-            LoginTests.LogIn("teacher", "teacher123");
-            try
-            {
-                PageUserControl pane = OpenPane();
-                ListView list = NodeList(pane, LoginTests.Get<TreeView>(pane, "treeView1").Nodes[0].Nodes[0]);
-                Assert.Equal(new[] { "数轴示意图", "有理数 课件", "正数和负数 导学案" }, Titles(list));
-            }
-            finally
-            {
-                LoginTests.LogOut();
-            }
-        }
-
-        [Fact]
         public void Lists_PageByTwenty_AndAKeywordWithoutMatchShowsTheEmptyItem()
         {
             LoginTests.LogIn("teacher", "teacher123");

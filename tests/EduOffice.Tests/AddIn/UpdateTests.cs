@@ -51,21 +51,26 @@ namespace EduOffice.Tests.AddIn
             return ((XmlElement)doc.SelectSingleNode(xpath)).GetAttribute(name);
         }
 
-        // Runs the add-in update timer against package {version}: the add-in file and the recorded version after it.
-        private static string[] UpdateTo(string version, byte[] zip)
+        // Runs the add-in update timer {checks} times against package {version} (the add-in file set to "old" before each):
+        // the add-in file and the recorded version after it.
+        private static string[] UpdateTo(string version, byte[] zip, int checks = 1)
         {
             Directory.CreateDirectory(AddinDir);
-            File.WriteAllText(Path.Combine(AddinDir, "readme.txt"), "old");
-            string settings = File.ReadAllText(Settings("DsProduct_Office.xml"));
+            string settings = File.ReadAllText(Settings("DsProduct_Office.xml")), installed = AddIn.AddinInfo.UpdateVersionCode;
             try
             {
                 Serve(version, zip);
-                RunTimerHandler("Elapsed");
+                for (int i = 0; i < checks; i++)
+                {
+                    File.WriteAllText(Path.Combine(AddinDir, "readme.txt"), "old");
+                    RunTimerHandler("Elapsed");
+                }
                 return new[] { File.ReadAllText(Path.Combine(AddinDir, "readme.txt")), Product("/DsProduct", "UpdateVersion") };
             }
             finally
             {
                 File.WriteAllText(Settings("DsProduct_Office.xml"), settings);
+                AddIn.AddinInfo.UpdateVersionCode = installed;
                 Serve("1.0", Zip("readme.txt", "1.0"));
             }
         }
@@ -74,6 +79,12 @@ namespace EduOffice.Tests.AddIn
         public void AutomaticUpdate_UnpacksANewerPackageIntoTheAddinFolder_AndRecordsItsVersion()
         {
             Assert.Equal(new[] { "new", "1.1" }, UpdateTo("1.1", Zip("readme.txt", "new")));
+        }
+
+        [Fact]
+        public void AutomaticUpdate_ASecondCheckAfterTheInstall_DoesNotInstallThePackageAgain()
+        {
+            Assert.Equal(new[] { "old", "1.1" }, UpdateTo("1.1", Zip("readme.txt", "new"), 2));
         }
 
         [Fact]
@@ -146,6 +157,7 @@ namespace EduOffice.Tests.AddIn
             using (var key = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"Word.Application\CurVer")) key.SetValue("", "Word.Application.16");
             try
             {
+                AddIn.FirstTimeOfficeUpdate = true; // the form opens at the first check
                 RunTimerHandler("Elapsed");
                 var form = (SolroRa.Views.UpdateForm)WaitFor(() => System.Windows.Forms.Application.OpenForms.OfType<SolroRa.Views.UpdateForm>().FirstOrDefault());
                 var confirm = form.Controls.Find("dsButton2", true)[0];

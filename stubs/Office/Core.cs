@@ -16,6 +16,16 @@ namespace Microsoft.Office.Core
     public enum MsoShapeType { msoAutoShape = 1, msoEmbeddedOLEObject = 7, msoOLEControlObject = 12, msoPicture = 13, msoMedia = 16, msoTextBox = 17 }
     public enum RibbonControlSize { RibbonControlSizeRegular = 0, RibbonControlSizeLarge = 1 }
 
+    // The object of an OLE control (a slide's or a text document's): it keeps the properties the add-in sets on its courseware control by name.
+    public class OLEControlObject
+    {
+        public object file_id { get; set; }
+        public object resourceID { get; set; }
+        public object title { get; set; }
+        public object index_file { get; set; }
+        public object nFunctionType { get; set; }
+    }
+
     // A node of a custom XML part: an element or an attribute of the part's XmlDocument.
     public class CustomXMLNode
     {

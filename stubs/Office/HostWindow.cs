@@ -39,13 +39,14 @@ namespace Microsoft.Office.Tools
             else if (w != null) w.Hide();
         }
 
-        // A worker thread that shows the host (a program driving it from outside) gets a UI thread for the
-        // host windows, as the real host runs its own.
+        // A worker thread that shows the host (a program driving it from outside) has the host windows on a UI thread,
+        // as the real host runs its own: the program's own where it runs one (Mono's X11 driver does not stand two UI
+        // threads on one display), else one the stand-in starts.
         static Control hostThread;
         static void OnHostThread(Action a)
         {
             lock (windows)
-                if (hostThread == null)
+                if (hostThread == null && (hostThread = ProgramUi()) == null)
                 {
                     var ready = new System.Threading.ManualResetEvent(false);
                     var t = new System.Threading.Thread(() => { hostThread = new Control(); hostThread.CreateControl(); ready.Set(); System.Windows.Forms.Application.Run(); }) { IsBackground = true };
@@ -54,6 +55,19 @@ namespace Microsoft.Office.Tools
                     ready.WaitOne();
                 }
             hostThread.Invoke(a);
+        }
+
+        // A form of the program's own, on the program's UI thread: a program whose Main is [STAThread] shows one at start,
+        // which a worker thread it started may have to wait for (null where none shows).
+        internal static Form ProgramUi()
+        {
+            System.Reflection.MethodInfo main = System.Reflection.Assembly.GetEntryAssembly()?.EntryPoint;
+            for (int i = 0; i < 50; i++, System.Threading.Thread.Sleep(100))
+            {
+                Form own = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is HostWindow) && f.IsHandleCreated);
+                if (own != null || main == null || !main.IsDefined(typeof(STAThreadAttribute), false)) return own;
+            }
+            return null;
         }
 
         HostWindow(object application)
@@ -151,7 +165,7 @@ namespace Microsoft.Office.Tools
             TabPage[] old = ribbon.TabPages.Cast<TabPage>().ToArray();
             ribbon.TabPages.Clear();
             foreach (TabPage o in old) o.Dispose(); // their windows go with them
-            foreach (RibbonBase rb in HostRuntime.Ribbons)
+            foreach (RibbonBase rb in HostRuntime.Ribbons.Where(r => r.Host == app)) // an add-in loaded for another application is not in this one
                 foreach (RibbonTab tab in rb.Tabs.Where(t => t.Visible))
                 {
                     TabPage page = new TabPage(tab.Label ?? tab.Name ?? "Add-in");
@@ -254,7 +268,7 @@ namespace Microsoft.Office.Tools
             foreach (Control h in paneHolders) { h.Controls.Clear(); Controls.Remove(h); h.Dispose(); }
             paneHolders.Clear();
             Controls.Remove(ribbon);
-            foreach (CustomTaskPane p in HostRuntime.TaskPanes.Where(x => x.Visible && x.Control != null))
+            foreach (CustomTaskPane p in HostRuntime.TaskPanes.Where(x => x.Host == app && x.Visible && x.Control != null))
             {
                 DockStyle dock = p.DockPosition == MsoCTPDockPosition.msoCTPDockPositionLeft ? DockStyle.Left
                     : p.DockPosition == MsoCTPDockPosition.msoCTPDockPositionTop ? DockStyle.Top

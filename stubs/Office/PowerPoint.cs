@@ -200,15 +200,6 @@ namespace Microsoft.Office.Interop.PowerPoint
     }
 
     public class OLEFormat { internal string ProgID; public object Object { get; internal set; } }
-    // The object of an OLE control: it keeps the properties the add-in sets on its courseware control by name.
-    public class OLEControlObject
-    {
-        public object file_id { get; set; }
-        public object resourceID { get; set; }
-        public object title { get; set; }
-        public object index_file { get; set; }
-        public object nFunctionType { get; set; }
-    }
 
     public class Shape
     {

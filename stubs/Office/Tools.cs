@@ -44,6 +44,7 @@ namespace Microsoft.Office.Tools
         // Starts an add-in the way the runtime does and lists it in the application's COMAddIns.
         public static COMAddIn Load(AddInBase addIn, object application, string description)
         {
+            addIn.Host = application;
             addIn.RunStartup();
             loaded.Add(addIn);
             COMAddIns list = application is WordApp ? ((WordApp)application).COMAddIns : ((PptApp)application).COMAddIns;
@@ -55,8 +56,11 @@ namespace Microsoft.Office.Tools
         // manifest, the stand-in loads the dll of the same name beside it; Description is its name in COMAddIns.
         // An add-in keeps static state, of which each Office process has its own: here all applications share one
         // process, so an add-in already started is not started again for a later application (such as a hidden one it makes).
+        // A worker thread of a program with a UI thread of its own loads them on that thread, where the host windows are.
         internal static void LoadRegistered(object application, string host)
         {
+            Form ui = System.Threading.Thread.CurrentThread.IsBackground ? HostWindow.ProgramUi() : null;
+            if (ui != null && ui.InvokeRequired) { ui.Invoke((Action)(() => LoadRegistered(application, host))); return; }
             using (RegistryKey addins = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Office\" + host + @"\Addins"))
                 foreach (string name in addins == null ? new string[0] : addins.GetSubKeyNames())
                     using (RegistryKey key = addins.OpenSubKey(name))
@@ -93,6 +97,7 @@ namespace Microsoft.Office.Tools
     {
         IServiceProvider services;
         bool started;
+        internal object Host; // the application it was loaded for: its ribbons and panes show in that application's window only
         protected AddInBase(Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
         {
             services = serviceProvider ?? factory;
@@ -115,7 +120,7 @@ namespace Microsoft.Office.Tools
         protected virtual object CreateRibbonExtensibilityObject()
         {
             foreach (IRibbonExtension r in CreateRibbonObjects())
-                if (r is RibbonBase && !HostRuntime.Ribbons.Contains((RibbonBase)r)) HostRuntime.Ribbons.Add((RibbonBase)r);
+                if (r is RibbonBase && !HostRuntime.Ribbons.Contains((RibbonBase)r)) { ((RibbonBase)r).Host = Host; HostRuntime.Ribbons.Add((RibbonBase)r); }
             return null;
         }
 
@@ -146,6 +151,7 @@ namespace Microsoft.Office.Tools
         public UserControl Control { get; private set; }
         public string Title { get; private set; }
         public object Window { get; private set; }
+        internal object Host; // the application of the add-in that made it
         public event EventHandler VisibleChanged;
         public bool Visible
         {
@@ -177,7 +183,7 @@ namespace Microsoft.Office.Tools
         }
         public CustomTaskPane Add(UserControl control, string title, object window)
         {
-            CustomTaskPane p = new CustomTaskPane(control, title, window);
+            CustomTaskPane p = new CustomTaskPane(control, title, window) { Host = host };
             IntPtr handle = control.Handle; // Office puts the control in its pane window at once, so it can take BeginInvoke
             panes.Add(p); HostRuntime.TaskPanes.Add(p); HostRuntime.Version++;
             return p;
@@ -322,6 +328,7 @@ namespace Microsoft.Office.Tools.Ribbon
         public RibbonFactory Factory { get; private set; }
         public IList<RibbonTab> Tabs { get; private set; }
         public string RibbonType { get; set; }
+        internal object Host;
         public event RibbonUIEventHandler Load;
         internal void RaiseLoad() { if (loaded) return; loaded = true; if (Load != null) Load(this, new RibbonUIEventArgs()); }
         protected virtual void Dispose(bool disposing) { }

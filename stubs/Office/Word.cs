@@ -460,7 +460,7 @@ namespace Microsoft.Office.Interop.Word
         internal readonly Document doc;
         internal int pos;
         internal readonly string FileName;
-        internal InlineShape(Document doc, int pos, string file, string progId) { this.doc = doc; this.pos = pos; FileName = file; OLEFormat = new OLEFormat { ProgID = progId }; Width = 100; Height = 100; }
+        internal InlineShape(Document doc, int pos, string file, string progId) { this.doc = doc; this.pos = pos; FileName = file; OLEFormat = new OLEFormat { ProgID = progId, Object = progId == null ? null : new OLEControlObject() }; Width = 100; Height = 100; }
         public float Width { get; set; }
         public float Height { get; set; }
         public string AlternativeText { get; set; }
@@ -472,6 +472,7 @@ namespace Microsoft.Office.Interop.Word
         {
             doc.inlines.Remove(this);
             Shape s = new Shape(doc, FileName, OLEFormat.ProgID) { Width = Width, Height = Height, inline = this };
+            s.OLEFormat.Object = OLEFormat.Object; // the same control
             doc.Shapes.list.Add(s);
             return s;
         }

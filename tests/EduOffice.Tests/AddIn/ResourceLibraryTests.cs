@@ -153,10 +153,11 @@ namespace EduOffice.Tests.AddIn
                 Assert.True(Pump(() => message != null));
                 Assert.Equal("错误代码ZY001:文件下载失败，详细信息请参见日志！", message);
 
-                int shapes = doc.Shapes.Count;
+                int inlines = doc.InlineShapes.Count;
                 item("打包课件 整式").Focused = true;
                 Call(pane, "listView2_MouseDoubleClick", list, null);
-                Assert.True(Pump(() => doc.Shapes.Count == shapes + 1), "the packed courseware's control inserted");
+                Assert.True(Pump(() => doc.InlineShapes.Count == inlines + 1), "the packed courseware's control inserted in line");
+                Assert.Equal("打包课件 整式", ((Microsoft.Office.Core.OLEControlObject)doc.InlineShapes[inlines + 1].OLEFormat.Object).title);
                 string dir = System.IO.Path.Combine(AddinHost.AppData, "Material", "lb", "lb04c0ffee1234567890abcdef12345678", "lb04c0ffee1234567890abcdef12345678");
                 Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dir, "打包课件 整式.exe")));
             }

@@ -55,9 +55,8 @@ namespace SolroRa
                 // Cleared first so that a removal or an exception below never leaves this field
                 // pointing at a pane that has been taken out of the collection.
                 myTaskPane = null;
-                // Word and the other host read the pane's state in opposite ways. In Word, a pane
-                // that is already visible or has no window is closed, and only a hidden pane is
-                // refilled and shown. In the other branch, only a visible pane whose control
+                // In Word, a pane that is hidden or has no window is removed, and a visible pane
+                // is refilled and shown. In the other branch, only a visible pane whose control
                 // carries a Tag is refilled.
                 if (Globals.ThisAddIn.Owner == 0) //   如果是WORD下运行
                 {
@@ -67,10 +66,9 @@ namespace SolroRa
                     InfoLog.write("Globals.ThisAddIn.CustomTaskPanes.Count:" + Globals.ThisAddIn.CustomTaskPanes.Count, true);
                     try
                     {
-                        // A visible pane means the button was pressed while its pane was already
-                        // open, so the press closes it. Its child controls are disposed before the
-                        // pane is removed from the collection.
-                        if (taskPane.Visible || (taskPane.Window == null))
+                        // A hidden pane, or one that has lost its window, is stale. Its child
+                        // controls are disposed before the pane is removed from the collection.
+                        if (!taskPane.Visible || (taskPane.Window == null))
                         {
                             if (((taskPane.Control is BaseUserControl) && (taskPane.Control.Controls.Count > 0)))
                             {
@@ -118,9 +116,9 @@ namespace SolroRa
                                 // Width is in pixels: 360 for every tool except the question bank
                                 // ("shitiku"), which gets 400.
                                 myTaskPane.Width = 360;
-                                // Shows the pane, which was hidden on this path. The
-                                // VisibleChanged handler only acts when a pane is hidden, so
-                                // showing it here does not stop the hook or uncheck the button.
+                                // Keeps the pane shown. The VisibleChanged handler only acts
+                                // when a pane is hidden, so this does not stop the hook or
+                                // uncheck the button.
                                 taskPane.Visible = true;
                             }
                             else if ((taskPane.Control is BaseUserControl) && (typestr.Equals("gongjucache")))
@@ -307,7 +305,7 @@ namespace SolroRa
                 {
                     try
                     {
-                        // Outside Word the test is inverted: only a visible pane with a control
+                        // Outside Word the test is stricter: only a visible pane with a control
                         // that has a Tag is reused. A hidden pane, or one without a control or a
                         // Tag, is emptied and removed in the else branch below.
                         if (taskPane.Visible && taskPane.Control != null && taskPane.Control.Tag != null)

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using CloudConfigInforLibrary.Model;
 using Microsoft.Office.Tools.Ribbon;
 using SolroRa;
@@ -20,8 +21,15 @@ namespace EduOffice.Tests.AddIn
             LoginTests.LogIn("teacher", "teacher123");
             try
             {
+                ResourceLibraryTests.OpenPane();
                 RibbonMain.switchBtn.SelectedItem = RibbonMain.switchBtn.Items.First(i => i.Label == "高中物理");
                 Globals.Ribbons.RibbonMain.galShapes_Click(RibbonMain.switchBtn, null);
+                // The open 资源库 pane stays, refilled for the new subject.
+                var pane = LoginTests.Get<SolroRa.Views.PageUserControl>(Globals.Ribbons.RibbonMain, "RuserControl");
+                var panes = Enumerable.Range(0, Globals.ThisAddIn.CustomTaskPanes.Count).Select(i => Globals.ThisAddIn.CustomTaskPanes[i]);
+                Assert.Contains(panes, p => p.Visible && p.Control.Contains(pane));
+                Assert.True(ResourceLibraryTests.Pump(() => LoginTests.Get<TreeView>(pane, "treeView1").Nodes.Count > 0));
+                Assert.Equal("人教版必修一", LoginTests.Get<TreeView>(pane, "treeView1").Nodes[0].Text);
 
                 Assert.Equal("32", ThisAddIn._currentSubject.SubjectId);
                 Assert.Equal("物理", ThisAddIn._currentSubject.SubjectName);

@@ -280,6 +280,7 @@ namespace SolroRa
                             bool isUnhook = false;
                             for (int i = 0; i < Globals.ThisAddIn.CustomTaskPanes.Count; i++)
                             {
+                                int paneCount = Globals.ThisAddIn.CustomTaskPanes.Count;
                                 taskPane = Globals.ThisAddIn.CustomTaskPanes[i];
                                 // Each pane's control is expected to hold its real user control at
                                 // Controls[0]. The subject-tool pane is hidden and removed,
@@ -442,6 +443,13 @@ namespace SolroRa
                                         // gate, and the loop moves on to the next pane.
                                         threadflag = true;
                                     }
+                                }
+                                // GlobalgetToolPane removes a hidden pane, and the next pane shifts
+                                // down into slot i. The decrement cancels the loop's increment so
+                                // that pane is still refilled, as in getToolPane.
+                                if (Globals.ThisAddIn.CustomTaskPanes.Count < paneCount)
+                                {
+                                    i--;
                                 }
                             }
                             // Runs once after all panes are handled. If any editing pane was

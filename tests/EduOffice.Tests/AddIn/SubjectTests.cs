@@ -19,15 +19,23 @@ namespace EduOffice.Tests.AddIn
         public void SwitchSubject_SetsStageAndSubject_RebuildsToolButtonsFromServer_AndCachesIcons()
         {
             LoginTests.LogIn("teacher", "teacher123");
+            var first = AddinHost.Word.ActiveDocument;
+            var second = AddinHost.Word.Documents.Add();
             try
             {
+                // 试卷库 in the first window, closed by its close box, in front of 资源库 in the second.
+                first.Activate();
+                LoginTests.Click("ShowPan", RibbonMain.loginChangeStateBtnList.Cast<RibbonControl>().First(c => c.Label == "试卷库"));
+                second.Activate();
                 ResourceLibraryTests.OpenPane();
+                Globals.ThisAddIn.CustomTaskPanes[0].Visible = false;
                 RibbonMain.switchBtn.SelectedItem = RibbonMain.switchBtn.Items.First(i => i.Label == "高中物理");
                 Globals.Ribbons.RibbonMain.galShapes_Click(RibbonMain.switchBtn, null);
-                // The open 资源库 pane stays, refilled for the new subject.
+                // The hidden pane is dropped; the open 资源库 pane stays, refilled for the new subject.
                 var pane = LoginTests.Get<SolroRa.Views.PageUserControl>(Globals.Ribbons.RibbonMain, "RuserControl");
                 var panes = Enumerable.Range(0, Globals.ThisAddIn.CustomTaskPanes.Count).Select(i => Globals.ThisAddIn.CustomTaskPanes[i]);
-                Assert.Contains(panes, p => p.Visible && p.Control.Contains(pane));
+                var open = Assert.Single(panes);
+                Assert.True(open.Visible && open.Control.Contains(pane));
                 Assert.True(ResourceLibraryTests.Pump(() => LoginTests.Get<TreeView>(pane, "treeView1").Nodes.Count > 0));
                 Assert.Equal("人教版必修一", LoginTests.Get<TreeView>(pane, "treeView1").Nodes[0].Text);
 
@@ -42,6 +50,8 @@ namespace EduOffice.Tests.AddIn
             }
             finally
             {
+                second.Close();
+                first.Activate();
                 LoginTests.LogOut();
             }
         }

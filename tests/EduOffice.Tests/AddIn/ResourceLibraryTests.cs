@@ -24,7 +24,7 @@ namespace EduOffice.Tests.AddIn
             o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
         }
 
-        static RibbonControl Button(string label) { return RibbonMain.loginChangeStateBtnList.Cast<RibbonControl>().First(c => c.Label == label); }
+        internal static RibbonControl Button(string label) { return RibbonMain.loginChangeStateBtnList.Cast<RibbonControl>().First(c => c.Label == label); }
 
         // The pane as the ribbon's "资源库" button shows it, with its chapter tree loaded.
         internal static PageUserControl OpenPane()

@@ -25,7 +25,7 @@ namespace EduOffice.Tests.AddIn
             {
                 // 试卷库 in the first window, closed by its close box, in front of 资源库 in the second.
                 first.Activate();
-                LoginTests.Click("ShowPan", RibbonMain.loginChangeStateBtnList.Cast<RibbonControl>().First(c => c.Label == "试卷库"));
+                LoginTests.Click("ShowPan", ResourceLibraryTests.Button("试卷库"));
                 second.Activate();
                 ResourceLibraryTests.OpenPane();
                 Globals.ThisAddIn.CustomTaskPanes[0].Visible = false;

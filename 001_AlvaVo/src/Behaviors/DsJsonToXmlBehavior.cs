@@ -73,8 +73,16 @@ namespace SolroRa.Behaviors
                 // output file is written or replaced.
                 if (rootDoc != null && ret == (int)DsAnyToXmlBehavior.EnumError.E_NO_ERROR)
                 {
-                    FileHelper.CreateFilePath(xml);
-                    rootDoc.Save(xml);
+                    try
+                    {
+                        FileHelper.CreateFilePath(xml);
+                        rootDoc.Save(xml);
+                    }
+                    catch (Exception exp)
+                    {
+                        ret = (int)DsAnyToXmlBehavior.EnumError.E_UNKOWN_ERROR;
+                        errMsg = exp.Message;
+                    }
                 }
                 if (sr != null)
                 {

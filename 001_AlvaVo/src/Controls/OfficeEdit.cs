@@ -404,17 +404,20 @@ namespace SolroRa.Controls
                     }
 
                     // Word only: the control's own Width and Height are set from the arguments,
-                    // including when the zero check above skipped the shape resize.
-                    paramArr = new object[1];
-                    paramArr[0] = width;
-                    obj.GetType().InvokeMember("Width",
-                                               System.Reflection.BindingFlags.SetProperty, null,
-                                               obj, paramArr);
-                    paramArr = new object[1];
-                    paramArr[0] = height;
-                    obj.GetType().InvokeMember("Height",
-                                               System.Reflection.BindingFlags.SetProperty, null,
-                                               obj, paramArr);
+                    // under the same zero check as the shape resize above.
+                    if (width != 0 && height != 0)
+                    {
+                        paramArr = new object[1];
+                        paramArr[0] = width;
+                        obj.GetType().InvokeMember("Width",
+                                                   System.Reflection.BindingFlags.SetProperty, null,
+                                                   obj, paramArr);
+                        paramArr = new object[1];
+                        paramArr[0] = height;
+                        obj.GetType().InvokeMember("Height",
+                                                   System.Reflection.BindingFlags.SetProperty, null,
+                                                   obj, paramArr);
+                    }
 
 
                     if (!RibbonMain.wordtype.Equals("shape"))
@@ -680,14 +683,14 @@ namespace SolroRa.Controls
             PixelFormat pf;
 
             // A transparent background needs an alpha channel, so 32bppArgb is used. Otherwise the
-            // source pixel format is kept.
+            // source pixel format is kept, unless it is indexed, which Graphics cannot draw on.
             if (bkColor == Color.Transparent)
             {
                 pf = PixelFormat.Format32bppArgb;
             }
             else
             {
-                pf = bmp.PixelFormat;
+                pf = (bmp.PixelFormat & PixelFormat.Indexed) != 0 ? PixelFormat.Format32bppArgb : bmp.PixelFormat;
             }
 
             Bitmap tmp = new Bitmap(h, w, pf);

@@ -717,7 +717,7 @@ namespace SolroRa
                                             reader.Close();
                                         }
                                     }
-                                    xdoc.FirstChild.Attributes["UpdateVersion"].Value = arrVersioninfo[0];
+                                    xdoc.DocumentElement.Attributes["UpdateVersion"].Value = arrVersioninfo[0];
                                     AddinInfo.UpdateVersionCode = arrVersioninfo[0];
                                     xdoc.Save(strAppDataPath);
                                 }

@@ -183,9 +183,9 @@ namespace SolroRa.Entities
                 }
                 catch { }
                 finally { if (reader != null) { reader.Close(); } }
-                // The first child must be the element holding the version attributes; an XML
-                // declaration placed first would be read instead.
-                XmlNode thisNode = xmlDoc.FirstChild;
+                // The root element must hold the version attributes; an XML declaration placed
+                // before it is skipped.
+                XmlNode thisNode = xmlDoc.DocumentElement;
 
                 OfficeVersionCode = thisNode.Attributes["OfficeVersion"].Value.ToString();
                 UpdateVersionCode = thisNode.Attributes["UpdateVersion"].Value.ToString();

@@ -326,7 +326,7 @@ namespace SolroRa.Views
                                     progressBar1.Value = 75;
                                     Application.DoEvents();
                                     //取出节点 
-                                    System.Xml.XmlNode rootNode = xmldoc.FirstChild;
+                                    System.Xml.XmlNode rootNode = xmldoc.DocumentElement;
                                     //节点赋值
                                     rootNode.Attributes[namekey].Value = content[2];
                                     progressBar1.Value = 80;

@@ -49,9 +49,9 @@ namespace SolroRa.FileDownload
             {
                 clientSocket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
                 IP = IPAddress.Parse(host);
-                // Convert.ToInt16 throws OverflowException for ports above 32767, and that
-                // exception is not a SocketException, so it escapes this method.
-                EndPoint = new System.Net.IPEndPoint(IP, Convert.ToInt16(port));
+                // Convert.ToInt32 covers the full port range; a non-numeric port throws
+                // FormatException, which is not a SocketException, so it escapes this method.
+                EndPoint = new System.Net.IPEndPoint(IP, Convert.ToInt32(port));
                 clientSocket.Connect(EndPoint);
                 //构建http报文
                 uriTarget = String.Format("/{0}/{1}", baseUrl, fileUrl);

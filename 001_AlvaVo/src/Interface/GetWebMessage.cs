@@ -883,7 +883,11 @@ namespace SolroRa.Interface
             string url = RibbonMain.protocol + ThisAddIn.GlobalIP + "/evredor_yy/ypt/resource/getPersonXdkm?random_num=1277035";
             try
             {
-                if ((WebMessageEx(url, Cookiemsg, ref retJson, ref errorMsg, "GET", content, false, 0x2710, "utf-8", "") == 0) && (SerializeUtils.Serialize(retJson, typeof(PersonXdkmList), ref obj2, ref errorMsg) == 0))
+                if (!string.IsNullOrEmpty(content))
+                {
+                    url = url + (content.StartsWith("&") ? "" : "&") + content;
+                }
+                if ((WebMessageEx(url, Cookiemsg, ref retJson, ref errorMsg, "GET", "", false, 0x2710, "utf-8", "") == 0) && (SerializeUtils.Serialize(retJson, typeof(PersonXdkmList), ref obj2, ref errorMsg) == 0))
                 {
                     list = (PersonXdkmList) obj2;
                     if (((list != null) && list.Success) && (list.Xdkm_list.Count > 0))
@@ -1641,6 +1645,12 @@ namespace SolroRa.Interface
             {
                 InfoLog.write("获取服务器信息==>获取格式化试卷下载返回信息成功", true);
                 msg = ManageFormatMsg(json);
+                if (msg == null)
+                {
+                    InfoLog.write("获取服务器信息==>**格式化试卷下载返回信息解析失败", true);
+                    MessageBox.Show("错误代码GWM019：下载格式化试卷失败，详细信息请参见日志！", "提示");
+                    return null;
+                }
                 byte[] bytes = Convert.FromBase64String(msg.forIsoUrl);
                 string str2 = Encoding.UTF8.GetString(bytes);
                 byte[] buffer2 = Convert.FromBase64String(msg.forUrlencoderUrl);
@@ -1938,7 +1948,7 @@ namespace SolroRa.Interface
             {
                 InfoLog.write("获取服务器信息==>获取工具资源类型信息成功", true);
                 type = Manage_Get_ToolType(json);
-                return type.generation_type;
+                return (type == null) ? null : type.generation_type;
             }
             return null;
         }

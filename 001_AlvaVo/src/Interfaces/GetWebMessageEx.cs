@@ -181,6 +181,7 @@ namespace AlvaVo.Interfaces
             {
                 AlvaVo.Utillity.InfoLog.write("获取服务器信息错误==>" + e.Message, true);
                 errMsg = "获取服务器信息错误:" + e.Message;
+                retValue = 4;
             }
             return retValue;
         }

@@ -147,8 +147,7 @@ namespace MiveTix.utils
                 errMsg = "ErrorNullParameters";
                 return 1;
             }
-            // Stays 0 even when the request throws; callers must check errMsg or info to find a
-            // failure.
+            // Stays 0 unless the request throws, which gives ProcessFail with errMsg set.
             var result = (int)DataDownloadMessage.Success;
             try
             {
@@ -206,6 +205,7 @@ namespace MiveTix.utils
             {
                 InfoLog.WriteLog("获取服务器信息错误==>" + e.Message);
                 errMsg = "获取服务器信息错误:" + e.Message;
+                result = (int)DataDownloadMessage.ProcessFail;
             }
             return result;
         }

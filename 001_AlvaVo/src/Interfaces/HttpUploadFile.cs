@@ -42,7 +42,7 @@ namespace AlvaVo.Interfaces
             string url;
             //构建请求
             StringBuilder sbHeader = new StringBuilder();
-            byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + strBoundary + "\r\n");
+            byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + strBoundary + "--\r\n");
             HttpWebRequest httpwebrequest = null;
             WebResponse webresponse = null;
             FileStream fs = null;
@@ -203,7 +203,7 @@ namespace AlvaVo.Interfaces
             string url;
             //构建请求
             StringBuilder sbHeader = new StringBuilder();
-            byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + strBoundary + "\r\n");
+            byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + strBoundary + "--\r\n");
             HttpWebRequest httpwebrequest = null;
             WebResponse webresponse = null;
             FileStream fs = null;

@@ -237,6 +237,7 @@ namespace AlvaVo.Interfaces
                                         chioceError2 = chioceError2 + 1;
                                         break;
                                     case "单项选择":
+                                        filled = 1;
                                         choiceType = choiceType + 1;
                                         chioceError1 = chioceError1 + 1;
                                         break;
@@ -367,7 +368,7 @@ namespace AlvaVo.Interfaces
                                                     break;
                                                 }
 
-                                                if (answerError.Contains(charValue[i].ToString()))//查有没有重复的选项答案  AB AA
+                                                if (answerError.Contains(charValue[i].ToString().ToLower()))//查有没有重复的选项答案  AB AA
                                                 {
                                                     findFlag = false;
                                                     isType = -12;

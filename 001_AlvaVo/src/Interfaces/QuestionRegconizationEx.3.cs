@@ -234,7 +234,7 @@ namespace AlvaVo.Interfaces
                 {
                     // A successful upload breaks out; when the shared error flag is already set,
                     // no upload is tried and the loop only waits out the retries.
-                    if (!ErrorOccursWhileUsingOssUpload && !uploadInfo.OssClient.uploadFile(uploadInfo.SourceObject, uploadInfo.TargetObject, null, ref errMsg, uploadInfo.Signature, uploadInfo.SignatureTime))
+                    if (!ErrorOccursWhileUsingOssUpload && uploadInfo.OssClient.uploadFile(uploadInfo.SourceObject, uploadInfo.TargetObject, null, ref errMsg, uploadInfo.Signature, uploadInfo.SignatureTime))
                     {
                         break;
                     }
@@ -242,9 +242,8 @@ namespace AlvaVo.Interfaces
                     // is signalled sooner.
                     WaitWhenOssUploadFailed.WaitOne(Globals.ThisAddIn.ReuploadInterval);
                 }
-                // Only a count of exactly 3 is reported as a failure, so a limit other than 2 goes
-                // past this check when every try fails.
-                if (count == 3)
+                // A count above the limit means every try failed, which is reported as a failure.
+                if (count > reUploadLimit)
                 {
                     throw new Exception("上传文件到阿里云出错, sourceObject: " + uploadInfo.SourceObject
                             + "_targetObject: " + uploadInfo.TargetObject

@@ -1268,8 +1268,7 @@ namespace AlvaVo.Interfaces
                                     // MultiSubQuestion.
                                     MultiSubQuestion parentQuestion = (MultiSubQuestion)regconizeResult.Questions[regconizeResult.Questions.Count - 1];
                                     // Choice marks create sub-questions only in complex kinds
-                                    // other than 0. Each one increments qCount and restarts option
-                                    // lettering.
+                                    // other than 0. Each one restarts option lettering.
                                     if (complexQuestion && baseQuestionType != 0)
                                     {
                                         newQuestion = new BaseQuestion();
@@ -1279,7 +1278,6 @@ namespace AlvaVo.Interfaces
                                         newQuestion.BaseQuestionType = 1;
 
                                         newQuestion.QuestionTypeMap = Globals.ThisAddIn.QuestionTypeMap;
-                                        qCount++;
                                         docPP = 0;
                                         newQuestion.QuestionId = questionDirPath;
                                         newQuestion.QuestionPath = tmpPath;
@@ -1288,6 +1286,11 @@ namespace AlvaVo.Interfaces
                                         if (parentQuestion.QuestionType.IndexOf("完形填空") != -1)
                                         {
                                             newQuestion.QuestionMain = string.Empty;
+                                            if (wdDocComplexUse == null)
+                                            {
+                                                object complexUseVisible = false;
+                                                wdDocComplexUse = wdAppGlobalUse.Documents.Add(ref missing, ref missing, ref missing, ref complexUseVisible);
+                                            }
                                             object range = System.Reflection.Missing.Value;
                                             wdDocComplexUse.Paragraphs.Add(ref range);
                                             wdDocComplexUse.Paragraphs[wdDocComplexUse.Paragraphs.Count].Range.InsertAfter(parentQuestion.LstQuestions.Count.ToString() + ".");
@@ -1322,8 +1325,8 @@ namespace AlvaVo.Interfaces
                             {
                                 stepErrMsg = string.Format("处理第 {0}题 {1}", qCount, "生成试题文件时发生异常");
                                 dealException = true;
-                                // Breaks here leave the do block. stepErrMsg is reported only
-                                // through the snapResult check after the loop.
+                                // Breaks here leave the do block. stepErrMsg is reported
+                                // through the check after the loop.
                                 break;
                             }
 
@@ -1421,7 +1424,7 @@ namespace AlvaVo.Interfaces
 
                     // Code 6 from a snap step is logged as a PDF add-in problem. Other nonzero
                     // results log the step message.
-                    if (snapResult != 0)
+                    if (snapResult != 0 || dealException)
                     {
                         result = 4;
                         errMsg = stepErrMsg;

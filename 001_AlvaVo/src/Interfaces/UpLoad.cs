@@ -40,7 +40,7 @@ namespace AlvaVo.Interfaces
                 //区域分割线(用ticks生成自增长随机码作为分割线)
                 string boundary = "----------" + DateTime.Now.Ticks.ToString("x");
                 //需要用到的字节
-                byte[] boundarybytes = Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
+                byte[] boundarybytes = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 
                 //文件信息
                 const string contentType = "application/x-zip-compressed";
@@ -187,13 +187,13 @@ namespace AlvaVo.Interfaces
         public static int PostSelectMsg(string _structure_id, string _is_root)
         {
             byte[] b1 = System.Text.Encoding.UTF8.GetBytes(ThisAddIn._currentSemester.SemesterName);
-            string stage_name = Convert.ToBase64String(b1);        //获取教材学段名称
+            string stage_name = Uri.EscapeDataString(Convert.ToBase64String(b1));        //获取教材学段名称
 
             byte[] b2 = System.Text.Encoding.UTF8.GetBytes(ThisAddIn._currentSubject.SubjectName);
-            string subject_name = Convert.ToBase64String(b2);       //获取教材学科名称
+            string subject_name = Uri.EscapeDataString(Convert.ToBase64String(b2));       //获取教材学科名称
 
             byte[] b3 = System.Text.Encoding.UTF8.GetBytes(ThisAddIn._selectTreeNodePath);
-            string ptree = Convert.ToBase64String(b3);              //获取上传的路径
+            string ptree = Uri.EscapeDataString(Convert.ToBase64String(b3));              //获取上传的路径
             string errMsg_F = "";
 
             string url = "";
@@ -434,12 +434,16 @@ namespace AlvaVo.Interfaces
                                 {
                                     errMsg = "由签名字符串序列化失败" + okSignatureString;
                                     uploadResult = 0;
+                                    inSignatureBufferFailed = true;
+                                    inSignatureFailed = true;
                                     break;
                                 }
                                 if (SignatureDictUtils.Update(signatureReturn, ref signatureQuestionDic, ref errMsg) != Define.Success)
                                 {
                                     errMsg = "同步序列化签名信息到字典失败" + errMsg;
                                     uploadResult = 0;
+                                    inSignatureBufferFailed = true;
+                                    inSignatureFailed = true;
                                     break;
                                 }
                                 curSignatureCurCount = 0;
@@ -448,7 +452,7 @@ namespace AlvaVo.Interfaces
                             }
                             if (inSignatureFailed) break;
                         }
-                        if (isForSignatureCountZero)
+                        if (isForSignatureCountZero && !inSignatureFailed)
                         {
                             postJsonString = postJsonString.Substring(0, postJsonString.Length - 1);
                             postJsonString += "]}";

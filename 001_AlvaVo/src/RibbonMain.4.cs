@@ -67,12 +67,13 @@ namespace AlvaVo
                                                 taskPane.Control.Controls.Clear();
                                             }
                                         }
-                                        // RemoveAt shifts the later panes down by one while i
-                                        // still moves on, so the pane that slides into slot i is
-                                        // not checked on this pass. With panes [A, B, C], removing
-                                        // A at i = 0 leaves [B, C], and the next pass at i = 1
-                                        // looks at C.
+                                        // RemoveAt shifts the later panes down by one, so i is
+                                        // stepped back and the pane that slides into slot i is
+                                        // checked on the next pass. With panes [A, B, C], removing
+                                        // A at i = 0 leaves [B, C], and the next pass at i = 0
+                                        // looks at B.
                                         Globals.ThisAddIn.CustomTaskPanes.RemoveAt(i);
+                                        i--;
                                         continue;
                                     
                                 }
@@ -338,7 +339,7 @@ namespace AlvaVo
                                 InfoLog.write("解析taskpane面板异常：" + e, true);
                                 // A pane whose properties throw, for example a pane whose window
                                 // is already gone, is dropped so it cannot block every later call.
-                                // The same index-shift skip applies here as with RemoveAt above.
+                                // RemoveAt shifts the later panes down here, so the next pane is skipped.
                                 Globals.ThisAddIn.CustomTaskPanes.RemoveAt(i);
                                 myTaskPane = null;
                                 InfoLog.write("解析taskpane面板异常，移除了当前面板，并且 myTaskPane = null", true);
@@ -378,6 +379,7 @@ namespace AlvaVo
                                                 }
                                             }
                                             Globals.ThisAddIn.CustomTaskPanes.RemoveAt(i);
+                                            i--;
                                             continue;
                                         }
                                         // A pane without a control or without a Tag cannot be
@@ -397,6 +399,7 @@ namespace AlvaVo
                                                 }
                                             }
                                             Globals.ThisAddIn.CustomTaskPanes.RemoveAt(i);
+                                            i--;
                                             continue;
                                         }
                                         // This is a reference comparison between the object stored

@@ -119,6 +119,12 @@ namespace AlvaVo
                 // case the Enabled assignment on the fall-through path touches this unused
                 // instance.
                 AlvaVo.Views.BaseUserControl bsControl = new AlvaVo.Views.BaseUserControl();
+                // Without a pane argument, the pane for the active window is found or made.
+                if (taskPane == null)
+                {
+                    getToolPane(typestr, tempXkName);
+                    return;
+                }
                 // This is cleared first so that a removed or unmatched pane never stays recorded
                 // as the active one.
                 myTaskPane = null;

@@ -52,6 +52,12 @@ namespace SolroRa
             try
             {
                 BaseUserControl userControl = new BaseUserControl();
+                // Without a pane argument, the pane for the active window is found or made.
+                if (taskPane == null)
+                {
+                    getToolPane(typestr, tempXkName);
+                    return;
+                }
                 // Cleared first so that a removal or an exception below never leaves this field
                 // pointing at a pane that has been taken out of the collection.
                 myTaskPane = null;

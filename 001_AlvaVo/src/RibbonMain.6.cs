@@ -190,7 +190,7 @@ namespace AlvaVo
                         #region 删除根据状态自定义窗口
                         if (Globals.ThisAddIn.CustomTaskPanes.Count > 0)
                         {
-                            for (int y = 0; y < Globals.ThisAddIn.CustomTaskPanes.Count;y++ )
+                            for (int y = Globals.ThisAddIn.CustomTaskPanes.Count - 1; y >= 0; y-- )
                             {
                                 // A failed removal is logged and the loop goes on with the next
                                 // index.

@@ -165,7 +165,7 @@ namespace AlvaVo
                         if (temp.ybk_Type.Equals("ybk_zxbj"))
                         {
                             //判断云组题是否需要临时隐藏
-                            if (structsObject.YbkProduct.Modules.Count > 0)
+                            if (structsObject.YbkProduct != null && structsObject.YbkProduct.Modules.Count > 0)
                             {
                                 foreach (Microsoft.Office.Tools.Ribbon.RibbonControl btn in group.Items)
                                 { btn.Enabled = false; }

@@ -190,8 +190,8 @@ namespace AlvaVo
                 return;
             }
 
-            // Cleared here and set again by LoadingShowTool when it finishes or fails, so only one
-            // load runs at a time.
+            // Cleared here and set again by LoadingShowTool when it finishes or fails, or when the
+            // tool is refused below, so only one load runs at a time.
             threadflag = false;
          
             InfoLog.write("ShowToolFunction 进入弹出工具事件", true);
@@ -282,6 +282,11 @@ namespace AlvaVo
                             load.Show(Globals.ThisAddIn.PptApplication.ActiveWindow as System.Windows.Forms.IWin32Window);
                         }                                                
                     }
+                }
+                else
+                {
+                    load.Dispose();
+                    threadflag = true;
                 }
                 #endregion
             }
@@ -540,7 +545,12 @@ namespace AlvaVo
                 {
                     Thread t = null;
                     t = new Thread(ShowDialogLoading);
+                    Loading oldLoad = load;
                     t.Start();
+                    while (t.IsAlive && (load == oldLoad || load == null || !load.IsHandleCreated))
+                    {
+                        Thread.Sleep(10);
+                    }
                     LoadingShowTool(objj);
                 }
             }

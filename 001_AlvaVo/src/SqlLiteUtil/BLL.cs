@@ -197,10 +197,11 @@ namespace AlvaVo.SqlLiteUtil
             try
             {
                 DataRow dr = sqllite_dal.GetResourceByChar(tempresourceid);
-                if (dr!=null)
+                if (dr==null)
                 {
-                    tolistTolist.success = "true";
+                    return tolistTolist;
                 }
+                tolistTolist.success = "true";
                 ResourceByChar tolRESS = new ResourceByChar();
                 tolRESS.iid = dr["id"].ToString();
                 tolRESS.for_urlencoder_url = dr["for_urlencoder_url"].ToString();

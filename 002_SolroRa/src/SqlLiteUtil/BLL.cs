@@ -212,12 +212,12 @@ namespace SolroRa.SqlLiteUtil
             try
             {
                 DataRow row = sqllite_dal.GetResourceByChar(tempresourceid);
-                // A null row leaves success unset, then throws on the first field access, so the
-                // method returns null.
-                if (row != null)
+                // A null row returns the list with success unset and no resource info.
+                if (row == null)
                 {
-                    t_list.success = "true";
+                    return t_list;
                 }
+                t_list.success = "true";
                 ResourceByChar re = new ResourceByChar();
                 re.iid = row["id"].ToString();
                 re.for_urlencoder_url = row["for_urlencoder_url"].ToString();

@@ -155,7 +155,7 @@ namespace SolroRa.Utils
             {
                 if (paraInsertIndex + paraCoverCount -1 <= doc.Paragraphs.Count)
                 {
-                    for (int i = 0; i < Define.MarkCount; i++)
+                    for (int i = 0; i < paraCoverCount; i++)
                     {
                         var para = doc.Paragraphs[paraInsertIndex + i];
                         //Mark段落的格式

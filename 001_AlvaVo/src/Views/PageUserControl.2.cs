@@ -210,7 +210,7 @@ namespace AlvaVo.Views
         {
             if (this.tn != null)
             {
-                if (this.calteDex.Name == treeView1.Nodes[0].Text)//判断树是否在根目录
+                if (this.calteDex != null && this.calteDex.Name == treeView1.Nodes[0].Text)//判断树是否在根目录
                 {
                     this._is_rootNode = "1";
                 }

@@ -108,7 +108,7 @@ namespace AlvaVo.Views
                                         fs = new FileStream(filename, FileMode.Open);
                                         thumbStream = new byte[fs.Length];
                                         fs.Read(thumbStream, 0, int.Parse(fs.Length.ToString()));
-                                        Pic = Image.FromStream(fs);
+                                        Pic = Image.FromStream(new MemoryStream(thumbStream));
                                         fileFlag = true;
                                     }
                                     catch (Exception e)

@@ -389,7 +389,7 @@ namespace AlvaVo.Views
                             inFile.Read(bytes, 0, int.Parse(inFile.Length.ToString()));
                             if (inFile != null)
                             {
-                                img = System.Drawing.Image.FromStream(inFile);
+                                img = System.Drawing.Image.FromStream(new MemoryStream(bytes));
                             }
                             else
                             {
@@ -926,6 +926,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception err)
                 {
+                    IsCilck = true;
                     InfoLog.write(err.Message, true);
                 }
             }

@@ -31,6 +31,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception ex)
                 {
+                    IsCilck = true;
                     InfoLog.write(ex.Message, true);
                 }
 

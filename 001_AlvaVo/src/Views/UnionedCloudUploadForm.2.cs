@@ -651,9 +651,10 @@ namespace SolroRa.Views
                     Globals.ThisAddIn.config.OssClient.CookieInfo = GetWebMessage.Cookiemsg;
                     if (RibbonButtonGaveMsg() != 0)
                     {
-                        // A failed semester and subject lookup is not handled here. The exception
-                        // leaves InitWithUploadType and the CheckedChanged handler.
-                        throw new Exception();
+                        // A failed semester and subject lookup is reported to the user and ends
+                        // the initialization for this upload type.
+                        System.Windows.Forms.MessageBox.Show("获取学段学科信息出错，详细信息请参见日志！", "上传提示");
+                        return;
                     }
 
                     // Storage settings are fetched only when all seven values are empty. If any

@@ -849,6 +849,7 @@ namespace SolroRa.Views
                         }
                         // The handler is attached before the first button is checked, so
                         // current_bk is set for the default choice as well.
+                        rdb.Tag = _type;
                         rdb.CheckedChanged += new EventHandler(this.radioButton1_CheckedChanged);
                         this.TypeFlow.Controls.Add(rdb);
 
@@ -863,8 +864,8 @@ namespace SolroRa.Views
         }
 
         /// <summary>
-        /// Finds the selected category by matching the button text. A name shortened with "..."
-        /// matches nothing, so current_bk keeps its previous value.
+        /// Finds the selected category by the button's Tag or by matching the button text, so a
+        /// name shortened with "..." still finds its category.
         /// </summary>
         private void radioButton1_CheckedChanged(object sender, EventArgs e)
         {
@@ -874,7 +875,7 @@ namespace SolroRa.Views
             {
                 foreach (Interface.BeiKeMsg _type in bk_list.list)
                 {
-                    if (rdb2.Text == _type.type_name)
+                    if (object.Equals(rdb2.Tag, _type) || rdb2.Text == _type.type_name)
                     {
                         this.current_bk = _type;
                         break;
@@ -922,6 +923,7 @@ namespace SolroRa.Views
                         {
                             rdb.Text = _type.type_name.Substring(0, 7) + "...";
                         }
+                        rdb.Tag = _type;
                         this.TypeFlow.Controls.Add(rdb);
                         if (isIn)
                         {

@@ -24,14 +24,14 @@ namespace SolroRa.Views
         /// <summary>True when the upload is a new version of a document opened from the cloud.</summary>
         private bool is_BraneTec;
 
-        /// <summary>Keeps the chosen paper type (matched by the radio text; shortened names keep the previous one).</summary>
+        /// <summary>Keeps the chosen paper type (matched by the radio's Tag or by its text, so a shortened name still finds its type).</summary>
         private void radioButton2_CheckedChanged(object sender, EventArgs e)
         {
             RadioButton rdb = (RadioButton)sender;
             if (!rdb.Checked || sj_list == null || sj_list.list == null) return;
             foreach (ShiJuanType type in sj_list.list)
             {
-                if (rdb.Text == type.type_name)
+                if (object.Equals(rdb.Tag, type) || rdb.Text == type.type_name)
                 {
                     current_sj = type;
                     break;

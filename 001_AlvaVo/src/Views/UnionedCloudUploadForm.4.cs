@@ -252,7 +252,7 @@ namespace SolroRa.Views
                                     if (!Globals.ThisAddIn.config.UseAliyunOss)
                                     {
                                         Globals.ThisAddIn.httpUploadClient.BasicServer = Globals.ThisAddIn.config.GlobalIp;
-                                        if (Globals.ThisAddIn.httpUploadClient.Upload_Request2(this, tempFile, strFileKey) != 0)
+                                        if (Globals.ThisAddIn.httpUploadClient.Upload_Request2(this, tempFile, strFileKey) == 1)
                                         {
                                             nRet = 0;
                                         }

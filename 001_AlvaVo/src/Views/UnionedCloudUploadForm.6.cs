@@ -242,7 +242,7 @@ namespace SolroRa.Views
                                     // server for the upload, then puts back the global address at
                                     // once, so later callers don't inherit the switch.
                                     Globals.ThisAddIn.httpUploadClient.BasicServer = Globals.ThisAddIn.config.GlobalIp;
-                                    if (Globals.ThisAddIn.httpUploadClient.Upload_Request2(this, tmpPathFile, cloudPathName) != 0)
+                                    if (Globals.ThisAddIn.httpUploadClient.Upload_Request2(this, tmpPathFile, cloudPathName) == 1)
                                     {
                                         nRet = 0;
                                     }
@@ -269,7 +269,7 @@ namespace SolroRa.Views
                                 }
                                 else
                                 {
-                                    if (Globals.ThisAddIn.httpUploadClient.Upload_Request2(this, tmpPathFile, cloudPathName) != 0)
+                                    if (Globals.ThisAddIn.httpUploadClient.Upload_Request2(this, tmpPathFile, cloudPathName) == 1)
                                     {
                                         nRet = 0;
                                     }

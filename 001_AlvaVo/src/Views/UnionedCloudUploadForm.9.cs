@@ -198,9 +198,9 @@ namespace SolroRa.Views
                                 // for this one call, then set back to ThisAddIn.GlobalIP right
                                 // after.
                                 Globals.ThisAddIn.httpUploadClient.BasicServer = Globals.ThisAddIn.config.GlobalIp;
-                                // A nonzero return from Upload_Request2 is taken as success here
-                                // and maps to nRet 0.
-                                if (Globals.ThisAddIn.httpUploadClient.Upload_Request2(this, newfile, urlPath) != 0)
+                                // Only a return of 1 from Upload_Request2 is success and maps to
+                                // nRet 0.
+                                if (Globals.ThisAddIn.httpUploadClient.Upload_Request2(this, newfile, urlPath) == 1)
                                 {
                                     nRet = 0;
                                 }

@@ -790,6 +790,21 @@ namespace SolroRa.Views
             catch(Exception ex)
             {
                 InfoLog.write(ex.Message+ex.StackTrace, true);
+                try
+                {
+                    FlowLayoutPanel flowLayoutPanel = this.groupBox2.Controls.Count > 0 ? this.groupBox2.Controls[0] as FlowLayoutPanel : null;
+                    if (flowLayoutPanel != null)
+                    {
+                        foreach (Control rb in flowLayoutPanel.Controls)
+                        {
+                            rb.Enabled = true;
+                        }
+                    }
+                }
+                catch
+                {
+                }
+                MessageBox.Show("上传失败：" + ex.Message, "上传提示");
             }
         }
 

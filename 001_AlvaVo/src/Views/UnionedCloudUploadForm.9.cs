@@ -230,6 +230,7 @@ namespace SolroRa.Views
                             prompt = false;
                             break;
                         }
+                        i = 0;
 
                     } while (!blnret);
 

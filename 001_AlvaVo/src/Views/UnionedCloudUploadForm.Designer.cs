@@ -692,7 +692,8 @@ namespace SolroRa.Views
                 fileMessage.Is_Paper = cbQuestionUsage.Checked ? "1" : "0";
                 fileMessage.Paper_Name = cbQuestionUsage.Checked ? tbPaperName.Text.Trim() : "";
                 fileMessage.Cs_zt = fileMessage.Zy_cs == "2" ? mbzx : "";
-                fileMessage.Question_list = new Interface.QuestionList[100];
+                int questionCount = regconizeResult == null ? ThisAddIn.qr.regconizeResult.Questions.Count() : regconizeResult.Questions.Count();
+                fileMessage.Question_list = new Interface.QuestionList[Math.Max(100, questionCount)];
                 int count = 0;
                 //未传入识别结果时使用当前的识别结果
                 if (regconizeResult == null)

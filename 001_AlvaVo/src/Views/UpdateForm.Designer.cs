@@ -162,6 +162,9 @@ namespace SolroRa.Views
                 ErrorOccursWhenGettingUpdateInfo = true;
             }
 
+            if (!ret)
+                ErrorOccursWhenGettingUpdateInfo = true;
+
             return ret;
         }
         public void ProcDoManualUpdate()

@@ -55,7 +55,10 @@ namespace SolroRa.Views
                     {
                         flags |= TextFormatFlags.Right | TextFormatFlags.RightToLeft;
                     }
-                    TextRenderer.DrawText(graphics, this._waterText, new Font("宋体", 8.5F), this.ClientRectangle, this._waterColor, flags);
+                    using (Font font = new Font("宋体", 8.5F))
+                    {
+                        TextRenderer.DrawText(graphics, this._waterText, font, this.ClientRectangle, this._waterColor, flags);
+                    }
                 }
             }
         }
@@ -94,9 +97,11 @@ namespace SolroRa.Views
                 {
                     using (Pen pen = new Pen(this._BorderColor, 1))
                     {
-                        Graphics g = Graphics.FromHdc(hDC);
-                        g.SmoothingMode = SmoothingMode.AntiAlias;
-                        g.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
+                        using (Graphics g = Graphics.FromHdc(hDC))
+                        {
+                            g.SmoothingMode = SmoothingMode.AntiAlias;
+                            g.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
+                        }
                     }
                 }
                 m.Result = IntPtr.Zero;

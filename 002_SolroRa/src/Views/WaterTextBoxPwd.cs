@@ -92,7 +92,10 @@ namespace SolroRa.Views
                     }
                     // The hint fills the whole client area, centered vertically and cut with an
                     // ellipsis when too long.
-                    TextRenderer.DrawText(g, _WaterText, new Font("宋体", 8.5f), this.ClientRectangle, _WaterColor, flags);//绘制文本
+                    using (Font font = new Font("宋体", 8.5f))
+                    {
+                        TextRenderer.DrawText(g, _WaterText, font, this.ClientRectangle, _WaterColor, flags);//绘制文本
+                    }
                 }
             }
         }
@@ -140,6 +143,7 @@ namespace SolroRa.Views
                     // Width − 1 and Height − 1 keep the one-pixel line inside the window. For a
                     // 100×20 box it runs from (0,0) to (99,19).
                     g.DrawRectangle(p, 0, 0, this.Width - 1, this.Height - 1);//画边框
+                    g.Dispose();
                     p.Dispose();
                 }
 

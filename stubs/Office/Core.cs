@@ -41,6 +41,7 @@ namespace Microsoft.Office.Core
         }
         public CustomXMLNodes Attributes { get { return new CustomXMLNodes(node.Attributes == null ? new XmlNode[0] : (IEnumerable)node.Attributes); } }
         public CustomXMLNodes ChildNodes { get { return new CustomXMLNodes(node.ChildNodes); } }
+        public CustomXMLNode LastChild { get { return Wrap(node.LastChild); } }
         public CustomXMLNode SelectSingleNode(string XPath) { return Wrap(node.SelectSingleNode(XPath)); }
         public void AppendChildNode(string Name = "", string NamespaceURI = "", MsoCustomXMLNodeType NodeType = MsoCustomXMLNodeType.msoCustomXMLNodeElement, string NodeValue = "")
         {

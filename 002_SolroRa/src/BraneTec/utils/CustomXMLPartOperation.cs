@@ -114,7 +114,7 @@ namespace SolroRa.BraneTec.utils
                             if(createXpath == EnumAddXmlPartNodeWhenXpathNotExist.Create)
                             {
                                 Core.CustomXMLNode tmpNode = null;
-                                nRet = AddXMLPartXpath(subNode, xpathSub, ref tmpNode);
+                                nRet = AddXMLPartXpath(node, xpathSub, ref tmpNode);
                                 if(nRet == 0)
                                 {
                                     nRet = AddXMLPartNode(tmpNode, key, value, type, updateKey);
@@ -126,7 +126,10 @@ namespace SolroRa.BraneTec.utils
                             nRet = AddXMLPartNode(subNode, key, value, type, updateKey);
                         }
                     }
-                    nRet = AddXMLPartNode(node, key, value, type, updateKey);
+                    else
+                    {
+                        nRet = AddXMLPartNode(node, key, value, type, updateKey);
+                    }
                 }
 
             }
@@ -250,9 +253,8 @@ namespace SolroRa.BraneTec.utils
                 {
                     tmpNode.AppendChildNode(subpath, string.Empty, Core.MsoCustomXMLNodeType.msoCustomXMLNodeElement, string.Empty); 
                     xpathInEachStep = xpathInEachStep + "/" + subpath;
-                    // The accumulated path is selected relative to the starting node, for example
-                    // "/a" then "/a/b".
-                    tmpNode = tmpNode.SelectSingleNode(xpathInEachStep);
+                    // The element just appended is the last child of the current node; move into it.
+                    tmpNode = tmpNode.LastChild;
                 }
                 subnode = tmpNode;
 

@@ -508,6 +508,7 @@ namespace SolroRa.Interfaces
                 }
 
                 XmlElement xmlDoc = xd.DocumentElement;
+                if (xmlDoc == null) return XmlMsgData;
                 XmlNodeList nds = xmlDoc.SelectNodes("product");//获取products节点下的所有子节点     
                 XmlMsg xmlMsg; 
                 foreach (XmlNode node in nds) //循环获取到products下的每个product并赋值给变量node

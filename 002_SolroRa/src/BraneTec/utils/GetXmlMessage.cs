@@ -220,7 +220,7 @@ namespace SolroRa.BraneTec.utils
                 }
 
                 XmlElement root = xDoc1.DocumentElement;
-
+                if (root == null) return XmlList;
 
                 XmlNodeList childChildnodeList = root.SelectNodes("product");
                 foreach (XmlNode nodeItem in childChildnodeList)

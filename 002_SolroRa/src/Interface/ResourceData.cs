@@ -830,7 +830,11 @@ namespace SolroRa.Interface
                             {
                                 imgfile.Write(temp, 0, chunkSize);
                             }
-                            img = System.Drawing.Image.FromStream(imgfile);//加载图片                   
+                            imgfile.Seek(0, SeekOrigin.Begin);
+                            using (Image tempImg = System.Drawing.Image.FromStream(imgfile))//加载图片
+                            {
+                                img = new Bitmap(tempImg);
+                            }
                         }
                         //如果图片为空再次加载，欲重新加载图片
                         if (img == null)
@@ -978,6 +982,7 @@ namespace SolroRa.Interface
                         {
                             imgfile.Write(temp, 0, chunkSize);
                         }
+                        imgfile.Seek(0, SeekOrigin.Begin);
                         img = System.Drawing.Image.FromStream(imgfile);//加载图片                   
                     }
                     //如果图片为空再次加载，欲重新加载图片
@@ -1110,6 +1115,7 @@ namespace SolroRa.Interface
                         {
                             imgfile.Write(temp, 0, chunkSize);
                         }
+                        imgfile.Seek(0, SeekOrigin.Begin);
                         img = System.Drawing.Image.FromStream(imgfile);//加载图片
                     }
                     #endregion

@@ -296,8 +296,7 @@ namespace SolroRa.Interfaces
         #region 输出题目的json格式=========================
         /// <summary>
         /// Writes answer.json and question.json into the question folder. The values are inserted
-        /// into JSON with string.Format and are not escaped, so a quote or backslash in the content
-        /// produces invalid JSON.
+        /// into JSON with string.Format; the answer, source and knowledge text are escaped first.
         /// </summary>
         public override int OutputJson(bool useComplexJudge = false, string questionFrom = "")
         {
@@ -327,7 +326,7 @@ namespace SolroRa.Interfaces
                 answerstr = this.QuestionAnswer;
             }
             str_json = string.Format("\"question_id_char\":\"{0}\",\"answer\":\"{1}\",\"t_child_answer\":[]",
-                QuestionId, answerstr);
+                QuestionId, EscapeJson(answerstr));
             str_json = "{" + str_json + "}";
             FileHelper.WriteToFile(answerJsonPath, str_json);
 
@@ -401,11 +400,28 @@ namespace SolroRa.Interfaces
             
             
             str_json = string.Format("\"question_id_char\":\"{0}\",\"t_title\":\"{1}\",\"qt_id\":\"{2}\",\"qt_name\":\"{3}\",\"qt_type\":\"{4}\",\"nd_id\":\"{5}\",\"nd_star\":\"{6}\",\"option_count\":\"{7}\",\"height\":\"{8}\",\"use_count\":\"0\",\"t_id\":\"{9}\",\"create_time\":\"{10}\",\"zsd\":\"{11}\",\"file_size\":\"{12}\",\"t_range\":\"1\",\"t_child\":[]",
-                    QuestionId,questionFrom,qtId,qtName,qtType,ndId,ndStar,optionCount,height,tId,createTime,zsd,QuestionSize );
+                    QuestionId,EscapeJson(questionFrom),qtId,qtName,qtType,ndId,ndStar,optionCount,height,tId,createTime,EscapeJson(zsd),QuestionSize );
             str_json = "{" + str_json + "}";
             FileHelper.WriteToFile(json_path, str_json);
             InfoLog.write("试题完成生成Json串");
             return 0;
+        }
+
+        internal static string EscapeJson(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+                return value;
+            System.Text.StringBuilder sb = new System.Text.StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                if (c == '"' || c == '\\')
+                    sb.Append('\\').Append(c);
+                else if (c < ' ')
+                    sb.AppendFormat("\\u{0:x4}", (int)c);
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
         #endregion
 

@@ -111,7 +111,7 @@ namespace SolroRa.Interfaces
                     subAnswerString = subAnswerString + "{";
                     // Only choice and judgement sub-questions carry their answer; the others get
                     // an empty string.
-                    subAnswerString = subAnswerString + string.Format("\"t_child_id\":\"{0}\",\"answer\":\"{1}\"", vQuestion.SaveId, (vQuestion.QuestionType.IndexOf("选择") != -1 || vQuestion.QuestionType.IndexOf("判断") != -1 ? vQuestion.QuestionAnswer : ""));
+                    subAnswerString = subAnswerString + string.Format("\"t_child_id\":\"{0}\",\"answer\":\"{1}\"", vQuestion.SaveId, BaseQuestion.EscapeJson(vQuestion.QuestionType.IndexOf("选择") != -1 || vQuestion.QuestionType.IndexOf("判断") != -1 ? vQuestion.QuestionAnswer : ""));
                     subAnswerString = subAnswerString + "},";
                 }
                 // Drops the trailing comma. With no sub-questions the string is empty and
@@ -215,7 +215,7 @@ namespace SolroRa.Interfaces
             answerJsonString = string.Format("\"question_id_char\":\"{0}\",\"t_title\":\"{1}\",\"qt_id\":\"{2}\",\"qt_name\":\"{3}\",\"qt_type\":\"{4}\",\"nd_id\":\"{5}\",\"nd_star\":\"{6}\",\"option_count\":\"{7}\",\"height\":\"{8}\",\"use_count\":\"0\",\"t_id\":\"{9}\",\"create_time\":\"{10}\"," +
                                               "\"zsd\":\"{11}\",\"file_size\":\"{12}\"," +
                                               "\"t_range\":\"1\",\"t_child\":[{13}]"
-                                                , QuestionId, questionFrom, questionTypeId, questionTypeSimpleString, questionType, ndID, ndStar, optionCount, height, tid, createTime,(!Globals.ThisAddIn.UseForFuZhong && Globals.ThisAddIn.UseKnowledgeIds)? QuestionKnowledgeIds: QuestionKnowledge, QuestionSize, childCurriculum);
+                                                , QuestionId, BaseQuestion.EscapeJson(questionFrom), questionTypeId, questionTypeSimpleString, questionType, ndID, ndStar, optionCount, height, tid, createTime, BaseQuestion.EscapeJson((!Globals.ThisAddIn.UseForFuZhong && Globals.ThisAddIn.UseKnowledgeIds)? QuestionKnowledgeIds: QuestionKnowledge), QuestionSize, childCurriculum);
 
             answerJsonString = "{" + answerJsonString + "}";
             FileHelper.WriteToFile(questionJsonString, answerJsonString);

@@ -170,7 +170,10 @@ namespace SolroRa.Interfaces
             }
             string fileName = strFilePath.Substring(strFilePath.LastIndexOf('\\') + 1);
             // Only the text after the last dot is dropped, so "C:\d\a.b.txt" gives "a.b".
-            fileName = fileName.Substring(0, fileName.LastIndexOf('.'));
+            if (fileName.LastIndexOf('.') >= 0)
+            {
+                fileName = fileName.Substring(0, fileName.LastIndexOf('.'));
+            }
             return fileName;
         }
 

@@ -200,7 +200,7 @@ namespace SolroRa.Interfaces
             int leftStart = 0, rightStart = 0;
             int selectionStart = -1, selectionEnd = -1;
 
-            if (ExecuteFind(find, "【*】", System.Type.Missing, wrapFind))
+            if (ExecuteFind(find, "【*】", wrapFind, System.Type.Missing))
             {
                 // selectionStart and selectionEnd are still -1 on this first check, so this branch
                 // is not taken here.

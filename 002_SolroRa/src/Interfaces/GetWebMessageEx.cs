@@ -165,8 +165,7 @@ namespace SolroRa.Interfaces
                 return (int)CHECK_STATE.CHECK_ERROR;
             }
 
-            // The result is never changed after this, so failures are reported only through errMsg
-            // while the code returned still means success.
+            // The result is changed only when the request fails, and errMsg then holds the reason.
             int result = (int)CHECK_STATE.REQUEST_SUCCESS;
 
             try
@@ -229,6 +228,7 @@ namespace SolroRa.Interfaces
             {
                 InfoLog.write("获取服务器信息错误==>" + e.Message);
                 errMsg = "获取服务器信息错误:" + e.Message;
+                result = (int)CHECK_STATE.UNKOW_ERROR;
             }
 
             return result;

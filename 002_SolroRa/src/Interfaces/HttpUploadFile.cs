@@ -32,7 +32,7 @@ namespace SolroRa.Interfaces
             string httpRequestStr = string.Empty;
             string responseStr = string.Empty;
             StringBuilder sb = new StringBuilder();
-            byte[] endbyte = Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
+            byte[] endbyte = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
             
             HttpWebRequest webRequest = null;
             WebResponse myResp = null;
@@ -197,7 +197,7 @@ namespace SolroRa.Interfaces
             string httpRequestStr = string.Empty;
             string responseStr = string.Empty;
             StringBuilder sb = new StringBuilder();
-            byte[] endbyte = Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
+            byte[] endbyte = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 
             HttpWebRequest webRequest = null;
             WebResponse myResp = null;

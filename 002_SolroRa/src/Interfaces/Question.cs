@@ -551,7 +551,7 @@ namespace SolroRa.Interfaces
                                             }
                                             else
                                             {
-                                                filePath = QuestionPath + this.QuestionId + @"\" + this.QuestionId + "_OPTION_" + this.QuestionIndex + "_" + (this.LstOptions.Count + 1) + ".doc";
+                                                filePath = QuestionPath + this.QuestionId + @"\" + this.QuestionId + "_OPTION_" + (this.QuestionIndex + 1) + "_" + (this.LstOptions.Count + 1) + ".doc";
                                             }
 
                                             if (regconApp == null)
@@ -608,9 +608,8 @@ namespace SolroRa.Interfaces
                                     else
                                     {
                                         // For multi-question items the last option uses
-                                        // QuestionIndex + 1 while the loop above uses
-                                        // QuestionIndex, so the last file can carry a different
-                                        // question number from its siblings.
+                                        // QuestionIndex + 1, as the loop above does, so the last
+                                        // file carries the same question number as its siblings.
                                         filePath = QuestionPath + this.QuestionId + @"\" + this.QuestionId + "_OPTION_" + (QuestionIndex + 1) + "_" + (this.LstOptions.Count + 1) + ".doc";
                                     }
 
@@ -725,6 +724,7 @@ namespace SolroRa.Interfaces
                             catch (System.Exception e)
                             {
                                 checkError = true;
+                                runCode = -1;
                             }
                         }
                     }

@@ -272,6 +272,17 @@ namespace SolroRa.Interfaces
                 };
                 _groupItemsOpDocument.QueueWorkItem(_cbSnapOpDocument, documentInfo);
 
+                documentInfo = new DocumentInfo()
+                {
+                    SrcPath = strFileOutPath,
+                    DstPath = tempDirRoot + QuestionId + @"\" + Guid.NewGuid().ToString() + ".doc",//记录入库的文件路径  
+                    Document = docComplexQuestion,
+                    DocumentDisc = "docComplexQuestion",
+                    Operation = EnumDocumentOperation.OperationOpen,
+                    App = wordUsedApp
+                };
+                _groupItemsOpDocument.QueueWorkItem(_cbSnapOpDocument, documentInfo);
+
                 //wait idle
                 _groupItemsOpDocument.WaitForIdle(5000);//wait for 5000ms
                 //save to documents   document
@@ -279,6 +290,14 @@ namespace SolroRa.Interfaces
                 {
                     switch (s)
                     {
+                        case "docComplexQuestion":
+                            if (!Documents.TryGetValue("docComplexQuestion", out docComplexQuestion))
+                            {
+                                throw new Exception("TryGetValue docComplexQuestion failed");
+                            }
+
+                            break;
+
                         case "docSnap":
                             if (!Documents.TryGetValue("docSnap", out docSnap))
                             {
@@ -665,9 +684,8 @@ namespace SolroRa.Interfaces
                         {
                             // 根据已保存试题的md5, 判断是否已保存
                             iQuestionCount++;
-                            // LstQuesMd5s is indexed with the running iQuestionCount. That counter
-                            // is also raised for each sub-question made by 【选择】, so the list must
-                            // have an entry for every count reached.
+                            // LstQuesMd5s is indexed with the running iQuestionCount, which counts
+                            // top-level questions only.
                             currQuestion.ExistCheckMd5 = LstQuesMd5s[iQuestionCount - 1];
                             if (null != ExistInfos)
                             {
@@ -1323,7 +1341,7 @@ namespace SolroRa.Interfaces
                         // status is tested, so 【选择】 may only appear inside a complex group.
                         MultiSubQuestion currQuestionFather = (MultiSubQuestion)regconizeResult.Questions[regconizeResult.Questions.Count - 1];
                         // Each 【选择】 in a cloze or reading group makes a new choice sub-question
-                        // that shares the parent's ID. It also raises iQuestionCount.
+                        // that shares the parent's ID.
                         if (bComplexStatus && 0 != iComplexType)
                         {
                             //创建新的子试题
@@ -1333,7 +1351,6 @@ namespace SolroRa.Interfaces
                             currQuestion.IsComplex                      = true;
                             currQuestion.BaseQuestionType               = 1;
                             currQuestion.QuestionTypeMap                = Globals.ThisAddIn.QuestionTypeMap;
-                            iQuestionCount++;
 
                             iPicture                                    = 0;
                             currQuestion.QuestionId                     = strQuestionId;

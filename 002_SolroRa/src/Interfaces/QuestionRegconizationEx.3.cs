@@ -255,14 +255,12 @@ namespace SolroRa.Interfaces
                                     {
                                         XmlNode xParent = null, xnAdd = null;
                                         // Missing parent elements are created one level at a time,
-                                        // so each SelectSingleNode below finds its parent. This
-                                        // relies on the document already having an FenviRel root.
-                                        // If the file was missing or empty, xParent is null here,
-                                        // the resulting exception is caught at line 255, and
-                                        // errCode becomes 31.
+                                        // so each SelectSingleNode below finds its parent. If the
+                                        // file was missing or empty, the FenviRel root is created
+                                        // first.
                                         if (!bConfigs)
                                         {
-                                            xParent = xmlDoc.SelectSingleNode("/FenviRel");
+                                            xParent = xmlDoc.SelectSingleNode("/FenviRel") ?? xmlDoc.AppendChild(xmlDoc.CreateElement("FenviRel"));
 
                                             xnAdd = xmlDoc.CreateNode(XmlNodeType.Element, "Configs", "");
                                             xParent.AppendChild(xnAdd);

@@ -232,7 +232,7 @@ namespace SolroRa.Interfaces
                     // signalled.
                     WaitWhenOssUploadFailed.WaitOne(Globals.ThisAddIn.ReuploadInterval);
                 }
-                if (i == 3)
+                if (i > reuploadLimit)
                 {
                     throw new Exception("上传文件到阿里云出错, sourceObject: " + uploadInfo.SourceObject + "_targetObject: " + uploadInfo.TargetObject + "_errMsg: " + errMsg);
                 }

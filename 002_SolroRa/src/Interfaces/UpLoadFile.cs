@@ -42,9 +42,9 @@ namespace SolroRa.Interfaces
                 // The boundary comes from the current tick count in hex, so it changes on every
                 // call. It is not checked against the file bytes.
                 string boundary = "----------" + DateTime.Now.Ticks.ToString("x");
-                // This trailer has no closing "--" after the boundary. It is written once after
-                // the file body and counted in ContentLength.
-                byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
+                // This trailer ends with the closing "--" after the boundary. It is written once
+                // after the file body and counted in ContentLength.
+                byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 
                 //2、写上传文件头部信息
                 StringBuilder sb = new StringBuilder();
@@ -216,13 +216,13 @@ namespace SolroRa.Interfaces
         {
             //使用base64编码发送
             byte[] bytes = Encoding.UTF8.GetBytes(ThisAddIn._currentSemester.SemesterName);
-            string stage_name = System.Convert.ToBase64String(bytes);
+            string stage_name = Uri.EscapeDataString(System.Convert.ToBase64String(bytes));
 
             byte[] bytess = Encoding.UTF8.GetBytes(ThisAddIn._currentSubject.SubjectName);
-            string subject_name = System.Convert.ToBase64String(bytess);
+            string subject_name = Uri.EscapeDataString(System.Convert.ToBase64String(bytess));
 
             byte[] bytesss = Encoding.UTF8.GetBytes(ThisAddIn._selectTreeNodePath);
-            string pid_str = System.Convert.ToBase64String(bytesss);
+            string pid_str = Uri.EscapeDataString(System.Convert.ToBase64String(bytesss));
 
             string webmessage = "";
             string PostUrl = string.Empty;
@@ -403,18 +403,21 @@ namespace SolroRa.Interfaces
                                     }
                                     if (GetWebMessage.GetSignatureInfos(resStr, ref signature) != 0)
                                     {
-                                        // A parse or dictionary-update failure in a batch only
-                                        // leaves the inner loop. stopSigning stays false, so later
-                                        // questions still sign, and no exception follows unless
-                                        // hasError is set.
+                                        // A parse or dictionary-update failure in a batch stops
+                                        // signing and is reported through the exception that
+                                        // follows once hasError is set.
                                         errMsg = "由签名字符串序列化失败" + resStr;
                                         uploadResult = 0;
+                                        stopSigning = true;
+                                        hasError = true;
                                         break;
                                     }
                                     if (SignatureDictUtils.Update(signature, ref signatureDict, ref errMsg) != 0)
                                     {
                                         errMsg = "同步序列化签名信息到字典失败" + errMsg;
                                         uploadResult = 0;
+                                        stopSigning = true;
+                                        hasError = true;
                                         break;
                                     }
                                     batchCount = 0;
@@ -429,7 +432,7 @@ namespace SolroRa.Interfaces
                         }
                         // Sends the last partial batch. An exact multiple of batchSize leaves
                         // hasPending false, so nothing more is sent.
-                        if (hasPending)
+                        if (hasPending && !stopSigning)
                         {
                             requestJson = requestJson.Substring(0, requestJson.Length - 1);
                             requestJson += "]}";

@@ -156,7 +156,7 @@ namespace SolroRa
                     {
                         StructsObject groupSo = group.Tag as StructsObject;
                         //登陆状态改变单独处理编辑库内容
-                        if (groupSo.ybk_Type.Equals("ybk_zxbj") && iobj.YbkProduct.Modules.Count > 0)
+                        if (groupSo.ybk_Type.Equals("ybk_zxbj") && iobj.YbkProduct != null && iobj.YbkProduct.Modules.Count > 0)
                         {
                             foreach (RibbonControl control in group.Items)
                             {

@@ -169,8 +169,8 @@ namespace SolroRa
             }
             else
             {
-                // Clearing the gate here blocks re-entry until LoadingShowTool or the catch below
-                // sets it back.
+                // Clearing the gate here blocks re-entry until LoadingShowTool, the refused-tool
+                // branch or the catch below sets it back.
                 threadflag = false;
             }
             InfoLog.write("ShowToolFunction 进入弹出工具事件", true);
@@ -255,6 +255,11 @@ namespace SolroRa
                         if (load != null)
                             load.Show(Globals.ThisAddIn.PptApplication.ActiveWindow as IWin32Window);
                     }
+                }
+                else
+                {
+                    load.Dispose();
+                    threadflag = true;
                 }
             }
             catch (Exception ex)
@@ -483,7 +488,13 @@ namespace SolroRa
                 {
                     //文件需要重新下载
                     Thread th = new Thread(new ThreadStart(ShowDialogLoading));
+                    Loading oldLoad = load;
                     th.Start();
+                    // Waits until the thread has put its new form into load, so the retry closes that one.
+                    while (th.IsAlive && (load == oldLoad || load == null || !load.IsHandleCreated))
+                    {
+                        Thread.Sleep(10);
+                    }
                     LoadingShowTool(objj);
                 }
             }

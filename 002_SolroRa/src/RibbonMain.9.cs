@@ -309,8 +309,12 @@ namespace SolroRa
                else {
                    res = sqllite_bll.GetResourceByChar(tempresouceid);
                }
-			   // res is dereferenced here, before the null check further down. A null result from
-			   // either lookup throws at this line.
+			   // A null result from either lookup, or one without resource info, stops the edit here.
+			   if (res == null || res.res_info == null)
+			   {
+			       MessageBox.Show("错误代码RM007：获取资源信息失败！", "提示");
+			       return;
+			   }
 			   string file_id = res.res_info.file_id;	
 			   // Tools are stored two levels deep, keyed by file id: for id "ab12cd" and format
 			   // "swf" the path is materialPath\ab\ab12cd\ab12cd.swf. The id must therefore be at

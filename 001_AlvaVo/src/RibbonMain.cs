@@ -600,7 +600,7 @@ namespace AlvaVo
                 {
                     ThisAddIn.GlobalIP = kvpXmlMsg.Value;
                     ThisAddIn.GlobalIP = ThisAddIn.GlobalIP.StartsWith(protocol) ? ThisAddIn.GlobalIP.Replace(protocol, "") : ThisAddIn.GlobalIP;
-                    ThisAddIn.GlobalIP = ThisAddIn.GlobalIP.EndsWith("/") ? ThisAddIn.GlobalIP.Replace(ThisAddIn.GlobalIP.Substring(ThisAddIn.GlobalIP.Length - 1, 1), "") : ThisAddIn.GlobalIP;
+                    ThisAddIn.GlobalIP = ThisAddIn.GlobalIP.EndsWith("/") ? ThisAddIn.GlobalIP.Substring(0, ThisAddIn.GlobalIP.Length - 1) : ThisAddIn.GlobalIP;
 
                 }
                 if (kvpXmlMsg.Key.Equals("MaterialAddress"))
@@ -659,9 +659,9 @@ namespace AlvaVo
                 {
                     ThisAddIn._login_ip = kvpXmlMsg.Value;
                     ThisAddIn._login_ip = ThisAddIn._login_ip.StartsWith(protocol) ? ThisAddIn._login_ip.Replace(protocol, "") : ThisAddIn._login_ip;
-                    // Same rule as AddressIp: the protocol prefix is stripped and every "/" is
-                    // removed.
-                    ThisAddIn._login_ip = ThisAddIn._login_ip.EndsWith("/") ? ThisAddIn._login_ip.Replace(ThisAddIn._login_ip.Substring(ThisAddIn._login_ip.Length - 1, 1), "") : ThisAddIn._login_ip;
+                    // Same rule as AddressIp: the protocol prefix and one trailing "/" are
+                    // stripped.
+                    ThisAddIn._login_ip = ThisAddIn._login_ip.EndsWith("/") ? ThisAddIn._login_ip.Substring(0, ThisAddIn._login_ip.Length - 1) : ThisAddIn._login_ip;
                 }
                 if (kvpXmlMsg.Key.Equals("ProxyIp"))
                 {

@@ -295,7 +295,7 @@ namespace SolroRa
                 {
                     ThisAddIn.GlobalIP = kv.Value;
                     ThisAddIn.GlobalIP = ThisAddIn.GlobalIP.StartsWith(protocol) ? ThisAddIn.GlobalIP.Replace(protocol, "") : ThisAddIn.GlobalIP;
-                    ThisAddIn.GlobalIP = ThisAddIn.GlobalIP.EndsWith("/") ? ThisAddIn.GlobalIP.Replace(ThisAddIn.GlobalIP.Substring(ThisAddIn.GlobalIP.Length - 1, 1), "") : ThisAddIn.GlobalIP;
+                    ThisAddIn.GlobalIP = ThisAddIn.GlobalIP.EndsWith("/") ? ThisAddIn.GlobalIP.Substring(0, ThisAddIn.GlobalIP.Length - 1) : ThisAddIn.GlobalIP;
                 }
                 if (kv.Key.Equals("MaterialAddress"))
                 {
@@ -349,7 +349,7 @@ namespace SolroRa
                 {
                     ThisAddIn._login_ip = kv.Value;
                     ThisAddIn._login_ip = ThisAddIn._login_ip.StartsWith(protocol) ? ThisAddIn._login_ip.Replace(protocol, "") : ThisAddIn._login_ip;
-                    ThisAddIn._login_ip = ThisAddIn._login_ip.EndsWith("/") ? ThisAddIn._login_ip.Replace(ThisAddIn._login_ip.Substring(ThisAddIn._login_ip.Length - 1, 1), "") : ThisAddIn._login_ip;
+                    ThisAddIn._login_ip = ThisAddIn._login_ip.EndsWith("/") ? ThisAddIn._login_ip.Substring(0, ThisAddIn._login_ip.Length - 1) : ThisAddIn._login_ip;
                 }
                 if (kv.Key.Equals("ProxyIp"))
                 {

@@ -3,6 +3,7 @@ using System.Linq;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
 
 namespace SolroRa.Utillity
 {
@@ -12,6 +13,8 @@ namespace SolroRa.Utillity
     /// </summary>
     public static class ImageDeal
     {
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         public enum IFFormat
         {
             IFFormat_PNG = 0,
@@ -67,8 +70,10 @@ namespace SolroRa.Utillity
                 dstImg.MakeTransparent();
 
                 // Drawing happens on a copy made from a GDI bitmap handle, not on dstImg itself;
-                // that handle is never released here.
-                img0 = Image.FromHbitmap(dstImg.GetHbitmap());
+                // that handle is released once the copy is made.
+                IntPtr hBmp = dstImg.GetHbitmap();
+                img0 = Image.FromHbitmap(hBmp);
+                DeleteObject(hBmp);
                 Graphics grp0 = Graphics.FromImage(img0);
                 grp0.Clear(Color.Transparent);
 
@@ -106,12 +111,12 @@ namespace SolroRa.Utillity
                 grp.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                 grp.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 GraphicsUnit unit = GraphicsUnit.Pixel;
-                // The source rectangle starts at nX,nY but keeps the full image width and height.
-                grp.DrawImage(img, rect, nX, nY, img.Width, img.Height, unit);
+                // The source rectangle starts at nX,nY and runs to the image's right and bottom edges.
+                grp.DrawImage(img, rect, nX, nY, img.Width - nX, img.Height - nY, unit);
 
                 img.Dispose();
                 // An extension matching no case saves nothing, yet the method still returns true;
-                // "jpeg" and "ico" fall into that group.
+                // "jpeg" and "ico" are handled with "jpg" and "icon".
                 switch (strImgExt)
                 {
                     case "png":
@@ -121,12 +126,14 @@ namespace SolroRa.Utillity
                         img0.Save(strDstFilePath, System.Drawing.Imaging.ImageFormat.Bmp);
                         break;
                     case "jpg":
+                    case "jpeg":
                         img0.Save(strDstFilePath, System.Drawing.Imaging.ImageFormat.Jpeg);
                         break;
                     case "emf":
                         img0.Save(strDstFilePath, System.Drawing.Imaging.ImageFormat.Emf);
                         break;
                     case "icon":
+                    case "ico":
                         img0.Save(strDstFilePath, System.Drawing.Imaging.ImageFormat.Icon);
                         break;
                     case "gif":
@@ -165,7 +172,11 @@ namespace SolroRa.Utillity
         private static Image convertImg(byte[] datas)
         {
             MemoryStream mstream = new MemoryStream(datas);
-            Image img = Image.FromStream(mstream, true);
+            Image img;
+            using (Image tmp = Image.FromStream(mstream, true))
+            {
+                img = new Bitmap(tmp);
+            }
             mstream.Close();
             return img;
         }

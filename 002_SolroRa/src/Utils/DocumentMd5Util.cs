@@ -47,6 +47,7 @@ namespace SolroRa.Utils
             MemoryStream newMS = new MemoryStream();
             System.Drawing.Image image = System.Drawing.Image.FromStream(ms, true);
             image.Save(newMS, ImageFormat.Bmp);
+            newMS.Position = 0;
             byte[] newbuf = new byte[newMS.Length];
             newMS.Read(newbuf, 0, newbuf.Length);
             // The result is the uppercase hex MD5 string that FormsAuthentication produces. It has
@@ -432,12 +433,13 @@ namespace SolroRa.Utils
                 InlineShape mathji = srcRange.InlineShapes[index];
                 mathji.Range.Select();
                 var mathMd5 = string.Empty;
+                count = 0;
 
                 try
                 {
                     // Retries the export while it returns empty, pausing 100 ms after each
-                    // attempt. count is declared outside the shape loop, so all shapes in one call
-                    // share at most six attempts in total. Later shapes may get only one attempt.
+                    // attempt. count is reset for each shape, so every shape gets at most six
+                    // attempts.
                     while (true)
                     {
                         mathMd5 = SelectedToMd5Ex(mathji.Range);
@@ -491,6 +493,7 @@ namespace SolroRa.Utils
                 InlineShape mathji = srcRange.InlineShapes[index];
                 mathji.Range.Select();
                 string mathMd5 = string.Empty;
+                count = 0;
 
                 try
                 {

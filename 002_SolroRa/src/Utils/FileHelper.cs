@@ -173,8 +173,9 @@ namespace SolroRa.Utils
                 fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 streamReader = new StreamReader(fileStream, Encoding.UTF8);
 
-                while ((tmpstr = streamReader.ReadLine()) != null && tmpstr != string.Empty)
-                    lastLine = tmpstr;
+                while ((tmpstr = streamReader.ReadLine()) != null)
+                    if (tmpstr != string.Empty)
+                        lastLine = tmpstr;
             }
             catch (Exception exs)
             {

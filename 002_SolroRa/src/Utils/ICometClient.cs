@@ -106,29 +106,43 @@ namespace SolroRa.Utils
                             
                             if(messageItems.MessageLst.Count > 0)
                             {
-                                // Only the last message in the batch drives Seq and the
-                                // notification. Earlier messages in the same response are not
-                                // acted on.
-                                messageItem = messageItems.MessageLst[messageItems.MessageLst.Count - 1];
-                                // noop resets Seq to 0, data advances it by one, and next_seq
-                                // adopts the server's value. Other types leave Seq unchanged.
-                                // Example: with Seq 7, a data message makes the next request ask
-                                // for 8.
-                                switch(messageItem.Type.ToLower())
+                                // Every message in the batch is applied in order. Data messages
+                                // before the last are notified here; the last one is notified in
+                                // finally.
+                                for (int i = 0; i < messageItems.MessageLst.Count; i++)
                                 {
-                                    case "noop":
-                                        errMsg = "获取通知成功: " + content;
-                                        Seq = 0;
-                                        break;
-                                    case "data":
-                                        errMsg = "获取通知成功: " + content;
-                                        Seq = Seq + 1;
-                                        break;
-                                    case "next_seq":
-                                        Seq = messageItem.Seq;
-                                        break;
-                                    default:
-                                        break;
+                                    MessageIcomet current = messageItems.MessageLst[i];
+                                    // noop resets Seq to 0, data advances it by one, and next_seq
+                                    // adopts the server's value. Other types leave Seq unchanged.
+                                    // Example: with Seq 7, a data message makes the next request ask
+                                    // for 8.
+                                    switch(current.Type.ToLower())
+                                    {
+                                        case "noop":
+                                            errMsg = "获取通知成功: " + content;
+                                            Seq = 0;
+                                            break;
+                                        case "data":
+                                            errMsg = "获取通知成功: " + content;
+                                            Seq = Seq + 1;
+                                            break;
+                                        case "next_seq":
+                                            Seq = current.Seq;
+                                            break;
+                                        default:
+                                            break;
+                                    }
+                                    if (i < messageItems.MessageLst.Count - 1)
+                                    {
+                                        if (string.Compare(current.Type, "data", true) == 0)
+                                        {
+                                            this.Notify(current);
+                                        }
+                                    }
+                                    else
+                                    {
+                                        messageItem = current;
+                                    }
                                 }
                             }
                         }
@@ -210,20 +224,34 @@ namespace SolroRa.Utils
 
                         if (messageItems.MessageLst.Count > 0)
                         {
-                            messageItem = messageItems.MessageLst[messageItems.MessageLst.Count - 1];
-                            switch (messageItem.Type.ToLower())
+                            for (int i = 0; i < messageItems.MessageLst.Count; i++)
                             {
-                                case "noop":
-                                    Seq = 0;
-                                    break;
-                                case "data":
-                                     Seq = Seq + 1;
-                                    break;
-                                case "next_seq":
-                                    Seq = messageItem.Seq;
-                                    break;
-                                default:
-                                    break;
+                                MessageIcomet current = messageItems.MessageLst[i];
+                                switch (current.Type.ToLower())
+                                {
+                                    case "noop":
+                                        Seq = 0;
+                                        break;
+                                    case "data":
+                                         Seq = Seq + 1;
+                                        break;
+                                    case "next_seq":
+                                        Seq = current.Seq;
+                                        break;
+                                    default:
+                                        break;
+                                }
+                                if (i < messageItems.MessageLst.Count - 1)
+                                {
+                                    if (string.Compare(current.Type, "data", true) == 0)
+                                    {
+                                        this.Notify(current);
+                                    }
+                                }
+                                else
+                                {
+                                    messageItem = current;
+                                }
                             }
                         }
                     }

@@ -305,7 +305,7 @@ namespace SolroRa.Views
                     }
                     catch (Exception)
                     {
-                        CopyFilePath = CopyFilePath + "\\" + fileIdName + "." + file_type;
+                        CopyFilePath = System.IO.Path.GetDirectoryName(CopyFilePath) + "\\" + fileIdName + "." + file_type;
                         System.IO.File.Copy(tempFile, CopyFilePath, true);
                     }
 

@@ -305,7 +305,7 @@ namespace SolroRa.Views
                             aaa.Read(by, 0, int.Parse(aaa.Length.ToString()));
                             if (aaa != null)
                             {
-                                imagea = Image.FromStream(aaa);
+                                imagea = Image.FromStream(new MemoryStream(by));
                             }
                             else
                             {
@@ -683,6 +683,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
         }
@@ -731,6 +732,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
         }
@@ -781,6 +783,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
         }
@@ -811,6 +814,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
         }
@@ -859,6 +863,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
             else
@@ -962,6 +967,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
         }
@@ -1005,6 +1011,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
         }
@@ -1051,6 +1058,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
         }

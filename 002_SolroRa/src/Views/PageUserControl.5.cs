@@ -37,14 +37,15 @@ namespace SolroRa.Views
                     CurrentPage2 = RecordCount2; //当前页码赋值
                     SetBtnEnabled2();
                     toolStripLabel2.Text = RecordCount2.ToString();
-                    // IsCilck is only reset on success; if GetResource2 throws, it stays false and
-                    // later paging clicks do nothing.
+                    // IsCilck is reset on success here, and in the catch below if GetResource2
+                    // throws, so later paging clicks still work.
                     GetResource2(toolStripLabel2.Text);              
                     IsCilck = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
         }
@@ -93,6 +94,7 @@ namespace SolroRa.Views
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
+                    IsCilck = true;
                 }
             }
             else

@@ -986,7 +986,14 @@ namespace SolroRa.Views
                 CalteDex node = (CalteDex)tn.Tag;
                 if (node != null)
                 {
-                    _currentTreeNodeID = calteDex.ID;
+                    if (tn.Parent == null)
+                    {
+                        _currentTreeNodeID = calteDex.TreeNode_Scheme_id;
+                    }
+                    else
+                    {
+                        _currentTreeNodeID = calteDex.ID;
+                    }
                     if (calteDex.Name == treeView1.Nodes[0].Text)
                     {
                         _is_rootNode = "1";
@@ -1014,7 +1021,7 @@ namespace SolroRa.Views
         {
             if (tn != null)
             {
-                if (calteDex.Name == treeView1.Nodes[0].Text)
+                if (calteDex != null && calteDex.Name == treeView1.Nodes[0].Text)
                 {
                     _is_rootNode = "1";
                 }

@@ -1511,7 +1511,7 @@ namespace SolroRa.Views
                                         fs = new FileStream(thumbpath, FileMode.Open);
                                         n = new byte[fs.Length];
                                         fs.Read(n, 0, int.Parse(fs.Length.ToString()));
-                                        image = Image.FromStream(fs);
+                                        image = Image.FromStream(new MemoryStream(n));
                                         result = true;
                                     }
                                     catch (Exception f)
@@ -1919,7 +1919,7 @@ namespace SolroRa.Views
                         fs.Read(n, 0, int.Parse(fs.Length.ToString()));
                         if (fs != null)
                         {
-                            imageFile = Image.FromStream(fs);
+                            imageFile = Image.FromStream(new MemoryStream(n));
                         }
                         else
                         {
@@ -2358,7 +2358,7 @@ namespace SolroRa.Views
                 {
                     tx = sel.SlideRange.Shapes.AddTextbox(mto, left, top, width, height);
                     tr = tx.TextFrame.TextRange.InsertAfter(text);
-                    tr.ActionSettings[Microsoft.Office.Interop.PowerPoint.PpMouseActivation.ppMouseClick].Action = Microsoft.Office.Interop.PowerPoint.PpActionType.ppActionRunProgram;
+                    tr.ActionSettings[Microsoft.Office.Interop.PowerPoint.PpMouseActivation.ppMouseClick].Action = Microsoft.Office.Interop.PowerPoint.PpActionType.ppActionHyperlink;
                     tr.ActionSettings[Microsoft.Office.Interop.PowerPoint.PpMouseActivation.ppMouseClick].Hyperlink.Address = url;
                 }
                 if (1 == type)
@@ -2995,6 +2995,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception er)
                 {
+                    IsCilck = true;
                     InfoLog.write(er.Message);
                 }
             }
@@ -3037,6 +3038,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception er)
                 {
+                    IsCilck = true;
                     InfoLog.write(er.Message);
                 }
             }
@@ -3079,6 +3081,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception er)
                 {
+                    IsCilck = true;
                     InfoLog.write(er.Message);
                 }
             }
@@ -3101,6 +3104,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception er)
                 {
+                    IsCilck = true;
                     InfoLog.write(er.Message);
                 }
             }
@@ -3139,6 +3143,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception er)
                 {
+                    IsCilck = true;
                     InfoLog.write(er.Message);
                 }
             }

@@ -850,7 +850,7 @@ namespace SolroRa.Views
                                     fs = new FileStream(thumb, FileMode.Open);
                                     by1 = new byte[fs.Length];
                                     fs.Read(by1, 0, int.Parse(fs.Length.ToString()));
-                                    tmpImage = Image.FromStream(fs);
+                                    tmpImage = Image.FromStream(new MemoryStream(by1));
                                     successflag = true;
                                     if (RibbonMain.isCacheFlag)
                                     {
@@ -955,6 +955,7 @@ namespace SolroRa.Views
                             thumb.ImageList = largeImageList2;
                             thumb.Keys = key;
                             thumb.ResFlag = ResFlag;
+                            ThreadPool.QueueUserWorkItem(delegate(object o) { try { WorkerInstallProc(o); } catch (Exception ex) { InfoLog.write(ex.Message); } }, thumb);
                         }
                     }
                 }
@@ -1175,7 +1176,7 @@ namespace SolroRa.Views
                             fs = new FileStream(filename, FileMode.Open);
                             by1 = new byte[fs.Length];
                             fs.Read(by1, 0, int.Parse(fs.Length.ToString()));
-                            Image tmpImage = Image.FromStream(fs);
+                            Image tmpImage = Image.FromStream(new MemoryStream(by1));
                             if (RibbonMain.isCacheFlag)
                             {
                                 tmpImage = ToGray((Bitmap)tmpImage);
@@ -1570,7 +1571,7 @@ namespace SolroRa.Views
                 {
                     shape = sel.SlideRange.Shapes.AddTextbox(mto, left, top, width, height);
                     txtrange = shape.TextFrame.TextRange.InsertAfter(text);
-                    txtrange.ActionSettings[Microsoft.Office.Interop.PowerPoint.PpMouseActivation.ppMouseClick].Action = Microsoft.Office.Interop.PowerPoint.PpActionType.ppActionRunProgram;
+                    txtrange.ActionSettings[Microsoft.Office.Interop.PowerPoint.PpMouseActivation.ppMouseClick].Action = Microsoft.Office.Interop.PowerPoint.PpActionType.ppActionHyperlink;
                     txtrange.ActionSettings[Microsoft.Office.Interop.PowerPoint.PpMouseActivation.ppMouseClick].Hyperlink.Address=url;
                 }
                 if (type == 1)
@@ -2246,6 +2247,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception ex)
                 {
+                    IsCilck = true;
                     InfoLog.write(ex.Message);
                 }
             }
@@ -2288,6 +2290,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception ex)
                 {
+                    IsCilck = true;
                     InfoLog.write(ex.Message);
                 }
             }
@@ -2331,6 +2334,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception ex)
                 {
+                    IsCilck = true;
                     InfoLog.write(ex.Message);
                 }
             }
@@ -2354,6 +2358,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception ex)
                 {
+                    IsCilck = true;
                     InfoLog.write(ex.Message);
                 }
             }
@@ -2393,6 +2398,7 @@ namespace SolroRa.Views
                 }
                 catch (Exception ex)
                 {
+                    IsCilck = true;
                     InfoLog.write(ex.Message);
                 }
             }

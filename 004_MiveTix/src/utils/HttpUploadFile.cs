@@ -46,8 +46,8 @@ namespace MiveTix.utils
         string v_postContent;
         string strTmp = string.Empty;
           // Closing boundary written after the file bytes. The leading CRLF ends the file part; it
-          // has no trailing "--".
-          strTmp += "\r\n" + "--" + boundary + "\r\n";//后面发送开始比headerbyte多发了回车换行
+          // ends with the trailing "--".
+          strTmp += "\r\n" + "--" + boundary + "--" + "\r\n";//后面发送开始比headerbyte多发了回车换行
 
           System.Text.StringBuilder writer = new System.Text.StringBuilder();
           byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes(strTmp);

@@ -288,6 +288,11 @@ namespace SolroRa.Interfaces
                     }
                     catch (WebException ex)
                     {
+                        if (ex.Response == null)
+                        {
+                            errMsg = ex.Message;
+                            return false;
+                        }
                         Stream receiveStream = ex.Response.GetResponseStream();
                         string httpResult = get_httpResult(receiveStream);
 
@@ -455,6 +460,11 @@ namespace SolroRa.Interfaces
                     }
                     catch (WebException ex)
                     {
+                        if (ex.Response == null)
+                        {
+                            errMsg = ex.Message;
+                            return false;
+                        }
                         Stream receiveStream = ex.Response.GetResponseStream();
                         string httpResult = get_httpResult(receiveStream);
 
@@ -667,7 +677,9 @@ namespace SolroRa.Interfaces
         {
             string uploadID = "";
             string queryContentStr = "uploads";
-            string getUrl = string.Format(RibbonMain.protocol +
+            string getUrl = _host.StartsWith(RibbonMain.protocol)
+                ? string.Format("{0}{1}{2}?{3}", _host, (_host.EndsWith("/") ? "" : "/"), targetObject, queryContentStr)
+                : string.Format(RibbonMain.protocol +
                 "{0}.{1}/{2}?{3}",
                 _bucketName, _host,
                 targetObject,queryContentStr);
@@ -700,6 +712,11 @@ namespace SolroRa.Interfaces
             string signatureTime = "";
             //获取签名
             string signature = get_assign(head, foot, ref signatureTime);
+            if (string.IsNullOrEmpty(signature) || string.IsNullOrEmpty(signatureTime))
+            {
+                errMsg = "获取签名失败";
+                return "";
+            }
 
             httpWR.Date = DateTime.Parse(signatureTime);
 
@@ -712,6 +729,11 @@ namespace SolroRa.Interfaces
             }
             catch (WebException ex)
             {
+                if (ex.Response == null)
+                {
+                    errMsg = ex.Message;
+                    return "";
+                }
                 Stream receiveStream = ex.Response.GetResponseStream();
                 string httpResult = get_httpResult(receiveStream);
 
@@ -758,7 +780,14 @@ namespace SolroRa.Interfaces
 
             //获取签名
             string Signature = get_assign(policy_head, policy_foot, ref signatureTime);
-            string url = string.Format(RibbonMain.protocol +
+            if (string.IsNullOrEmpty(Signature) || string.IsNullOrEmpty(signatureTime))
+            {
+                errMsg = "获取签名失败";
+                return false;
+            }
+            string url = _host.StartsWith(RibbonMain.protocol)
+                ? string.Format("{0}{1}{2}?partNumber={3}&uploadId={4}", _host, (_host.EndsWith("/") ? "" : "/"), targetObject, partNum + 1, uploadID)
+                : string.Format(RibbonMain.protocol +
                 "{0}.{1}/{2}?partNumber={3}&uploadId={4}",
                 _bucketName, _host,
                 targetObject, partNum + 1, uploadID);
@@ -809,6 +838,11 @@ namespace SolroRa.Interfaces
             }
             catch (WebException ex)
             {
+                if (ex.Response == null)
+                {
+                    errMsg = ex.Message;
+                    return false;
+                }
                 Stream receiveStream = ex.Response.GetResponseStream();
                 string httpResult = get_httpResult(receiveStream);
 
@@ -856,7 +890,9 @@ namespace SolroRa.Interfaces
 
             if (!string.IsNullOrEmpty(signature))
             {
-                string url = string.Format(RibbonMain.protocol +
+                string url = _host.StartsWith(RibbonMain.protocol)
+                    ? string.Format("{0}{1}{2}?&uploadId={3}", _host, (_host.EndsWith("/") ? "" : "/"), targetObject, uploadID)
+                    : string.Format(RibbonMain.protocol +
                     "{0}.{1}/{2}?&uploadId={3}",
                     _bucketName, _host,
                     targetObject, uploadID);
@@ -899,6 +935,11 @@ namespace SolroRa.Interfaces
                 }
                 catch (WebException ex)
                 {
+                    if (ex.Response == null)
+                    {
+                        errMsg = ex.Message;
+                        return null;
+                    }
                     Stream receiveStream1 = ex.Response.GetResponseStream();
                     string httpResult = get_httpResult(receiveStream1);
 
@@ -1063,7 +1104,7 @@ namespace SolroRa.Interfaces
                 httpWR.Method = "POST";
                 httpWR.ContentType = @"application/x-www-form-urlencoded";
 
-                var pstring = @"policy_pre=" + policy_head + "&policy_next=" + policy_foot;
+                var pstring = @"policy_pre=" + Uri.EscapeDataString(policy_head) + "&policy_next=" + Uri.EscapeDataString(policy_foot);
                 var reqStream = httpWR.GetRequestStream();
 
                 byte[] postData = System.Text.Encoding.UTF8.GetBytes(pstring);

@@ -169,6 +169,10 @@ namespace MiveTix.utils {
                     response = request.GetResponse() as HttpWebResponse;
 
                 } catch (WebException wex) {
+                    if (wex.Response == null) {
+                        errMsg = wex.Message;
+                        return false;
+                    }
                     Stream receiveStream = wex.Response.GetResponseStream();
                     string serviceresponse = get_httpResult(receiveStream);
 
@@ -270,11 +274,15 @@ namespace MiveTix.utils {
             string canonicalizedResource = string.Format("\n/{0}/{1}?uploads", _bucketName, targetObject);
             string signatureTime = "";
             string signature = get_assign("POST\n\napplication/octet-stream\n", canonicalizedResource, ref signatureTime, false);
+            if (string.IsNullOrEmpty(signature) || string.IsNullOrEmpty(signatureTime)) {
+                errMsg = "获取签名失败";
+                return "";
+            }
 
 
             string sub = "uploads";
-            string url = @"http://{0}.{1}/{2}?{3}";
-            url = string.Format(url, _bucketName, _host, targetObject, sub);
+            string url = @"{0}/{1}?{2}";
+            url = string.Format(url, _host, targetObject, sub);
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.KeepAlive = false;
 
@@ -288,6 +296,10 @@ namespace MiveTix.utils {
                 response = request.GetResponse() as HttpWebResponse;
 
             } catch (WebException wex) {
+                if (wex.Response == null) {
+                    errMsg = wex.Message;
+                    return "";
+                }
                 Stream receiveStream = wex.Response.GetResponseStream();
                 string serviceresponse = get_httpResult(receiveStream);
 
@@ -309,10 +321,14 @@ namespace MiveTix.utils {
             string canonicalizedResource = string.Format("\n{0}\n/{1}/{2}?partNumber={3}&uploadId={4}", upRange, _bucketName, targetObject, (partNum + 1), uploadID);
             string signatureTime = "";
             string signature = get_assign(httpMethod, canonicalizedResource, ref signatureTime, false);
+            if (string.IsNullOrEmpty(signature) || string.IsNullOrEmpty(signatureTime)) {
+                errMsg = "获取签名失败";
+                return false;
+            }
 
-            string url = "http://{0}.{1}/{2}?partNumber={3}&uploadId={4}";
+            string url = "{0}/{1}?partNumber={2}&uploadId={3}";
             string upHead = upRange;
-            url = string.Format(url, _bucketName, _host, targetObject, (partNum + 1), uploadID);
+            url = string.Format(url, _host, targetObject, (partNum + 1), uploadID);
             HttpWebRequest request = (HttpWebRequest)System.Net.WebRequest.Create(url);
 
             request.KeepAlive = false;
@@ -349,6 +365,10 @@ namespace MiveTix.utils {
                 response = request.GetResponse() as HttpWebResponse;
 
             } catch (WebException wex) {
+                if (wex.Response == null) {
+                    errMsg = wex.Message;
+                    return false;
+                }
                 Stream receiveStream = wex.Response.GetResponseStream();
                 string serviceresponse = get_httpResult(receiveStream);
                 errMsg = serviceresponse;
@@ -368,8 +388,8 @@ namespace MiveTix.utils {
             string signatureTime = "";
             string signature = get_assign(httpMethod, canonicalizedResource, ref signatureTime, false);
             if (!string.IsNullOrEmpty(signature)) {
-                string url = "http://{0}.{1}/{2}?&uploadId={3}";
-                url = string.Format(url, _bucketName, _host, targetObject, uploadID);
+                string url = "{0}/{1}?&uploadId={2}";
+                url = string.Format(url, _host, targetObject, uploadID);
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Timeout = 30000;
                 request.UserAgent = "User-Agent: Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)";
@@ -392,6 +412,10 @@ namespace MiveTix.utils {
                     response = request.GetResponse() as HttpWebResponse;
 
                 } catch (WebException wex) {
+                    if (wex.Response == null) {
+                        errMsg = wex.Message;
+                        return null;
+                    }
                     Stream receiveStream = wex.Response.GetResponseStream();
                     string serviceresponse = get_httpResult(receiveStream);
                     errMsg = serviceresponse;
@@ -501,7 +525,7 @@ namespace MiveTix.utils {
                 autoRequest.Headers.Add("Cookie", GetWebMessage.Cookiemsg); //获取并添加cookies信息
                 autoRequest.Method = "POST";
                 autoRequest.ContentType = "application/x-www-form-urlencoded";
-                string postData = "policy_pre=" + policy_head + "&policy_next=" + policy_foot;
+                string postData = "policy_pre=" + Uri.EscapeDataString(policy_head) + "&policy_next=" + Uri.EscapeDataString(policy_foot);
                 Stream requestStream = autoRequest.GetRequestStream();
                 byte[] bytes = System.Text.Encoding.UTF8.GetBytes(postData);//utf-8编码
                 requestStream.Write(bytes, 0, bytes.Length);

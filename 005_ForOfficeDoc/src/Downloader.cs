@@ -132,10 +132,11 @@ namespace ForOfficeDoc
                 // 打开上次下载的文件或新建文件
                 fs = new FileStream(filePath, FileMode.Append, FileAccess.Write);
 
-                currentSize = 0;
+                currentSize = fs.Length;
             }
             catch (Exception ex)
             {
+                InfoLog.WriteLog(ex.Message);
             }
         }
 
@@ -234,6 +235,8 @@ namespace ForOfficeDoc
             }
             catch (Exception ex)
             {
+                InfoLog.WriteLog(ex.Message);
+                throw;
             }
         }
 

@@ -433,37 +433,40 @@ namespace ForOfficeDoc
         private void timer1_Tick(object sender, EventArgs e)
         {
             timer1.Stop();
-            int num = TasksLst.Count;
-            appitem task = null;
-            for (int i = num; i > 0; i--)
+            lock (locker)
             {
-                task = TasksLst[i - 1];
-                try
+                int num = TasksLst.Count;
+                appitem task = null;
+                for (int i = num; i > 0; i--)
                 {
-                    int total = 0;
-                    if ((task.Apptype == Enum_apptype.Apptype_word))
+                    task = TasksLst[i - 1];
+                    try
                     {
-                        string content = task.Docu.Content.Text;
+                        int total = 0;
+                        if ((task.Apptype == Enum_apptype.Apptype_word))
+                        {
+                            string content = task.Docu.Content.Text;
+                        }
+                        else if ((task.Apptype == Enum_apptype.Apptype_ppt))
+                        {
+                            total = task.Pres.Slides.Count;
+                        }
                     }
-                    else if ((task.Apptype == Enum_apptype.Apptype_ppt))
+                    catch (System.Exception ex)
                     {
-                        total = task.Pres.Slides.Count;
-                    }
-                }
-                catch (System.Exception ex)
-                {
-                    bool remove = true;
-                    if (ex.Message.Contains("被呼叫方拒绝接收呼叫"))
-                    {
-                        remove = false;
-                    }
-                    else
-                    {
-                        task.Pres = null;
-                    }
-                    if (remove)
-                    {
-                        TasksLst.Remove(task);
+                        bool remove = true;
+                        if (ex.Message.Contains("被呼叫方拒绝接收呼叫"))
+                        {
+                            remove = false;
+                        }
+                        else
+                        {
+                            task.Pres = null;
+                        }
+                        if (remove)
+                        {
+                            TasksLst.Remove(task);
+                        }
                     }
                 }
             }

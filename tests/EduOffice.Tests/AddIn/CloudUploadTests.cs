@@ -125,6 +125,47 @@ namespace EduOffice.Tests.AddIn
             }
         }
 
+        // A lesson category whose name is shortened with "..." on its radio button is still the one registered.
+        [Fact]
+        public void UnifiedUpload_LessonOfACategoryWithALongName_RegistersThatCategory()
+        {
+            Assert.NotNull(TestServer.Address); // starts the stand-in
+            var types = CloudServer.Api.S.Arr("beike_types");
+            var longType = new Newtonsoft.Json.Linq.JObject { ["id"] = "9", ["type_name"] = "课堂教学设计与反思资料汇编" };
+            types.Insert(0, longType); // the first category is the one checked by default
+            string title = "upload-longbk-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            try
+            {
+                using (SignIn("teacher2"))
+                {
+                    Upload("rdbBeiKe", "备课上传已完成", title, tree => tree.Nodes[0].Nodes[0]);
+                    var item = CloudServer.Api.S.All("resources").First(r => (string)r["resource_title"] == title);
+                    Assert.Equal("9", (string)item["bk_type"]);
+                }
+            }
+            finally { types.Remove(longType); }
+        }
+
+        [Fact]
+        public void UnifiedUpload_PaperOfACategoryWithALongName_RegistersThatCategory()
+        {
+            Assert.NotNull(TestServer.Address); // starts the stand-in
+            var types = CloudServer.Api.S.Arr("paper_app_types");
+            var longType = new Newtonsoft.Json.Linq.JObject { ["id"] = "9", ["type_name"] = "第一学期期末统一检测卷" };
+            types.Insert(0, longType);
+            string title = "upload-longsj-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            try
+            {
+                using (SignIn("teacher2"))
+                {
+                    Upload("rdbPaper", "试卷上传已完成", title, tree => tree.Nodes[0].Nodes[0]);
+                    var item = CloudServer.Api.S.All("papers").First(r => (string)r["paper_name"] == title);
+                    Assert.Equal("9", (string)item["paper_app_type"]);
+                }
+            }
+            finally { types.Remove(longType); }
+        }
+
         // Uploads the document through 上传 to the node chosen in the form's chapter tree and waits for the closing message.
         static UnionedCloudUploadForm Upload(string kind, string done, string title, Func<TreeView, TreeNode> node)
         {

@@ -134,6 +134,30 @@ namespace EduOffice.Tests.AddIn
             Assert.StartsWith("KnowledgeConfirmForm: 初中科学\r\n没有知识点体系结构", seen[0]);
         }
 
+        // Going on without a knowledge structure and ticking 以后不再提示 writes the subject to the ignore list, and the check goes on.
+        [Fact]
+        public void Check_SubjectWithoutKnowledgeStructure_GoOnAndStopAsking_ChecksTheQuestions()
+        {
+            Document(Good);
+            ThisAddIn._currentSubject = new Subject { SubjectId = "99", SubjectName = "科学" };
+            string ignore = Globals.ThisAddIn.AddinInfo.AppDataPath + "\\FenviRelReference.xml";
+            try
+            {
+                var seen = Dialogs(() => Click("检查"), f =>
+                {
+                    if (f is KnowledgeConfirmForm)
+                    {
+                        f.Controls.OfType<CheckBox>().Single().Checked = true;
+                        f.Controls.OfType<Button>().First(b => b.Text == "继续上传").PerformClick();
+                    }
+                    return true;
+                });
+                Assert.Equal(2, seen.Count);   // the knowledge question, then the check's own result
+                Assert.Contains("id=\"99\"", System.IO.File.ReadAllText(ignore));
+            }
+            finally { System.IO.File.Delete(ignore); }
+        }
+
         static List<Newtonsoft.Json.Linq.JObject> MyQuestions()
         {
             string err = "";
@@ -158,6 +182,20 @@ namespace EduOffice.Tests.AddIn
             finally { LoginTests.LogOut(); }
         }
 
+        // With cloud storage off the questions go to the server in the zip over plain HTTP.
+        [Fact]
+        public void Upload_QuestionMode_WithoutCloudStorage_UploadsTheQuestionsOverHttp()
+        {
+            Assert.Equal("", LoginTests.LogIn("teacher", "teacher123"));
+            bool oss = SolroRa.Globals.ThisAddIn.UseAliyunOss;
+            SolroRa.Globals.ThisAddIn.UseAliyunOss = false;
+            try
+            {
+                Upload("【题型】填空题\r【题文】-9的相反数是____。\r【答案】9\r【解析】只有符号不同的两个数互为相反数。\r【知识点】1.2 有理数\r【难度】易\r", 1);
+            }
+            finally { SolroRa.Globals.ThisAddIn.UseAliyunOss = oss; LoginTests.LogOut(); }
+        }
+
         // The second upload of the same question is told by isQuesExist that it is stored already: no new question.
         [Fact]
         public void Upload_SameDocumentAgain_SkipsTheStoredQuestions()
@@ -167,8 +205,17 @@ namespace EduOffice.Tests.AddIn
             try { Upload(text, 1); Upload(text, 0); } finally { LoginTests.LogOut(); }
         }
 
+        // A pasted source (试题出处) with quotes is written into question.json as JSON text: the upload goes through.
+        [Fact]
+        public void Upload_SourceWithQuotes_UploadsTheQuestion()
+        {
+            const string text = "【题型】填空题\r【题文】-7的相反数是____。\r【答案】7\r【解析】只有符号不同的两个数互为相反数。\r【知识点】1.2 有理数\r【难度】易\r";
+            Assert.Equal("", LoginTests.LogIn("teacher", "teacher123"));
+            try { Upload(text, 1, "2023年\"希望杯\"竞赛"); } finally { LoginTests.LogOut(); }
+        }
+
         // Uploads the text through 上传 › 试题 and returns the questions it added to "my" questions (expected: their number).
-        List<Newtonsoft.Json.Linq.JObject> Upload(string text, int expected)
+        List<Newtonsoft.Json.Linq.JObject> Upload(string text, int expected, string source = null)
         {
             Document(text);
             var before = MyQuestions().Select(q => (string)q["question_id_char"]).ToList();
@@ -179,7 +226,12 @@ namespace EduOffice.Tests.AddIn
             {
                 if (!(f is UnionedCloudUploadForm)) return true;
                 var tree = Find<TreeView>(f, "treeView1");
-                if (step == 0) { Find<RadioButton>(f, "rdbQuestion").Checked = true; step = 1; }
+                if (step == 0)
+                {
+                    Find<RadioButton>(f, "rdbQuestion").Checked = true;
+                    if (source != null) { Find<CheckBox>(f, "cbQuestionFrom").Checked = true; Find<TextBox>(f, "tbQuestionFrom").Text = source; }
+                    step = 1;
+                }
                 else if (step == 1 && tree.Nodes.Count > 0) { tree.Nodes[0].Checked = true; Find<Button>(f, "button1").PerformClick(); step = 2; }
                 return seen.Count > 2 || DateTime.Now > deadline;   // closed once the upload's closing message was shown
             }, seen);

@@ -105,6 +105,11 @@ namespace EduOffice.Tests.AddIn
                 Call(pane, "toolStripButton4_Click", null, null);
                 Assert.Equal("整式练习图 01", Titles(mine).Last());
                 Assert.Equal("2", LoginTests.Get<ToolStripLabel>(pane, "toolStripLabel2").Text);
+                // a page number too long for the jump fails, and paging still works after it
+                LoginTests.Get<ToolStripTextBox>(pane, "toolStripTextBox1").Text = "99999999999";
+                Call(pane, "toolStripButton5_Click", null, null);
+                Call(pane, "toolStripButton1_Click", null, null);
+                Assert.Equal("1", LoginTests.Get<ToolStripLabel>(pane, "toolStripLabel2").Text);
 
                 Search(pane, "wav");
                 Assert.Equal(new[] { "WAV 音频 有理数儿歌" }, Titles(list));

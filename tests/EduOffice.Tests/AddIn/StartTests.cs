@@ -59,5 +59,29 @@ namespace EduOffice.Tests.AddIn
             }
             Assert.Contains("读取注册表信息错误", shown);
         }
+
+        [Fact]
+        public void ServiceAddressWithAPathAndATrailingSlash_KeepsItsPath()
+        {
+            var app = AddinHost.Word;
+            string file = System.IO.Path.Combine(AddinHost.AppData, "DsProductReference.xml");
+            string saved = System.IO.File.ReadAllText(file);
+            try
+            {
+                var x = System.Xml.Linq.XDocument.Parse(saved);
+                string addr = x.Root.Attribute("AddressIp").Value;
+                x.Root.SetAttributeValue("AddressIp", "http://" + addr + "/cloud/");
+                x.Root.SetAttributeValue("LoginIp", "http://" + addr + "/cloud/");
+                x.Save(file);
+                SolroRa.Globals.Ribbons.RibbonMain.GetXmlLoginMsg();
+                Assert.Equal(addr + "/cloud", SolroRa.ThisAddIn.GlobalIP);
+                Assert.Equal(addr + "/cloud", SolroRa.ThisAddIn._login_ip);
+            }
+            finally
+            {
+                System.IO.File.WriteAllText(file, saved);
+                SolroRa.Globals.Ribbons.RibbonMain.GetXmlLoginMsg();
+            }
+        }
     }
 }

@@ -72,6 +72,29 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Fact]
+        public void DirectRunTool_SubjectNotFound_IsRefused_AndTheNextToolClickRunsAgain()
+        {
+            var app = AddinHost.Word;
+            LoginTests.LogIn("teacher", "teacher123");
+            var btn = ToolButton("1.2 有理数");
+            string description = btn.Description;
+            try
+            {
+                btn.Description = "不存在的学科";
+                Timer box = LoginTests.OnDialog<Form>(f => f.Close()); // GJ001
+                Globals.Ribbons.RibbonMain.ShowToolFunction(btn, null);
+                box.Dispose();
+                Assert.True(RibbonMain.threadflag, "tool clicks blocked after a refused tool");
+            }
+            finally
+            {
+                btn.Description = description;
+                RibbonMain.threadflag = true;
+                LoginTests.LogOut();
+            }
+        }
+
+        [Fact]
         public void EditSelectedObject_SignedOut_IsRefused()
         {
             var app = AddinHost.Word;

@@ -88,6 +88,41 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Fact]
+        public void AutomaticUpdate_RecordsItsVersion_WhenTheProductFileHasAnXmlDeclaration()
+        {
+            string product = Settings("DsProduct_Office.xml"), settings = File.ReadAllText(product);
+            try
+            {
+                File.WriteAllText(product, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" + settings);
+                Assert.Equal(new[] { "new", "1.1" }, UpdateTo("1.1", Zip("readme.txt", "new")));
+            }
+            finally
+            {
+                File.WriteAllText(product, settings);
+            }
+        }
+
+        [Fact]
+        public void ProductInfo_IsRead_WhenTheProductFileHasAnXmlDeclaration()
+        {
+            string product = Settings("DsProduct_Office.xml"), settings = File.ReadAllText(product), err = "";
+            var info = AddIn.AddinInfo;
+            int count = info.ProductInfos.Count;
+            try
+            {
+                File.WriteAllText(product, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" + settings);
+                Assert.Equal(0, info.GetProductInfo(ref err));
+                Assert.Equal(Product("/DsProduct", "UpdateVersion"), info.UpdateVersionCode);
+                Assert.True(info.ProductInfos.Count > count);
+            }
+            finally
+            {
+                File.WriteAllText(product, settings);
+                info.ProductInfos.RemoveRange(count, info.ProductInfos.Count - count);
+            }
+        }
+
+        [Fact]
         public void AutomaticUpdate_DoesNothing_ForTheInstalledVersion()
         {
             Assert.Equal(new[] { "old", "1.0" }, UpdateTo("1.0", Zip("readme.txt", "new")));

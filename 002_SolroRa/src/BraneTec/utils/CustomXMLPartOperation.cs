@@ -248,11 +248,9 @@ namespace SolroRa.BraneTec.utils
                 }
 
                 string[] arrNodes = path.Split('/');
-                string xpathInEachStep = string.Empty;
                 foreach (string subpath in arrNodes)
                 {
                     tmpNode.AppendChildNode(subpath, string.Empty, Core.MsoCustomXMLNodeType.msoCustomXMLNodeElement, string.Empty); 
-                    xpathInEachStep = xpathInEachStep + "/" + subpath;
                     // The element just appended is the last child of the current node; move into it.
                     tmpNode = tmpNode.LastChild;
                 }

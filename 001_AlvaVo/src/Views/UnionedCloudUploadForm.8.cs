@@ -248,7 +248,7 @@ namespace SolroRa.Views
                     }
 
                     int isSucceed = (!Globals.ThisAddIn.UseAliyunOss && !Globals.ThisAddIn.UploadLikeAliyunUpload) ? 1 : -1;
-                    string isSame = "0";//因为新增知识树树结构的地方，可能因为没有导入，在数据库没有对应节点，所以给出一个判断//DS-17082
+                    string isSame = "0";//因为新增知识树树结构的地方，可能因为没有导入，在数据库没有对应节点，所以给出一个判断
                     // isSame is "1" when the last checked node is the first root node, by
                     // reference or by case-insensitive text.
                     if (this._lastCheckNode == treeView1.Nodes[0] || string.Compare(this._lastCheckNode.Text, treeView1.Nodes[0].Text, true) == 0)

@@ -136,7 +136,7 @@ namespace SolroRa.Views
         }
     }
 
-    /// <summary>Sign-in dialog of the school-platform tabs (RibbonMain.9.cs); Loginflag tells a successful sign-in.</summary>
+    /// <summary>Sign-in dialog of the school-platform tabs (RibbonMain.LoginAndEdit.cs); Loginflag tells a successful sign-in.</summary>
     public class UserLogin : CloudLoginForm
     {
         public bool Loginflag

@@ -17,7 +17,7 @@ PORT="${EDUOFFICE_PORT:-18080}"   # the cloud service stand-in's port
 # add-in's registration for Word and PowerPoint. $1: the add-in's folder, the one the host loads it from.
 install() {
   mkdir -p "$APPDATA_DIR" "$APPDATA_DIR/Material"
-  for f in 002_SolroRa/settings/*.xml; do
+  for f in SolroRa/settings/*.xml; do
     [ -f "$APPDATA_DIR/$(basename "$f")" ] || sed "s/127.0.0.1:18080/127.0.0.1:$PORT/g" "$f" > "$APPDATA_DIR/$(basename "$f")"
   done
   reg "software/renbeto" AppData "$APPDATA_DIR" materialpath "$APPDATA_DIR/Material"
@@ -67,16 +67,16 @@ case "$1" in
   word|ppt)
     dotnet build example/OfficeHost/OfficeHost.csproj
     dotnet build stubs/CloudServer/CloudServer.csproj
-    install "$PWD/002_SolroRa/$OUT"   # the host example has no copy of the add-in
+    install "$PWD/SolroRa/$OUT"   # the host example has no copy of the add-in
     server_up
     exec mono example/OfficeHost/$OUT/OfficeHost.exe "$1" ${2:+"$2"}
     ;;
   forofficedoc)
-    dotnet build 005_ForOfficeDoc/ForOfficeDoc.csproj
+    dotnet build ForOfficeDoc/ForOfficeDoc.csproj
     dotnet build stubs/CloudServer/CloudServer.csproj
-    install "$PWD/005_ForOfficeDoc/$OUT"   # its Word and PowerPoint run in its process, which has its own copy of the add-in loaded
+    install "$PWD/ForOfficeDoc/$OUT"   # its Word and PowerPoint run in its process, which has its own copy of the add-in loaded
     server_up
-    exec mono 005_ForOfficeDoc/$OUT/ForOfficeDoc.exe "$2"
+    exec mono ForOfficeDoc/$OUT/ForOfficeDoc.exe "$2"
     ;;
   *)
     echo "usage: bash run.sh test | server [port] | word [file] | ppt [file] | forofficedoc dsoffice://..." >&2; exit 2 ;;

@@ -235,6 +235,6 @@ namespace SolroRa.Utillity
         }
     }
 
-    // Name the 001 code uses for the same helpers.
+    // Name the AlvaVo code uses for the same helpers.
     public class ElmeRia : DSUtillity { }
 }

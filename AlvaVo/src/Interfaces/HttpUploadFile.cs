@@ -34,7 +34,7 @@ namespace AlvaVo.Interfaces
             {
                 return -1;
             }
-            int ressult = 0;
+            int result = 0;
             InfoLog.write(address + "\r\n" + fileNamePath + "\r\n" + fileNamePath.Substring(fileNamePath.LastIndexOf("\\") + 1), true);
             //时间戳
             string strBoundary = "----------" + DateTime.Now.Ticks.ToString("x");
@@ -146,23 +146,23 @@ namespace AlvaVo.Interfaces
                 {
                     InfoLog.write("发送zip文件成功", true);
 
-                    ressult = 1;
+                    result = 1;
                 }
                 else if (sReturnString.IndexOf("error", StringComparison.Ordinal) != -1)
                 {
                     InfoLog.write("发送zip文件失败", true);
-                    ressult = 0;
+                    result = 0;
                 }
                 else if (sReturnString.IndexOf("false", StringComparison.Ordinal) != -1)
                 {
                     InfoLog.write("发送zip文件失败", true);
-                    ressult = 0;
+                    result = 0;
                 }
             }
             catch (Exception ex)
             {
                 InfoLog.write("上传失败: " + ex.Message, true);
-                ressult = 0;
+                result = 0;
             }
             finally
             {
@@ -175,7 +175,7 @@ namespace AlvaVo.Interfaces
                     fs.Close();
                 }
             }
-            return ressult;
+            return result;
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace AlvaVo.Interfaces
             {
                 return -1;
             }
-            int ressult = 0;
+            int result = 0;
             InfoLog.write(address + "\r\n" + fileNamePath + "\r\n" + fileNamePath.Substring(fileNamePath.LastIndexOf("\\") + 1), true);
             //时间戳
             string strBoundary = "----------" + DateTime.Now.Ticks.ToString("x");
@@ -308,23 +308,23 @@ namespace AlvaVo.Interfaces
                 {
                     InfoLog.write("发送zip文件成功", true);
 
-                    ressult = 1;
+                    result = 1;
                 }
                 else if (sReturnString.IndexOf("error", StringComparison.Ordinal) != -1)
                 {
                     InfoLog.write("发送zip文件失败", true);
-                    ressult = 0;
+                    result = 0;
                 }
                 else if (sReturnString.IndexOf("false", StringComparison.Ordinal) != -1)
                 {
                     InfoLog.write("发送zip文件失败", true);
-                    ressult = 0;
+                    result = 0;
                 }
             }
             catch (Exception ex)
             {
                 InfoLog.write("上传失败: " + ex.Message, true);
-                ressult = 0;
+                result = 0;
             }
             finally
             {
@@ -337,7 +337,7 @@ namespace AlvaVo.Interfaces
                     fs.Close();
                 }
             }
-            return ressult;
+            return result;
         }
     }
 }

@@ -343,11 +343,11 @@ namespace AlvaVo.Views
                 }
             }
         }
-        private void GetPictrueFromURL(ThumbObjectList thumbList)
+        private void GetPictureFromURL(ThumbObjectList thumbList)
         {
             if (this.InvokeRequired)
             {
-                GetThumbnail moveHelper = new GetThumbnail(GetPictrueFromURL);
+                GetThumbnail moveHelper = new GetThumbnail(GetPictureFromURL);
                 this.Invoke(moveHelper, new object[] { thumbList });
             }
             else
@@ -770,18 +770,18 @@ namespace AlvaVo.Views
 
         private void MoveFirst_Click(object sender, EventArgs e)//首页
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;//添加立刻停止之前正在执行的数据加载线程
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage1 = 1;
                     SetBtnEnabled1();
                     labCurrentPage.Text = "1";
                     GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception err)
                 {
@@ -791,13 +791,13 @@ namespace AlvaVo.Views
         }
         private void MovePrevious_Click(object sender, EventArgs e) //上页
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;//添加立刻停止之前正在执行的数据加载线程
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     int currentPage = CurrentPage1;
                     try
                     {
@@ -822,7 +822,7 @@ namespace AlvaVo.Views
                     {
                     }
                     GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception err)
                 {
@@ -832,13 +832,13 @@ namespace AlvaVo.Views
         }
         private void MoveNext_Click(object sender, EventArgs e) //下页
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;//添加立刻停止之前正在执行的数据加载线程
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     int currentPage = CurrentPage1;
                     try
                     {
@@ -863,7 +863,7 @@ namespace AlvaVo.Views
                     {
                     }
                     GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception err)
                 {
@@ -873,18 +873,18 @@ namespace AlvaVo.Views
         }
         private void MoveLast_Click(object sender, EventArgs e) //尾页
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;//添加立刻停止之前正在执行的数据加载线程
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage1 = RecordCount1;
                     SetBtnEnabled1();
                     labCurrentPage.Text = RecordCount1.ToString();
                     GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception err)
                 {
@@ -894,13 +894,13 @@ namespace AlvaVo.Views
         }
         private void gotoButton_Click(object sender, EventArgs e) //跳转
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;//添加立刻停止之前正在执行的数据加载线程
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string temp = this.gotoTextBox.Text;//文本框中的数值
                     int currentPage1 = CurrentPage1;
                     if (string.IsNullOrEmpty(temp) || temp == "0")
@@ -922,11 +922,11 @@ namespace AlvaVo.Views
                     gotoTextBox.Text = labCurrentPage.Text;
                     SetBtnEnabled1();
                     GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception err)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(err.Message, true);
                 }
             }

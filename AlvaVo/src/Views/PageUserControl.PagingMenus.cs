@@ -11,27 +11,27 @@ namespace AlvaVo.Views
     {
         private void toolStripButton1_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
-                    // Setting stopDown and pumping pending messages happens before IsCilck is
+                    // Setting stopDown and pumping pending messages happens before IsClick is
                     // cleared and before a new page is requested, so the stop flag is in place
                     // before the next load.
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    // IsCilck stays false until GetResource2 returns, so paging clicks handled
+                    // IsClick stays false until GetResource2 returns, so paging clicks handled
                     // during the load fall outside the guard and are ignored.
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage2 = 1;
                     SetBtnEnabled2();
                     toolStripLabel2.Text = "1";
                     GetResource2(toolStripLabel2.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(ex.Message, true);
                 }
 
@@ -40,13 +40,13 @@ namespace AlvaVo.Views
 
         private void toolStripButton2_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     int CurPage = CurrentPage2;
                     try
                     {
@@ -70,7 +70,7 @@ namespace AlvaVo.Views
                     {
                     }
                     GetResource2(toolStripLabel2.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
@@ -82,13 +82,13 @@ namespace AlvaVo.Views
 
         private void toolStripButton3_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     int CurPage = CurrentPage2;
                     try
                     {
@@ -113,7 +113,7 @@ namespace AlvaVo.Views
                     {
                     }
                     GetResource2(toolStripLabel2.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
@@ -125,19 +125,19 @@ namespace AlvaVo.Views
 
         private void toolStripButton4_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     // Jumps to the last page. RecordCount2 is treated as the page count.
                     CurrentPage2 = RecordCount2;
                     SetBtnEnabled2();
                     toolStripLabel2.Text = RecordCount2.ToString();
                     GetResource2(toolStripLabel2.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
@@ -149,13 +149,13 @@ namespace AlvaVo.Views
 
         private void toolStripButton5_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string number = toolStripTextBox1.Text;
                     int CurrentPage = CurrentPage2;
                     // An empty box or "0" goes to page 1. Any larger number is clamped to
@@ -180,7 +180,7 @@ namespace AlvaVo.Views
                     // changes.
                     SetBtnEnabled2();
                     GetResource2(toolStripLabel2.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {

@@ -319,7 +319,7 @@ namespace AlvaVo.Views
         public ResourceData resData = new ResourceData();
         public ResourceData resDatar = new ResourceData();
         private ResourceTypes _currentResourceGroup;
-        private bool IsCilck = true;
+        private bool IsClick = true;
         private int CurrentPage1 = 1;
         private int CurrentPage2 = 1;
         private int LinkLength;
@@ -454,7 +454,7 @@ namespace AlvaVo.Views
             // CreateGraphics needs the window handle, so the handle exists from here on. temp_g is
             // used to measure item text in the add* methods and must be set before they run.
             temp_g = this.CreateGraphics();
-            Getpicture = new GetThumbnail(GetPictrueFromURL);
+            Getpicture = new GetThumbnail(GetPictureFromURL);
             InitPage = new DeleInitPage(ProcInitPage);
             changePro = new ChangePro(ChangeCurrentProgressBar);
             insertFileToLocal = new InsertFileToLocal(InsertFile);

@@ -261,11 +261,11 @@ namespace SolroRa.Views
         /// 通过后台线程加载图片
         /// </summary>
         /// <param name="thumbList"></param>
-        private void GetPictrueFromURL(ThumbObjectList thumbList)
+        private void GetPictureFromURL(ThumbObjectList thumbList)
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new GetThumbnail(GetPictrueFromURL), thumbList);
+                this.Invoke(new GetThumbnail(GetPictureFromURL), thumbList);
             }
             else
             {
@@ -667,23 +667,23 @@ namespace SolroRa.Views
         /// <param name="e"></param>
         private void MoveFirst_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage1 = 1;
                     SetBtnEnabled1();
                     labCurrentPage.Text = "1";
                     this.GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
         }
@@ -694,14 +694,14 @@ namespace SolroRa.Views
         /// <param name="e"></param>
         private void MovePrevious_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
 
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string CurPage = CurrentPage1.ToString();
                     try
                     {
@@ -727,12 +727,12 @@ namespace SolroRa.Views
                     }
 
                     this.GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
         }
@@ -745,14 +745,14 @@ namespace SolroRa.Views
         {
 
 
-            if (IsCilck)
+            if (IsClick)
             {
 
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string CurPage = CurrentPage1.ToString();
                     try
                     {
@@ -778,12 +778,12 @@ namespace SolroRa.Views
                     }
 
                     this.GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
         }
@@ -796,25 +796,25 @@ namespace SolroRa.Views
         private void MoveLast_Click(object sender, EventArgs e)
         {
 
-            if (IsCilck)
+            if (IsClick)
             {
 
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage1 = RecordCount1;
                     SetBtnEnabled1();
                     labCurrentPage.Text = RecordCount1.ToString();
 
                     this.GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
         }
@@ -827,14 +827,14 @@ namespace SolroRa.Views
         private void gotoButton_Click(object sender, EventArgs e)
         {
 
-            if (IsCilck)
+            if (IsClick)
             {
 
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string PageNo = gotoTextBox.Text;
                     int CurPage = CurrentPage1;
                     if (string.IsNullOrEmpty(PageNo) || (PageNo == "0"))
@@ -858,12 +858,12 @@ namespace SolroRa.Views
                     gotoTextBox.Text = labCurrentPage.Text;
                     SetBtnEnabled1();
                     this.GetResource1(labCurrentPage.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
             else
@@ -951,36 +951,36 @@ namespace SolroRa.Views
 
         private void toolStripButton1_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage2 = 1;
                     SetBtnEnabled2();
                     toolStripLabel2.Text = "1";
                     this.GetResource2(toolStripLabel2.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
         }
         private void toolStripButton2_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
 
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string CurPage = CurrentPage2.ToString();
                     try
                     {
@@ -1006,12 +1006,12 @@ namespace SolroRa.Views
                     }
 
                     this.GetResource2(toolStripLabel2.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
         }
@@ -1020,14 +1020,14 @@ namespace SolroRa.Views
         {
 
 
-            if (IsCilck)
+            if (IsClick)
             {
 
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string CurPage = CurrentPage2.ToString();
                     try
                     {
@@ -1053,12 +1053,12 @@ namespace SolroRa.Views
                     }
 
                     this.GetResource2(toolStripLabel2.Text);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
         }

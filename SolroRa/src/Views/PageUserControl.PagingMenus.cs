@@ -23,9 +23,9 @@ namespace SolroRa.Views
         /// </summary>
         private void toolStripButton4_Click(object sender, EventArgs e)
         {
-            // IsCilck blocks re-entry while a page load is running, because DoEvents below can
+            // IsClick blocks re-entry while a page load is running, because DoEvents below can
             // dispatch another click before this one finishes.
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
@@ -33,19 +33,19 @@ namespace SolroRa.Views
                     // seen before the new page load starts.
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage2 = RecordCount2; //当前页码赋值
                     SetBtnEnabled2();
                     toolStripLabel2.Text = RecordCount2.ToString();
-                    // IsCilck is reset on success here, and in the catch below if GetResource2
+                    // IsClick is reset on success here, and in the catch below if GetResource2
                     // throws, so later paging clicks still work.
                     GetResource2(toolStripLabel2.Text);              
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
         }
@@ -55,13 +55,13 @@ namespace SolroRa.Views
         /// </summary>
         private void toolStripButton5_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string PageIndex = this.toolStripTextBox1.Text;
                     int pageNo = CurrentPage2;
                     // An empty entry or "0" maps to page 1, e.g. "0" gives page 1 and "7" with
@@ -89,12 +89,12 @@ namespace SolroRa.Views
                     this.toolStripTextBox1.Text = toolStripLabel2.Text;
                     SetBtnEnabled2();
                     GetResource2(toolStripLabel2.Text);                   
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
                     InfoLog.write(ex.Message, true);
-                    IsCilck = true;
+                    IsClick = true;
                 }
             }
             else

@@ -59,7 +59,7 @@ namespace SolroRa.Views
         /// <summary>
         /// 用来防止连击下载按钮造成多次下载
         /// </summary>
-        private bool IsCilck = true;
+        private bool IsClick = true;
         /// <summary>
         /// 当前资源库查询页数
         /// </summary>
@@ -108,7 +108,7 @@ namespace SolroRa.Views
             // measure item text and widen the drop-down list.
             temp_g=this.CreateGraphics();
 
-            this.Getpicture = this.GetPictrueFromURL;
+            this.Getpicture = this.GetPictureFromURL;
             this.InitPage = this.ProcInitPage;
             this.changePro = this.ChangeCurrentProgressBar;
             this.insertFileToLocal = this.InsertFile;

@@ -40,7 +40,7 @@ namespace SolroRa.Views
 
         private delegate void ShowMsg(string path);
 
-        private bool IsCilck = true;
+        private bool IsClick = true;
         private int CurrentPage1 = 1;
 
         private string _currentTreeNodeID = string.Empty;
@@ -991,7 +991,7 @@ namespace SolroRa.Views
             InitializeComponent();
             InitialWorkItemCallBack();
             //委托实例化方法声明
-            this.Getpicture = new GetThumbnail(GetPictrueFromURL);
+            this.Getpicture = new GetThumbnail(GetPictureFromURL);
             this.InitPage = new DeleInitPage(ProcInitPage);//右键初始化树
             this.changeAllPicAndPro = new ChangeAllPicAndPro(ChangeProAndPic);
             this.changePro = new ChangePro(ChangeCurrentProgressBar);//更改进度条样式
@@ -1876,11 +1876,11 @@ namespace SolroRa.Views
         /// <summary>
         /// 异步调用，因为使用异步异常不会导致程序终止
         /// </summary>
-        private void GetPictrueFromURL(ThumbObjectList thumbList)
+        private void GetPictureFromURL(ThumbObjectList thumbList)
         {
             if (InvokeRequired)
             {
-                Invoke(new GetThumbnail(GetPictrueFromURL), new object[] { thumbList });
+                Invoke(new GetThumbnail(GetPictureFromURL), new object[] { thumbList });
                 return;
             }
             try
@@ -2980,22 +2980,22 @@ namespace SolroRa.Views
 
         private void MoveFirst_Click(object sender, EventArgs e)
         {
-            if (IsCilck == true)
+            if (IsClick == true)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage1 = 1;
                     SetBtnEnabled();
                     labCurrentPage.Text = "1";
                     GetResource("1", listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception er)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(er.Message);
                 }
             }
@@ -3003,13 +3003,13 @@ namespace SolroRa.Views
 
         private void MovePrevious_Click(object sender, EventArgs e)
         {
-            if (IsCilck == true)
+            if (IsClick == true)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string page = CurrentPage1.ToString();
                     try
                     {
@@ -3034,11 +3034,11 @@ namespace SolroRa.Views
 
                     }
                     GetResource(labCurrentPage.Text, listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception er)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(er.Message);
                 }
             }
@@ -3046,13 +3046,13 @@ namespace SolroRa.Views
 
         private void MoveNext_Click(object sender, EventArgs e)
         {
-            if (IsCilck == true)
+            if (IsClick == true)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string page = CurrentPage1.ToString();
                     try
                     {
@@ -3077,11 +3077,11 @@ namespace SolroRa.Views
 
                     }
                     GetResource(labCurrentPage.Text, listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception er)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(er.Message);
                 }
             }
@@ -3089,22 +3089,22 @@ namespace SolroRa.Views
 
         private void MoveLast_Click(object sender, EventArgs e)
         {
-            if (IsCilck == true)
+            if (IsClick == true)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage1 = RecordCount1;
                     SetBtnEnabled();
                     labCurrentPage.Text = RecordCount1.ToString();
                     GetResource(labCurrentPage.Text, listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception er)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(er.Message);
                 }
             }
@@ -3112,13 +3112,13 @@ namespace SolroRa.Views
 
         private void gotoButton_Click(object sender, EventArgs e)
         {
-            if (IsCilck == true)
+            if (IsClick == true)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
-                    IsCilck = false;
+                    IsClick = false;
                     string str = gotoTextBox.Text;
                     int bb = CurrentPage1;
                     if (string.IsNullOrEmpty(str) || str == "0")
@@ -3139,11 +3139,11 @@ namespace SolroRa.Views
                     labCurrentPage.Text = CurrentPage1.ToString();
                     gotoTextBox.Text = labCurrentPage.Text;
                     GetResource(labCurrentPage.Text, listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception er)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(er.Message);
                 }
             }

@@ -30,7 +30,7 @@ namespace SolroRa.Views
     {
         private SetEnableUserControl setEnableUC;
         #region 全局变量
-        private bool IsCilck = true;//导航栏事件未执行完成不可点击
+        private bool IsClick = true;//导航栏事件未执行完成不可点击
         public SolroRa.Interface.ResourceData resData=new SolroRa.Interface.ResourceData();
         private int CurrentPage1 = 1;
         private delegate void ShowMsg(string path);
@@ -72,7 +72,7 @@ namespace SolroRa.Views
             {
                 sqllite_bll = new SolroRa.SqlLiteUtil.BLL();
             }
-            Getpicture = new GetThumbnail(GetPictrueFromURL);
+            Getpicture = new GetThumbnail(GetPictureFromURL);
             InitPage = new DeleInitPage(ProcInitPage);
             changeAllPicAndPro = new ChangeAllPicAndPro(ChangeProAndPic);
             changePro = new ChangePro(ChangeCurrentProgressBar);
@@ -1135,12 +1135,12 @@ namespace SolroRa.Views
         /// <summary>
         /// 从本地缩略图缓存读取图片并显示到ListView上
         /// </summary>
-        private void GetPictrueFromURL(ThumbObjectList thumbList)
+        private void GetPictureFromURL(ThumbObjectList thumbList)
         {
             //将当前方法加函数指针添加到队列中方便下次跨线程操作
             if (this.InvokeRequired)
             {
-                this.Invoke(new GetThumbnail(GetPictrueFromURL), new object[] { thumbList });
+                this.Invoke(new GetThumbnail(GetPictureFromURL), new object[] { thumbList });
             }
             else
             {
@@ -2231,23 +2231,23 @@ namespace SolroRa.Views
         /// </summary>
         private void MoveFirst_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
 
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage1 = 1;
                     SetBtnEnabled();
                     labCurrentPage.Text = "1";
                     GetResource("1", listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(ex.Message);
                 }
             }
@@ -2255,14 +2255,14 @@ namespace SolroRa.Views
 
         private void MovePrevious_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
 
-                    IsCilck = false;
+                    IsClick = false;
                     int a = CurrentPage1;
                     try
                     {
@@ -2286,11 +2286,11 @@ namespace SolroRa.Views
                     {
                     }
                     GetResource(labCurrentPage.Text, listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(ex.Message);
                 }
             }
@@ -2298,14 +2298,14 @@ namespace SolroRa.Views
 
         private void MoveNext_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
 
-                    IsCilck = false;
+                    IsClick = false;
                     int a = CurrentPage1;
                     try
                     {
@@ -2330,11 +2330,11 @@ namespace SolroRa.Views
 
                     }
                     GetResource(labCurrentPage.Text, listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(ex.Message);
                 }
             }
@@ -2342,23 +2342,23 @@ namespace SolroRa.Views
 
         private void MoveLast_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
 
-                    IsCilck = false;
+                    IsClick = false;
                     CurrentPage1 = RecordCount1;
                     SetBtnEnabled();
                     labCurrentPage.Text = RecordCount1.ToString();
                     GetResource(labCurrentPage.Text, listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(ex.Message);
                 }
             }
@@ -2366,14 +2366,14 @@ namespace SolroRa.Views
 
         private void gotoButton_Click(object sender, EventArgs e)
         {
-            if (IsCilck)
+            if (IsClick)
             {
                 try
                 {
                     DSUtillity.stopDown = true;
                     Application.DoEvents();
 
-                    IsCilck = false;
+                    IsClick = false;
                     string strIndex = gotoTextBox.Text;
                     int Index1 = CurrentPage1;
                     if (string.IsNullOrEmpty(strIndex) || strIndex == "0")
@@ -2394,11 +2394,11 @@ namespace SolroRa.Views
                     labCurrentPage.Text = CurrentPage1.ToString();
                     gotoTextBox.Text = labCurrentPage.Text;
                     GetResource(labCurrentPage.Text, listView1);
-                    IsCilck = true;
+                    IsClick = true;
                 }
                 catch (Exception ex)
                 {
-                    IsCilck = true;
+                    IsClick = true;
                     InfoLog.write(ex.Message);
                 }
             }

@@ -785,6 +785,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception err)
                 {
+                    IsClick = true;
                     InfoLog.write(err.Message, true);
                 }
             }
@@ -826,6 +827,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception err)
                 {
+                    IsClick = true;
                     InfoLog.write(err.Message, true);
                 }
             }
@@ -867,6 +869,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception err)
                 {
+                    IsClick = true;
                     InfoLog.write(err.Message, true);
                 }
             }
@@ -888,6 +891,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception err)
                 {
+                    IsClick = true;
                     InfoLog.write(err.Message, true);
                 }
             }

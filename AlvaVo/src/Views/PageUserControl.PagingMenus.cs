@@ -74,6 +74,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception ex)
                 {
+                    IsClick = true;
                     InfoLog.write(ex.Message, true);
                 }
 
@@ -117,6 +118,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception ex)
                 {
+                    IsClick = true;
                     InfoLog.write(ex.Message, true);
                 }
 
@@ -141,6 +143,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception ex)
                 {
+                    IsClick = true;
                     InfoLog.write(ex.Message, true);
                 }
 
@@ -184,6 +187,7 @@ namespace AlvaVo.Views
                 }
                 catch (Exception ex)
                 {
+                    IsClick = true;
                     InfoLog.write(ex.Message, true);
                 }
             }

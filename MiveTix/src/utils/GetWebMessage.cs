@@ -39,7 +39,7 @@ namespace MiveTix.utils
             string cookiemsg = "";
             try
             {
-                HttpWebRequest webrequest_cookie = (HttpWebRequest)WebRequest.Create("http://" + Globals.ThisAddIn.GlobalIp + "/evredor_yy/login/doLogin?random_num=292181&user=" + name + "&pwd=" + password);
+                HttpWebRequest webrequest_cookie = (HttpWebRequest)WebRequest.Create("http://" + Globals.ThisAddIn.GlobalIp + "/evredor_yy/login/doLogin?random_num=292181&user=" + Uri.EscapeDataString(name) + "&pwd=" + Uri.EscapeDataString(password));
                 InfoLog.WriteLog("获取服务器信息==>创建Cookie的HttpWebRequest返回信息正确");
                 webrequest_cookie.Method = "GET";
                 webrequest_cookie.ContentType = "text/html;charset=UTF-8";

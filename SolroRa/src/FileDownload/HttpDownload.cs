@@ -55,16 +55,34 @@ namespace SolroRa.FileDownload
                 clientSocket.Connect(EndPoint);
                 //构建http报文
                 uriTarget = String.Format("/{0}/{1}", baseUrl, fileUrl);
-                // Header lines end in CRLF and the blank line closes the request; the response is
-                // never read, so only the send is attempted.
-                uriHost = String.Format("GET {0} http/1.1\r\nHost: http://{1}:{2}/{3}/{4}\r\nUser-Agent: Mozilla/5.0 (Windows NT 6.1; WOW64; rv:23.0) Gecko/20100101 Firefox/23.0\r\nAccept: text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8\r\nAccept-Language: en-US,en;q=0.5\r\nAccept-Encoding: gzip, deflate\r\nConnection: keep-alive\r\nCache-Control: max-age=0\r\n\r\n",
-                                        uriTarget, host, port, baseUrl, fileUrl);
+                // Header lines end in CRLF and the blank line closes the request. An HTTP/1.0
+                // request without compression gets a plain body, and the server closes the
+                // connection after it.
+                uriHost = String.Format("GET {0} HTTP/1.0\r\nHost: {1}:{2}\r\nUser-Agent: Mozilla/5.0 (Windows NT 6.1; WOW64; rv:23.0) Gecko/20100101 Firefox/23.0\r\nAccept: text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8\r\nAccept-Language: en-US,en;q=0.5\r\nConnection: close\r\nCache-Control: max-age=0\r\n\r\n",
+                                        uriTarget, host, port);
                 byte[] send = Encoding.UTF8.GetBytes(uriHost);
                 Int32 length = send.Length;
                 int sent = 0;
                 // A single Send call with offset 0 and the full length; no loop resends any bytes
                 // the socket leaves unsent.
                 clientSocket.Send(send, sent, length - sent, SocketFlags.None);
+                // The reply is read to its end; the body after the headers of a 200 reply is
+                // saved to storagePath, any other reply returns -1.
+                MemoryStream reply = new MemoryStream();
+                byte[] buffer = new byte[32768];
+                for (int read; (read = clientSocket.Receive(buffer)) > 0; ) reply.Write(buffer, 0, read);
+                byte[] data = reply.ToArray();
+                String head = Encoding.ASCII.GetString(data);
+                Int32 bodyStart = head.IndexOf("\r\n\r\n") + 4;
+                if (bodyStart > 3 && head.Split(' ')[1] == "200")
+                {
+                    fs = new FileStream(storagePath, FileMode.Create, FileAccess.Write);
+                    fs.Write(data, bodyStart, data.Length - bodyStart);
+                }
+                else
+                {
+                    nRet = -1;
+                }
             }
             catch (SocketException)
             {
@@ -82,7 +100,6 @@ namespace SolroRa.FileDownload
                     }
                     clientSocket.Dispose();
                 }
-                // fs is never assigned in this overload, so this branch never runs.
                 if (fs != null)
                 {
                     fs.Flush();

@@ -102,9 +102,9 @@ namespace AlvaVo.Utils
                             ++k;
                         }
                     }
-                    // Stops when no caller-given ending matched on this pass, even if the hash
-                    // check would allow another round.
-                    if (k == subFormats.Count) break;
+                    // Stops when no caller-given ending matched on this pass and the pass left the
+                    // text unchanged.
+                    if (k == subFormats.Count && util.ConvertToMd5(document.Content.Text) == currMd5) break;
                 }
             }
             catch (Exception)

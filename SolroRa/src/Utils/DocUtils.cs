@@ -78,7 +78,7 @@ namespace SolroRa.Utils
                     //清楚空白段落
                     num = 0;
                     // Each ending made of a sub-format plus the paragraph mark is removed once per
-                    // pass; if none match, the outer loop stops.
+                    // pass; if none match and the pass changed nothing, the outer loop stops.
                     foreach (string strFormat in subFormats)
                     {
                         endStr = strFormat + format;
@@ -92,7 +92,7 @@ namespace SolroRa.Utils
                             continue;
                         }
                     }
-                    if (num == subFormats.Count)
+                    if (num == subFormats.Count && md5Util.ConvertToMd5(document.Content.Text) == originContent)
                     {
                         break;
                     }

@@ -116,7 +116,7 @@ namespace SolroRa.Interfaces
                     SolroRa.Utillity.InfoLog.write("获取UpdateOssPath为" + ShowProxyBtn, true);
                     ConfigInfoValue.Add("ShowProxyBtn", ShowProxyBtn);
                     IsProxy = xe.GetAttribute("IsProxy");
-                    SolroRa.Utillity.InfoLog.write("获取IsProxy=为" + IsProxy, true);
+                    SolroRa.Utillity.InfoLog.write("获取IsProxy为" + IsProxy, true);
                     ConfigInfoValue.Add("IsProxy", IsProxy);
                     ConfigInfoValue.Add("OffLineRes", xe.GetAttribute("OffLineRes"));
                     ProxyPort = xe.GetAttribute("ProxyPort");

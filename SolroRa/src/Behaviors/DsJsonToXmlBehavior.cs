@@ -119,9 +119,9 @@ namespace SolroRa.Behaviors
                 ele.AppendChild(rootNode);
                 foreach(KeyValuePair<string,object> entry in Root)
                 {
-                    // Nested values become their ToString() text, and a null value throws and
-                    // turns the whole item into an error.
-                    rootNode.SetAttribute(entry.Key,entry.Value.ToString());
+                    // Nested values become their ToString() text, and a null value an empty
+                    // attribute.
+                    rootNode.SetAttribute(entry.Key,Convert.ToString(entry.Value));
                 }
             }
             catch (Exception exp)

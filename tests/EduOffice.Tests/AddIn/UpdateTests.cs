@@ -166,6 +166,25 @@ namespace EduOffice.Tests.AddIn
         }
 
         [Fact]
+        public void DataUpdate_InstallsAStructureWhoseItemsHaveANullField()
+        {
+            string json = Path.Combine(TestServer.Data, "down", "OfficeJson", "eduoffice", "S21", "json.txt"), served = File.ReadAllText(json);
+            try
+            {
+                DataUpdate(() => File.WriteAllText(json, served.Replace("\"LEVEL\"", "\"REMARK\": null, \"LEVEL\"").Replace("1.1 正数和负数", "1.1 正数与负数")), () =>
+                {
+                    var structures = new XmlDocument();
+                    structures.Load(Settings("DsStructureForOffice.xml"));
+                    Assert.Equal("1.1 正数与负数", structures.SelectSingleNode("/StructData/root[@STRUCTURE_ID_CHAR='2101']/@STRUCTURE_NAME").Value);
+                });
+            }
+            finally
+            {
+                File.WriteAllText(json, served);
+            }
+        }
+
+        [Fact]
         public void DataUpdate_RestoresTheCopiesAnInterruptedUpdateLeft()
         {
             string product = Settings("DsProduct_Office.xml");

@@ -237,13 +237,13 @@ namespace SolroRa.Utillity
                             //1 thumbnailImage:需要绘制的Image对象|2 (thumbWidth - newWidth) / 2 :(thumbWidth - newWidth) / 2为左上角    
                             //根据左上角坐标 绘制矩形区域宽度高度newWidth, newHeight内的thumbnailImage对象    
                             graphics.DrawImage(thumbnailImage, (thumbWidth - newWidth) / 2, (thumbHeight - newHeight) / 2, newWidth, newHeight);
-                            // Saved with no format argument, and any failure in this block is
-                            // swallowed, so callers get no signal that the thumbnail was not
-                            // written.
+                            // Saved with no format argument; a failure in this block reaches the
+                            // caller, as one in reading the original does.
                             tempThumbnailGraph.Save(thumbnailPath);
                         }
                         catch (Exception e)
                         {
+                            throw;
                         }
                     }
                 }

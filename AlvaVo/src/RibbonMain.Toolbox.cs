@@ -71,6 +71,8 @@ namespace AlvaVo
             tagObj.TagLabel = person.ProductName;
             tagObj.SchemId = person.SchemeId;
             btn.Tag = tagObj;
+            tempGroup.Items.Add(btn);
+            ((RibbonTab)group.Parent).Groups.Add(tempGroup);
         }
 
         #region structsBtnGal_ItemsLoading,结构按钮加载动态数据加载，改版本仅用于数学物理

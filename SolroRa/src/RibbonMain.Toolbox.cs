@@ -44,8 +44,8 @@ namespace SolroRa
         /// <param name="group"></param>
         private void initialYSC(ProductBean person, RibbonGroup group)
         {
-            // The group and button are built and tagged here, but this method does not add them to
-            // any ribbon tab.
+            // The group and button are built and tagged here, and the group is added to the tab
+            // that holds the given group.
             RibbonGroup structGroup = this.Factory.CreateRibbonGroup();
             structGroup.Tag = new StructsObject { ProductName = person.ProductName, ShowAlways = true, GroupType = "eduoffice_zxbj" };
             structGroup.Label = "在线编辑";
@@ -59,6 +59,8 @@ namespace SolroRa
             tagObj.TagLabel = person.ProductName;
             tagObj.SchemId = person.SchemeId;
             UpBranetecbtn.Tag = tagObj;
+            structGroup.Items.Add(UpBranetecbtn);
+            ((RibbonTab)group.Parent).Groups.Add(structGroup);
         }
         #endregion
 

@@ -749,13 +749,16 @@ namespace AlvaVo
             }
         }
         /// <summary>
-        /// Static version of the lookup in GetFileSecondaryInfo. It fills the static info and mark
-        /// fields and forwards info to CloudUpLoad.BraneTecMsg even when no part was found. mark is
-        /// not cleared first, so a previous value can remain.
+        /// Static version of the lookup in GetFileSecondaryInfo. It clears and then fills the static
+        /// info and mark fields and forwards info to CloudUpLoad.BraneTecMsg, empty when no part
+        /// was found.
         /// </summary>
         public static void GetBraneTecMsg()
         {
             Microsoft.Office.Core.CustomXMLNode BeikeNode = null;
+            info = string.Empty;
+            mark = string.Empty;
+            isRightProcess = false;
             string FullName = process.GetCurrentProcess().MainModule.FileName;
             string[] str1 = FullName.Split('\\');
             FullName = str1[str1.Length - 1];

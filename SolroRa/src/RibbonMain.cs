@@ -450,9 +450,14 @@ namespace SolroRa
         public static void GetBraneTecMsg()
         {
             CustomXMLNode node = null;
+            // Cleared on every call so that a part found in an earlier document does not count for
+            // the current one.
+            info = string.Empty;
+            mark = string.Empty;
+            isRightProcess = false;
             // The host is chosen by the executable file name of the current process. Any name
-            // other than winword.exe or powerpnt.exe skips both branches, and info is still passed
-            // on unchanged.
+            // other than winword.exe or powerpnt.exe skips both branches, and the empty info is
+            // passed on.
             string processPath = Process.GetCurrentProcess().MainModule.FileName;
             string[] tatems = processPath.Split('\\');
             processPath = tatems[tatems.Length - 1];

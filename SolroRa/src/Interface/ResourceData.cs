@@ -1217,9 +1217,10 @@ namespace SolroRa.Interface
             System.IO.Stream stream = null;
             Stream resStream = null;
             //获取文件总长度
-            bool readyToDown = true;//准备工作是否就绪，准备完毕将为true，否则循环继续重试，可能进入无限循环
+            bool readyToDown = true;//准备工作是否就绪，准备完毕将为true，否则循环继续重试，最多50次
             bool isStock = false;//本地是否已存有该文件
             bool haveException = false;
+            int openRetries = 0;//被占用时的重试次数，最多50次（约5秒）
             fileLength = getDownLength(url);
             if (fileLength > 0)
             {
@@ -1266,8 +1267,12 @@ namespace SolroRa.Interface
                         ResourceData.EventWaitFor.WaitOne(100);
                         continue;
                     }
-                } while (isStock);
+                } while (isStock && ++openRetries < 50);
                 #endregion
+                if (openRetries == 50) //文件一直被占用，放弃下载
+                {
+                    return false;
+                }
                 if (!readyToDown && !haveException) //准备工作失败＋没有bug闲置过
                 {
                     flag = false;
